@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class COAbyssRankingList : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject abyss_rankinglist_newRecord_alert;
+    private Text abyss_rankinglist_newRecord_alert_text;
+
+    void Start()
+    {
+        abyss_rankinglist_newRecord_alert_text = abyss_rankinglist_newRecord_alert.GetComponent<Text>();
+    }
+
+
+    void Update()
+    {
+        // The marker is only updated on the two ranking screens; elsewhere it keeps its last scale
+        // and position.
+        if (GameStatus.CurrentSceneState == SceneState.abyss_ranking_list || GameStatus.CurrentSceneState == SceneState.abyss_ranking_list_outside)
+        {
+            if (GameSlot.currentAbyssRankingId > 0)
+            {
+                abyss_rankinglist_newRecord_alert.transform.localScale = Vector3.one;
+                // Ranking rows are 54 pixels apart starting from y 366, so id 1 sits at 312 and id
+                // 3 at 204.
+                abyss_rankinglist_newRecord_alert.transform.localPosition = new Vector3(-240f, 366 - GameSlot.currentAbyssRankingId * 54);
+                // Each channel is a cosine with its own phase, so the text cycles through colours;
+                // negative values clamp to black in that channel.
+                abyss_rankinglist_newRecord_alert_text.color = new Color(Mathf.Cos(Time.time * 8f), Mathf.Cos(Time.time * 8f + 8f), Mathf.Cos(Time.time * 8f + 16f), 1f);
+
+            }
+            else
+            {
+                abyss_rankinglist_newRecord_alert.transform.localScale = Vector3.zero;
+            }
+        }
+    }
+
+}

@@ -1,0 +1,65 @@
+using System.Collections;
+using UnityEngine;
+
+public class SentenceBank
+{
+    public static SentencePack pack = new SentencePack();
+    public static int errorId = 0;
+    public static void init()
+    {
+    }
+    public static void LoadData(string dataStr)
+    {
+
+        bool lastismt = false;
+
+        // Each line is key,text. The last character of every line but an unterminated final one is
+        // cut off, which drops the '\r' of CRLF files; lines without '\r' lose a real character.
+        string[] serifList = dataStr.Split('\n');
+        int len = serifList.Length;
+        if (serifList[len - 1] == "" || serifList[len - 1] == "\r")
+        {
+            Debug.Log("last is blank line");
+            lastismt = true;
+            len -= 1;
+        }
+        Debug.Log("pack len = " + len);
+        for (int i = 1; i <= len; i++)
+        {
+            try
+            {
+
+                int length = serifList[i - 1].Length;
+                string lineData = "";
+                if (lastismt == false && i == len)
+                {
+                    lineData = serifList[i - 1].Substring(0, length);
+
+                }
+                else
+                {
+                    lineData = serifList[i - 1].Substring(0, length - 1);
+                }
+                string[] strs = lineData.Split(',');
+                // Hashtable.Add throws on a duplicate key, and also on a line with no comma, so
+                // either stops loading the rest of the pack with errorId 1.
+                pack.sentences.Add(strs[0], strs[1]);
+            }
+            catch
+            {
+                Debug.Log("语言包解析错误 wrong language pack");
+                TextBullet.printErrorInfoBullet("语言包解析错误 wrong language pack");
+                errorId = 1;
+                break;
+            }
+        }
+
+    }
+
+}
+
+public class SentencePack
+{
+    public Hashtable sentences = new Hashtable();
+
+}
