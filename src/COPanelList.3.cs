@@ -307,6 +307,14 @@ public partial class COPanelList : MonoBehaviour {
 			bubbleUnitArray [0] = bubbleUnitList [bubbleUnitList.Count - 1];
 		}
 	}
+	/// <summary>
+	/// Rushes the reading: a tap on the locked board, or on the rush button, adds 0.02 s a frame
+	/// to the story's timers, up to 0.1; CheckUIHintDisplay lets it fall back to the default
+	/// reading speed.
+	/// </summary>
+	public void RushReadStory () {
+		GameSlot.playerReadRushPower = Mathf.Min (0.1f, Mathf.Max (GameSlot.playerReadRushPower, GameSlot.defaultReadSpeed) + 0.02f);
+	}
 	private void ClearFarBubble () {
 		if (newBubbleList.Count > 5) {
 			ClearBubble (1);

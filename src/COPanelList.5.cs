@@ -609,7 +609,7 @@ public partial class COPanelList : MonoBehaviour
 
             // The bonus is a whole-number percent. With getExp 50 and a total bonus of 20, the bag
             // gains RoundToInt(50*120/100f)=60 exp.
-            BagAddExp(endPositionId, Mathf.RoundToInt(itemData.getExp * (100 + GameSlot.dataBag.GetTotalExpBonus()) / 100f));
+            BagAddExp(endPositionId, Mathf.RoundToInt(itemData.getExp * (100 + GameSlot.dataBag.GetTotalExpBonus()) / 100f), false);
         }
 
         if (itemData.overflow > 0) {

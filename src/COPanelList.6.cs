@@ -120,56 +120,6 @@ public partial class COPanelList : MonoBehaviour
 
     #endregion
 
-    #region 固有变量
-
-    [SerializeField] private GameObject playing;
-
-    private COItemBoard bagCellBoardCanvas;
-
-    [SerializeField] private GameObject bagCellBoard;
-
-    [SerializeField] private GameObject infoPanel;
-
-    [SerializeField] private GameObject btnForgePanel;
-    [SerializeField] private GameObject btnDissolvePanel;
-    [SerializeField] private GameObject btnAutoForgePanel;
-    [SerializeField] private GameObject btnAutoDissolvePanel;
-    [SerializeField] private GameObject btnAutoForgePanelPic;
-    [SerializeField] private GameObject btnAutoDissolvePanelPic;
-    [SerializeField] private GameObject btnAutoForgeToEndPanelPic;
-    [SerializeField] private GameObject btnAutoDissolveToEndPanelPic;
-    private Text btnAutoForgeToEndStrText;
-    private Text btnAutoDissolveToEndStrText;
-
-    [SerializeField] private GameObject itemInfoPanelExitBtn;
-    private Text itemNameText;
-    private Text itemLevelText;
-    private Text itemDescText;
-
-
-    [SerializeField] private GameObject bagExpBar;
-    private Text bagExpText;
-    private Text bagLvText;
-
-    [SerializeField] private Vector3 forgeResultPosition;
-    [SerializeField] private Vector3 forgeErrorPosition;
-
-    [SerializeField] private Vector3 energyGotResultPosition;
-    [SerializeField] private Vector3 expGotResultPosition;
-    [SerializeField] private Vector3 itemLvUpReportPosition;
-
-    [SerializeField] private Vector3 expGotFlowStartPosition;
-
-
-
-    /// <summary>
-    /// Used as the upper bound of the random horizontal offset for dissolve effects, giving a range
-    /// of -150 to 150.
-    /// </summary>
-    private const int bubbleHeight = 150;
-
-    #endregion
-
     #region 通用函数
 
     /// <summary>
@@ -912,11 +862,4 @@ public partial class COPanelList : MonoBehaviour
     }
     #endregion
 
-    #region Inspector属性
-
-    [SerializeField] private float info_panel_trans_speed1;
-    [SerializeField] private float transTime;
-
-
-    #endregion
 }

@@ -629,4 +629,78 @@ public partial class COPanelList : MonoBehaviour
         this.StopCoroutine("ChangeEndingTimeLayerCR");
         this.StartCoroutine("ChangeEndingTimeLayerCR");
     }
+
+    /// <summary>
+    /// Order 83: from play to the ending list, where the map's second time layer comes down over
+    /// it, unless it has shown before; then order 84 takes the story back to play.
+    /// </summary>
+    IEnumerator ChangeEndingTimeLayerCR()
+    {
+        // The transition clears isSystemOrderFunctionOn when it ends.
+        yield return FromPlayingToEndingListCR();
+        if (!IsPlayChangeTimeLayerAnimation)
+        {
+            endingBackPart2.transform.localScale = Vector3.one;
+            for (float t = 0.0f; t <= 2.0f; t += Time.deltaTime)
+            {
+                endingBackPart2.transform.localPosition = Vector3.Lerp(new Vector3(0, 960, 0), Vector3.zero, t / 2.0f);
+                yield return 0;
+            }
+            endingBackPart2.transform.localPosition = Vector3.zero;
+            IsPlayChangeTimeLayerAnimation = true;
+        }
+        GameSlot.AddSystemOrderFunction(84);
+    }
+
+    /// <summary>
+    /// Order 84: from the ending list back to play under the curtain. The story goes on from the
+    /// sentence it was at.
+    /// </summary>
+    private void FromChangeEndingTimeLayerToPlaying()
+    {
+        this.StopCoroutine("FromChangeEndingTimeLayerToPlayingCR");
+        this.StartCoroutine("FromChangeEndingTimeLayerToPlayingCR");
+    }
+
+    IEnumerator FromChangeEndingTimeLayerToPlayingCR()
+    {
+        this.StopCoroutine("CurtainInOut");
+        this.StartCoroutine("CurtainInOut", 1);
+        for (float t = 0f; t <= 1.0f; t += Time.deltaTime)
+        {
+            yield return 0;
+        }
+        endingList.transform.localPosition = new Vector3(0, -960, 0);
+        endingList.transform.localScale = new Vector3(0, 1, 1);
+        title.transform.localPosition = new Vector3(0, 0, 0);
+        title.transform.localScale = new Vector3(0, 1, 1);
+        playing.transform.localPosition = new Vector3(0, 0, 0);
+        playing.transform.localScale = new Vector3(1, 1, 1);
+        GameStatus.CurrentSceneState = SceneState.playing;
+        GameSlot.isSystemOrderFunctionOn = false;
+    }
+
+    /// <summary>
+    /// Order 87: from play to the ending list with the map's last time layer already in place.
+    /// </summary>
+    private void GotoEndingListAndShowMapRealFace_StopChange()
+    {
+        IsPlayChangeTimeLayerAnimation = true;
+        endingBackPart2.transform.localScale = Vector3.one;
+        endingBackPart2.transform.localPosition = Vector3.zero;
+        this.StopCoroutine("FromPlayingToEndingListCR");
+        this.StartCoroutine("FromPlayingToEndingListCR");
+    }
+
+    /// <summary>
+    /// Shows the map's second time layer when the knots reached have moved the timeline on
+    /// (GameSlot.UnlockCalcKnotCount, the big endings and to-be-continued knots), and hides it
+    /// otherwise, as after the knots are cleared.
+    /// </summary>
+    private void CheckSlotProgressAndDisplayTimeLayer()
+    {
+        IsPlayChangeTimeLayerAnimation = GameSlot.UnlockCalcKnotCount > 0;
+        endingBackPart2.transform.localPosition = Vector3.zero;
+        endingBackPart2.transform.localScale = IsPlayChangeTimeLayerAnimation ? Vector3.one : Vector3.zero;
+    }
 }

@@ -1,15 +1,9 @@
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
-using Unity.VisualScripting;
 using System.Security.AccessControl;
 using static COPanelList;
 using System.Security.Cryptography;
-using static UnityEngine.GraphicsBuffer;
-using Unity.Jobs;
-using Unity.VisualScripting.Antlr3.Runtime;
 using Microsoft.Win32.SafeHandles;
-using static SceneVariants;
 
 public partial class COPanelList : MonoBehaviour
 {
@@ -746,7 +740,7 @@ public partial class COPanelList : MonoBehaviour
                             autoForgeTitleText[i - 1].text = SentenceBank.pack.sentences["auto"].ToString();
                             // The amount added per tick is the full auto-forge total for this
                             // slot.
-                            ItemAddProgress(selectedItemId, totalAutoForge, playSound: true, false, false);
+                            ItemAddProgress(selectedItemId, totalAutoForge, isAuto: true, false, false);
                             // Marks the cell as dirty so the item board redraws after an automatic
                             // upgrade.
                             GameSlot.dataBag.boardHasChanged[selectedItemId - 1] = true;//003加这个可以在自动强化时更新背包装备板

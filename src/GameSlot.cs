@@ -33,7 +33,7 @@ public class GameSlot {
     public static int currentStoryPartLarge= 1;
     public static int currentStoryPartSmall = 1;
     public static int currentSentenceId = 1; //现用语句序号
-    public static SentenceState currentSentenceState = SentenceState.readyToStart;
+    public static SentenceState currentSentenceState = SentenceState.start_new_sentence;
     public static float currentSentenceTime = 0f;
 
     public static float textFlowTime = 0f;
@@ -2882,8 +2882,8 @@ public class GameSlot {
 
         if (current_mss.isEndOfKnot)
         {
-            // The large part id is used as the 0-based index into the knot string, as StoryJumpTo
-            // does.
+            // The large part id is the 1-based position in the knot string, as StoryJumpTo uses
+            // it.
             GameSlot.hasCompleteStoryKnot = MyStrFunc.ChangeStrChar(hasCompleteStoryKnot, current_mss.largePartId, 't');
             CheckForNewKnotLockStatus();
         }
@@ -2911,7 +2911,7 @@ public class GameSlot {
 
         HasClickSubmitInquiry = false;
 
-        currentSentenceState = SentenceState.readyToStart;
+        currentSentenceState = SentenceState.start_new_sentence;
     }
 
     private static void CheckSystemActionInSentence()
@@ -3166,12 +3166,12 @@ public class GameSlot {
 
 public enum ItemInfoPanelState
 {
-    normal, forge, dissolve, combine,throwOut,getIn, createCrystal,itemTransport,mergeTransport
+    normal, forge, dissolve, combine,throwOut,getIn, createCrystal,itemTransport,mergeTransport, auto_forge, auto_dissolve
 }
 
 public enum SentenceState
 {
-    readyToStart,reading,finished
+    start_new_sentence, bubbleShift, reading, wait, finished
 }
 
 public enum ClearStoryKnotsType

@@ -1,0 +1,4 @@
+public enum AbyssAttackDirection
+{
+    HeroToMonster, MonsterToHero
+}

@@ -1,0 +1,4 @@
+public enum LeafTurningType
+{
+    moveToRight, swirlOutside
+}

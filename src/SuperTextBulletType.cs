@@ -1,0 +1,4 @@
+public enum SuperTextBulletType
+{
+    rise, drop, fly_by
+}

@@ -1,0 +1,4 @@
+public enum ThrowItemFromType
+{
+    self, bag, enemy
+}

@@ -1,0 +1,4 @@
+public enum ThrowTargetType
+{
+    none, enemy, self
+}
