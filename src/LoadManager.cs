@@ -74,6 +74,7 @@ public class LoadManager : MonoBehaviour
             if (GameStatus.hasLoadMapData == true)
             {
                 hasLoadUITexts = true;
+                abyssChooseListPanel.GetComponent<COAbyss>().InitBarList();
             }
         }
     }

@@ -1,27 +1,33 @@
 // Stand-in for the Unity engine: audio clips and sources (no audio device: a source records what it plays).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        /// <summary>Stand-in only: a clip is just a name.</summary>
-        public AudioClip(string name) { this.name = name; }
+        public float length { get; }
+
+        /// <summary>Stand-in only: a clip is a name and a length in seconds.</summary>
+        public AudioClip(string name, float length) { this.name = name; this.length = length; }
     }
 
     public class AudioSource : Behaviour
     {
-        /// <summary>Stand-in only: the one-shots played during the current frame, with their volume (source volume times scale).</summary>
-        public static readonly List<(AudioClip clip, float volume)> oneShots = new List<(AudioClip clip, float volume)>();
+        float startTime;
+        bool started;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
+        public float panStereo { get; set; }
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play() => isPlaying = clip != null;
-        public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f) => oneShots.Add((clip, volume * volumeScale));
+        /// <summary>From Play until Stop, or until the clip's length has passed when it does not loop.</summary>
+        public bool isPlaying => started && clip != null && (loop || Time.unscaledTime - startTime < clip.length);
+
+        public void Play()
+        {
+            started = true;
+            startTime = Time.unscaledTime;
+        }
+
+        public void Stop() => started = false;
     }
 }

@@ -223,7 +223,6 @@ namespace UnityEngine
             try
             {
                 Time.Advance();
-                AudioSource.oneShots.Clear();
 
                 for (int i = 0; i < Registry.behaviours.Count; i++)
                 {
