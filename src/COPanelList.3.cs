@@ -308,12 +308,18 @@ public partial class COPanelList : MonoBehaviour {
 		}
 	}
 	/// <summary>
-	/// Rushes the reading: a tap on the locked board, or on the rush button, adds 0.02 s a frame
-	/// to the story's timers, up to 0.1; CheckUIHintDisplay lets it fall back to the default
+	/// A tap on the locked board, or on the rush button. In manual reading a sentence that has been
+	/// read waits for it and goes on. Otherwise it rushes the reading: each tap adds 0.02 s a frame
+	/// to the story's timers, up to 0.1, and CheckUIHintDisplay lets it fall back to the default
 	/// reading speed.
 	/// </summary>
 	public void RushReadStory () {
-		GameSlot.playerReadRushPower = Mathf.Min (0.1f, Mathf.Max (GameSlot.playerReadRushPower, GameSlot.defaultReadSpeed) + 0.02f);
+		if (GameSlot.currentSentenceState == SentenceState.wait && GameSlot.IsRealManualRead) {
+			GameSlot.hasClickManualComplete = true;
+			GameSlot.currentSentenceTime = 0;
+		} else {
+			GameSlot.playerReadRushPower = Mathf.Min (0.1f, Mathf.Max (GameSlot.playerReadRushPower, GameSlot.defaultReadSpeed) + 0.02f);
+		}
 	}
 	private void ClearFarBubble () {
 		if (newBubbleList.Count > 5) {

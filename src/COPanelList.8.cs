@@ -146,6 +146,54 @@ public partial class COPanelList : MonoBehaviour
         ResetPauseBtnsPosition(0);
     }
 
+    /// <summary>
+    /// Opens the history of the sentences read, from play; CloseHistorySentences goes back.
+    /// </summary>
+    public void OpenHistorySentences()
+    {
+        if (GameStatus.CurrentSceneState == SceneState.playing && GameSlot.IsMsgBoxOn == false)
+        {
+            GameStatus.CurrentSceneState = SceneState.playing_historySentences;
+            historySentenceParaText.text = GameSlot.HistorySentenceParagraph;
+            appVersionInHistoryLayerText.text = "版本：" + Application.version;
+            StopCoroutine("OpenHistorySentencesCR");
+            StopCoroutine("CloseHistorySentencesCR");
+            StartCoroutine("OpenHistorySentencesCR");
+        }
+    }
+
+    IEnumerator OpenHistorySentencesCR()
+    {
+        historySentenceLayer.transform.localPosition = targetHistorySentenceWindowsPosition;
+        for (float t = 0.0f; t <= 0.5f; t += Time.deltaTime)
+        {
+            historySentenceLayer.transform.localScale = Vector3.Lerp(historySentenceLayer.transform.localScale, Vector3.one, 0.4f);
+            yield return 0;
+        }
+        historySentenceLayer.transform.localScale = Vector3.one;
+    }
+
+    public void CloseHistorySentences()
+    {
+        if (GameStatus.CurrentSceneState == SceneState.playing_historySentences)
+        {
+            GameStatus.CurrentSceneState = SceneState.playing;
+            StopCoroutine("OpenHistorySentencesCR");
+            StopCoroutine("CloseHistorySentencesCR");
+            StartCoroutine("CloseHistorySentencesCR");
+        }
+    }
+
+    IEnumerator CloseHistorySentencesCR()
+    {
+        for (float t = 0.0f; t <= 0.5f; t += Time.deltaTime)
+        {
+            historySentenceLayer.transform.localScale = Vector3.Lerp(historySentenceLayer.transform.localScale, Vector3.zero, 0.4f);
+            yield return 0;
+        }
+        historySentenceLayer.transform.localScale = Vector3.zero;
+    }
+
     private void AdjustEL_backback_position()
     {
         EL_backback.transform.localPosition = endingListWeaponBackStartPosition;

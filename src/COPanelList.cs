@@ -529,6 +529,8 @@ public partial class COPanelList : MonoBehaviour
                         AutoSave();
                     }
 
+                    CheckBagCellClick();
+
                     //菜单不拖动时
                     if (GameSlot.currentPlayingDragTime < 0.1f)
                     {

@@ -1,0 +1,53 @@
+using System.Linq;
+using Xunit;
+
+public class StoryTests
+{
+    static string Repeat(string commands, int times)
+    {
+        return string.Concat(Enumerable.Repeat(commands, times));
+    }
+
+    /// <summary>
+    /// A new game read on with the rush button, message boxes confirmed, up to the first choice.
+    /// </summary>
+    public static readonly string ToTheFirstChoice = "wait 2\ncall COPanelList.FromTitleToPlaying_newgame\nwait 2\n"
+        + Repeat("call COPanelList.RushReadStory\ncall COMsgbox.ConfirmMsgBox 1\nwait 1.5\n", 8);
+
+    /// <summary>
+    /// Then into the forest, through its side fight, to the forging mission.
+    /// </summary>
+    public static readonly string ToTheForgeMission = ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox 1\nwait 1\n"
+        + Repeat("call COPanelList.RushReadStory\nwait 1.5\n", 3) + "wait 30\ncall COMsgbox.ConfirmMsgBox 1\n"
+        + Repeat("call COPanelList.RushReadStory\nwait 2\n", 3);
+
+    [Fact]
+    public void ANewGameReadsToAChoiceThatJumpsToItsPart()
+    {
+        string output = HostRun.Run(ToTheFirstChoice + "look\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n"
+            + "call COPanelList.OpenHistorySentences\nwait 1\nlook\ncall COPanelList.CloseHistorySentences\nwait 1\nlook\n");
+        string[] looks = output.Split("state ");
+        Assert.Contains("text chooseListTitle: 你想去哪里？", looks[1]);
+        Assert.Contains("text sentenceText: 第一章 森林", looks[2]);
+        Assert.StartsWith("playing_historySentences", looks[3]);
+        Assert.Contains("拖动水晶可以合成新的物品。", looks[3].Split("historySentencePara: ")[1]);
+        Assert.StartsWith("playing ", looks[4]);
+    }
+
+    [Fact]
+    public void AMissionSucceedsWhenItsItemReachesTheLevel()
+    {
+        string output = HostRun.Run(ToTheForgeMission + "look\ntap 90 570\nwait 1\n"
+            + Repeat("call COPanelList.Forge\n", 10) + "wait 3\nlook\n");
+        string[] looks = output.Split("state ");
+        Assert.Contains("text currentMission: 把红水晶锻造到2级。", looks[1]);
+        Assert.Contains("text sentenceText: 锻造成功！这瓶雨水给你。", looks[2]);
+    }
+
+    [Fact]
+    public void AMissionFailsAtItsTimeLimit()
+    {
+        string output = HostRun.Run(ToTheForgeMission + "wait 61\nlook\n");
+        Assert.Contains("text sentenceText: 时间到了。不过没关系。", output);
+    }
+}
