@@ -105,9 +105,9 @@ public class MapStorySentence
     {
         get
         {
-            // Hundreds digit 2 means combine only; 3 means advanced combine instead, so the two
-            // never hold at once.
-            if (functionOpenState / 100 % 10 == 2)
+            // Hundreds digit 2 means combine only; 3 adds advanced combine, as for the other
+            // pairs.
+            if (functionOpenState / 100 % 10 > 1)
             {
                 return true;
             }

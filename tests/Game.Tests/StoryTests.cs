@@ -41,7 +41,7 @@ public class StoryTests
             + Repeat("call COPanelList.Forge\n", 10) + "wait 3\nlook\n");
         string[] looks = output.Split("state ");
         Assert.Contains("text currentMission: 把红水晶锻造到2级。", looks[1]);
-        Assert.Contains("text sentenceText: 锻造成功！这瓶雨水给你。", looks[2]);
+        Assert.Contains("text sentenceText: 锻造成功！这些东西给你。", looks[2]);
     }
 
     [Fact]
