@@ -457,7 +457,7 @@ public partial class COPanelList : MonoBehaviour
 		// The new reached string is built from the completed string with one char set to 't', so
 		// any reached-only marks are replaced by the completed state.
 		GameSlot.HasReachedStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.hasCompleteStoryKnot, targetUnlock, 't');
-		PlayerPrefs.SetString("hasReachedStoryKnot", GameSlot.HasReachedStoryKnot);
+		PlayerPrefs.SetString("hasReachedStoryKnot3", GameSlot.HasReachedStoryKnot);
 	}
 
 	private void UnlockLargePartAndGotoEndingList()

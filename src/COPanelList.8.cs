@@ -321,7 +321,7 @@ public partial class COPanelList : MonoBehaviour
     {
         // Saves progress before leaving play, so it is kept even if the transition below is
         // interrupted.
-        PlayerPrefs.SetString("hasReachedStoryKnot", GameSlot.HasReachedStoryKnot);
+        PlayerPrefs.SetString("hasReachedStoryKnot3", GameSlot.HasReachedStoryKnot);
        
         this.StopCoroutine("FromPlayingToEndingListCR");
         this.StartCoroutine("FromPlayingToEndingListCR");

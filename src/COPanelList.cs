@@ -620,6 +620,11 @@ public partial class COPanelList : MonoBehaviour
             }
 
             #endregion
+
+            #region 展示厅
+            CheckMobileZoomingEndingList();
+            #endregion
+
             // Runs every frame once loading is done, whatever the scene state.
             CheckClear();
         }

@@ -1680,6 +1680,19 @@ public class GameSlot {
 
             toShowMissionList.Clear();
             missionListChanged = true;
+            // Pending missions come back as the mission sentences they were saved at; the one at
+            // the saved position comes back when its sentence starts again.
+            int missionCount = (xmlDoc.GetElementsByTagName("missionLargeId")).Count;
+            for (int i = 1; i <= missionCount; i++)
+            {
+                Vector3Int missionId = new Vector3Int(Int32.Parse((xmlDoc.GetElementsByTagName("missionLargeId"))[i - 1].InnerText),
+                    Int32.Parse((xmlDoc.GetElementsByTagName("missionSmallId"))[i - 1].InnerText),
+                    Int32.Parse((xmlDoc.GetElementsByTagName("missionSentenceId"))[i - 1].InnerText));
+                if (missionId != new Vector3Int(currentStoryPartLarge, currentStoryPartSmall, currentSentenceId))
+                {
+                    ChangeMissionList(MapStory.GetSentence(missionId.x, missionId.y, missionId.z), 0);
+                }
+            }
 
             manualThrowOutItem.Clear();
             // throwId and throwLv are written in pairs, so the i-th of each belongs together.
@@ -2228,7 +2241,7 @@ public class GameSlot {
             {
                 if (current_mss.sentenceType == (int)SentenceType.mission)
                 {
-                    if (current_mss.sentenceOrderId == 0)
+                    if (current_mss.waitMissionId == 0)
                     {
                         if (current_mss.msAfterSentence == 0)
                         {

@@ -354,6 +354,7 @@ public class MapStorySentence
 
             largePartId = mss.largePartId;
             smallPartId = mss.smallPartId;
+            sentenceOrderId = mss.sentenceOrderId;
             sentenceType = mss.sentenceType;
             diaBoxType = mss.diaBoxType;
             waitMissionId = mss.waitMissionId;

@@ -14,7 +14,8 @@ public static class HostRun
 
     public static string Run(string commands, string prefsFile = null, string dataDir = null)
     {
-        string args = "\"" + typeof(Host).Assembly.Location + "\" --prefs \"" + (prefsFile ?? NewPrefsFile()) + "\"";
+        string prefs = prefsFile ?? NewPrefsFile();
+        string args = "\"" + typeof(Host).Assembly.Location + "\" --prefs \"" + prefs + "\"";
         if (dataDir != null)
         {
             args += " --data \"" + dataDir + "\"";
@@ -32,6 +33,10 @@ public static class HostRun
         host.StandardInput.Close();
         string output = host.StandardOutput.ReadToEnd();
         host.WaitForExit();
+        if (prefsFile == null)
+        {
+            File.Delete(prefs);
+        }
         return output;
     }
 }

@@ -9,10 +9,15 @@ public class StoryTests
     }
 
     /// <summary>
-    /// A new game read on with the rush button, message boxes confirmed, up to the first choice.
+    /// A new game read on with taps on the rush button, message boxes confirmed.
     /// </summary>
-    public static readonly string ToTheFirstChoice = "wait 2\ncall COPanelList.FromTitleToPlaying_newgame\nwait 2\n"
-        + Repeat("call COPanelList.RushReadStory\ncall COMsgbox.ConfirmMsgBox 1\nwait 1.5\n", 8);
+    public static string NewGameReadOn(int taps)
+    {
+        return "wait 2\ncall COPanelList.FromTitleToPlaying_newgame\nwait 2\n"
+            + Repeat("call COPanelList.RushReadStory\ncall COMsgbox.ConfirmMsgBox 1\nwait 1.5\n", taps);
+    }
+
+    public static readonly string ToTheFirstChoice = NewGameReadOn(8);
 
     /// <summary>
     /// Then into the forest, through its side fight, to the forging mission.
