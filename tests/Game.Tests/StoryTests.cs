@@ -20,10 +20,20 @@ public class StoryTests
     public static readonly string ToTheFirstChoice = NewGameReadOn(8);
 
     /// <summary>
-    /// Then into the forest, through its side fight, to the forging mission.
+    /// Then into the forest and its side fight.
     /// </summary>
-    public static readonly string ToTheForgeMission = ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox 1\nwait 1\n"
-        + Repeat("call COPanelList.RushReadStory\nwait 1.5\n", 3) + "wait 30\ncall COMsgbox.ConfirmMsgBox 1\n"
+    public static readonly string ToTheForestFight = ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox 1\nwait 1\n"
+        + Repeat("call COPanelList.RushReadStory\nwait 1.5\n", 3);
+
+    /// <summary>
+    /// The fight won with a big skill in each of its two rounds.
+    /// </summary>
+    public static readonly string ToTheFightWon = ToTheForestFight + Repeat("call COPanelList.CastSCFightBigSkill\nwait 8\n", 2);
+
+    /// <summary>
+    /// Then on to the forging mission.
+    /// </summary>
+    public static readonly string ToTheForgeMission = ToTheFightWon + "call COMsgbox.ConfirmMsgBox 1\n"
         + Repeat("call COPanelList.RushReadStory\nwait 2\n", 3);
 
     [Fact]
