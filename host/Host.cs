@@ -36,7 +36,7 @@ public static class Host
     {
         (typeof(COSound), "forgeSounds", Names("forge{0}", 1, 16)),
         (typeof(COSound), "systemSounds", Names("system{0}", 1, 17)),
-        (typeof(COSound), "storySounds", Names("story{0}", 1, 1)),
+        (typeof(COSound), "storySounds", Names("story{0}", 1, 26)),
         (typeof(COSound), "musics", Names("music{0}", 1, 4)),
         (typeof(LoadManager), "itemTextures", Names("item{0}", 1, 70)),
         (typeof(LoadManager), "abyssHeroPanel", Names("abyssHeroPanel{0}", 1, 2)),

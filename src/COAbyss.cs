@@ -63,6 +63,7 @@ public class COAbyss : MonoBehaviour
     public static bool IsRestrictLevel = false;
     public static int restrictLevel = 1;
     public static bool readyToOpenHeroChoosedPanel = false;
+    public static bool readyToStartAbyssRun = false;
 
     private void Start()
     {
@@ -314,6 +315,24 @@ public class COAbyss : MonoBehaviour
         heroChoosedPanel.transform.localScale = Vector3.zero;
     }
 
+
+    /// <summary>
+    /// The confirm button: a run starts with the chosen hero, at the restricted level when the
+    /// restriction is on; COPanelList then shows the playing screen.
+    /// </summary>
+    public void ConfirmHeroChoosed()
+    {
+        if (GameStatus.CurrentSceneState == SceneState.abyss_hero_choosed)
+        {
+            GameStatus.CurrentSceneState = SceneState.abyss_transing;
+            GameSlot.dataBag.LoadAbyssHeroSlot(IsRestrictLevel ? restrictLevel : 0);
+            readyToStartAbyssRun = true;
+
+            StopCoroutine("ChoosedHeroInAbyssCR");
+            StopCoroutine("CloseHeroChoosedInAbyssCR");
+            StartCoroutine("CloseHeroChoosedInAbyssCR");
+        }
+    }
 
     public void AddRestrictLevel(int delta)
     {

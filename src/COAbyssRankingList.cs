@@ -6,6 +6,15 @@ public class COAbyssRankingList : MonoBehaviour
     [SerializeField]
     private GameObject abyss_rankinglist_newRecord_alert;
     private Text abyss_rankinglist_newRecord_alert_text;
+    // The ranking rows, one column each: rank, hero with level, stage reached, time.
+    [SerializeField]
+    private GameObject rankingOrder;
+    [SerializeField]
+    private GameObject rankingName;
+    [SerializeField]
+    private GameObject rankingStage;
+    [SerializeField]
+    private GameObject rankingTime;
 
     void Start()
     {
@@ -19,6 +28,10 @@ public class COAbyssRankingList : MonoBehaviour
         // and position.
         if (GameStatus.CurrentSceneState == SceneState.abyss_ranking_list || GameStatus.CurrentSceneState == SceneState.abyss_ranking_list_outside)
         {
+            rankingOrder.GetComponent<Text>().text = GameSlot.AbyssRankingOrderListStr;
+            rankingName.GetComponent<Text>().text = GameSlot.AbyssRankingNameListStr;
+            rankingStage.GetComponent<Text>().text = GameSlot.AbyssRankingStageListStr;
+            rankingTime.GetComponent<Text>().text = GameSlot.AbyssRankingTimeListStr;
             if (GameSlot.currentAbyssRankingId > 0)
             {
                 abyss_rankinglist_newRecord_alert.transform.localScale = Vector3.one;

@@ -376,6 +376,15 @@ public partial class COPanelList : MonoBehaviour
 				ExitSpeedSkipCurtain.transform.localScale = Vector3.zero;
 				Debug.Log("system call #43");
 				GameSlot.isSystemOrderFunctionOn = false;
+			} else if (GameSlot.systemOrderFunctionList[0].id == 55 || GameSlot.systemOrderFunctionList[0].id == 65) {
+				// An abyss fight changed the bag, a fighter or a buff: the board and the bag values
+				// are drawn again.
+				bagCellBoardCanvas.UpdateItemCell();
+				UpdateCurrentBagValue();
+				GameSlot.isSystemOrderFunctionOn = false;
+			} else if (GameSlot.systemOrderFunctionList[0].id == 61) {
+				// The survey box of a locked hero; there is no survey screen to go to.
+				GameSlot.isSystemOrderFunctionOn = false;
 			} else if (GameSlot.systemOrderFunctionList[0].id == 71) {
 				// Order ids and position ids are 1-based, so both index arrays with minus one.
 				GameSlot.dataBag.item[GameSlot.returnTargetOrderId - 1].id = GameSlot.returnToItemId;

@@ -740,6 +740,132 @@ public partial class COPanelList : MonoBehaviour
         this.StartCoroutine("FromPlayingToEndingListCR");
     }
 
+    public void OpenOtherModeList()
+    {
+        if (GameStatus.CurrentSceneState == SceneState.title)
+        {
+            this.StopCoroutine("MoveOtherModeListCR");
+            this.StartCoroutine("MoveOtherModeListCR", otherModePanelShowPosition);
+        }
+    }
+
+    public void CloseOtherModeList()
+    {
+        this.StopCoroutine("MoveOtherModeListCR");
+        this.StartCoroutine("MoveOtherModeListCR", otherModePanelHidePosition);
+    }
+
+    IEnumerator MoveOtherModeListCR(Vector3 targetPosition)
+    {
+        for (float t = 0.0f; t <= 0.5f; t += Time.deltaTime)
+        {
+            panel_otherModeList.transform.localPosition = Vector3.Lerp(panel_otherModeList.transform.localPosition, targetPosition, Mathf.Min(1, 10 * Time.deltaTime));
+            yield return 0;
+        }
+        panel_otherModeList.transform.localPosition = targetPosition;
+    }
+
+    /// <summary>
+    /// From the other-mode menu into the abyss: its hero choose list.
+    /// </summary>
+    public void OpenAbyssChooseList()
+    {
+        if (GameStatus.CurrentSceneState == SceneState.title)
+        {
+            CloseOtherModeList();
+            GameStatus.CurrentPlayMode = PlayMode.abyss_setting;
+            GameStatus.CurrentSceneState = SceneState.abyss_choose;
+            COAbyss.abyssHeroChanged = true;
+            title.transform.localScale = new Vector3(0, 1, 1);
+        }
+    }
+
+    public void FromAbyssChooseListToTitle()
+    {
+        if (GameStatus.CurrentSceneState == SceneState.abyss_choose)
+        {
+            GameStatus.CurrentPlayMode = PlayMode.story;
+            GameStatus.CurrentSceneState = SceneState.title;
+            title.transform.localScale = Vector3.one;
+        }
+    }
+
+    /// <summary>
+    /// A run chosen on the abyss list (COAbyss.ConfirmHeroChoosed) starts on the playing screen,
+    /// under the curtain.
+    /// </summary>
+    IEnumerator FromAbyssChooseListToPlayingCR()
+    {
+        this.StopCoroutine("CurtainInOut");
+        this.StartCoroutine("CurtainInOut", 1);
+        for (float t = 0f; t <= 1.0f; t += Time.deltaTime)
+        {
+            yield return 0;
+        }
+        GameStatus.CurrentPlayMode = PlayMode.abyss;
+        ResetPlayingUIUnits();
+        bagCellBoardCanvas.UpdateItemCell();
+        UpdateCurrentBagValue();
+        playing.transform.localPosition = new Vector3(0, 0, 0);
+        playing.transform.localScale = new Vector3(1, 1, 1);
+        GameSound.NewMusicPage(GameSlot.dataBag.BGMId);
+        GameStatus.CurrentSceneState = SceneState.playing;
+    }
+
+    /// <summary>
+    /// One frame of an abyss run. The stage's monster waits and then enters; the fight goes on
+    /// while both live. A beaten monster counts for the hero, its exp is kept for the end, and the
+    /// next stage's wait begins. The hero's fall ends the run.
+    /// </summary>
+    private void UpdateAbyssRun()
+    {
+        DataBag bag = GameSlot.dataBag;
+        if (bag.hero.hp <= 0)
+        {
+            EndAbyssRun();
+            return;
+        }
+        if (bag.monsterWaitCD > 0f)
+        {
+            bag.monsterWaitCD -= Time.deltaTime;
+            if (bag.monsterWaitCD <= 0f)
+            {
+                bag.monster = new DataAbyssHero(bag.CurrentAbyssStage.monsterId, bag.CurrentAbyssStage.MaxLv, 1);
+            }
+        }
+        else if (bag.monster.hp <= 0)
+        {
+            GameSlot.AddAbyssHeroBeatCount(bag.hero.id);
+            bag.currentExpGot += bag.CurrentAddExp;
+            bag.currentAbyssStageId++;
+            bag.monsterWaitCD = bag.CurrentAbyssStage.waitSecondsList[0] + bag.TotalAddWaitTime;
+        }
+        bag.UpdateAbyssFight();
+    }
+
+    /// <summary>
+    /// The run's time and stage go into the ranking, the hero gets the run's exp, and the ranking
+    /// list shows.
+    /// </summary>
+    private void EndAbyssRun()
+    {
+        GameSlot.currentAbyssRoundResultTime = GameSlot.dataBag.currentAbyssRoundTime;
+        GameSlot.CheckNewRecord();
+        GameSlot.AddAbyssHeroExp(GameSlot.dataBag.hero.id, GameSlot.dataBag.currentExpGot);
+        GameStatus.CurrentPlayMode = PlayMode.abyss_setting;
+        GameStatus.CurrentSceneState = SceneState.abyss_ranking_list;
+        playing.transform.localScale = new Vector3(0, 1, 1);
+    }
+
+    public void FromAbyssRankingListToChooseList()
+    {
+        if (GameStatus.CurrentSceneState == SceneState.abyss_ranking_list)
+        {
+            GameStatus.CurrentSceneState = SceneState.abyss_choose;
+            COAbyss.abyssHeroChanged = true;
+        }
+    }
+
     /// <summary>
     /// Shows the map's second time layer when the knots reached have moved the timeline on
     /// (GameSlot.UnlockCalcKnotCount, the big endings and to-be-continued knots), and hides it

@@ -510,6 +510,7 @@ public partial class COPanelList : MonoBehaviour
                     {
                         GameSlot.totalAbyssPlayingTime += Time.deltaTime;
                         GameSlot.dataBag.currentAbyssRoundTime += Time.deltaTime;
+                        UpdateAbyssRun();
                     }
 
                     // Abyss mode always hides the lock hint.
@@ -624,6 +625,13 @@ public partial class COPanelList : MonoBehaviour
             #region 展示厅
             CheckMobileZoomingEndingList();
             #endregion
+
+            if (COAbyss.readyToStartAbyssRun)
+            {
+                COAbyss.readyToStartAbyssRun = false;
+                StopCoroutine("FromAbyssChooseListToPlayingCR");
+                StartCoroutine("FromAbyssChooseListToPlayingCR");
+            }
 
             // Runs every frame once loading is done, whatever the scene state.
             CheckClear();

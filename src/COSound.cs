@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The game's sound player. It readies GameSound (its flag arrays, its mood lists and the number
-/// of music tracks, which the music boxes of the map data are sized by) and then, each frame,
-/// plays the clip of every raised sound flag and lowers the flag. When the music box changes, each
-/// music track fades to the box's volume for it over the box's fade time; a restarting box starts
-/// its tracks again from the beginning.
+/// The game's sound player. It readies GameSound (its flag arrays, its mood lists, and the numbers
+/// of story sounds and of music tracks, which the music boxes of the map data are sized by) and
+/// then, each frame, plays the clip of every raised sound flag and lowers the flag. When the music
+/// box changes, each music track fades to the box's volume for it over the box's fade time; a
+/// restarting box starts its tracks again from the beginning.
 /// </summary>
 public class COSound : MonoBehaviour
 {
@@ -28,11 +28,13 @@ public class COSound : MonoBehaviour
 
     void Start()
     {
+        // The story's sounds and the music tracks are as many as the player has clips for.
+        GameSound.soundCount_story = storySounds.Count;
+        GameSound.musicCount = musics.Count;
         GameSound.isSoundStart_forge = new bool[GameSound.soundCount_forge];
         GameSound.isSoundStart_system = new bool[GameSound.soundCount_system];
         GameSound.isSoundStart_story = new bool[GameSound.soundCount_story];
         GameSound.Init();
-        GameSound.musicCount = musics.Count;
 
         forgeSources = MakeSources(forgeSounds, false);
         systemSources = MakeSources(systemSounds, false);

@@ -583,6 +583,7 @@ public class DataBag {
 		bagExp = 0;
 		bagEnergy = 300;
 		currentExpGot = 0;
+		currentAbyssRoundTime = 0f;
 		currentChoosedPositionId = 0;
 		currentAbyssStageId = 1;
 		currentMonsterId = 1;

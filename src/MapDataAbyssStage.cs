@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// One abyss stage, one line of comma-separated columns:
-/// name,MaxLv,BGMId,scenePicId,sceneAttriType,sceneAttriValue,shopProb,shopItemIds,waitSeconds,stealRate,dropRate
+/// name,MaxLv,BGMId,scenePicId,sceneAttriType,sceneAttriValue,shopProb,shopItemIds,waitSeconds,stealRate,dropRate,monsterId
+/// MaxLv is the level of the stage's monster, which monsterId names in the abyssHero list.
 /// sceneAttriType is the weather number (0 none), shopItemIds a '#' and '~' range list, waitSeconds
 /// a '#' list, and stealRate and dropRate '#' lists of percents for equipment slots 1 to 5 and then
 /// the backpack items.
@@ -21,6 +22,7 @@ public class MapDataAbyssStage
     public List<float> waitSecondsList = new List<float>();
     public List<int> stealRate = new List<int>();
     public List<int> dropRate = new List<int>();
+    public int monsterId;
 
     string dataStr;
 
@@ -39,6 +41,7 @@ public class MapDataAbyssStage
         waitSecondsList = MyStrFunc.GetSplitFloatByChar(temp[8], '#');
         stealRate = MyStrFunc.GetSplitIntByChar(temp[9], '#');
         dropRate = MyStrFunc.GetSplitIntByChar(temp[10], '#');
+        monsterId = int.Parse(temp[11]);
     }
 
     /// <summary>
