@@ -12,7 +12,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         float startTime;
-        bool started;
+        bool playing;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -20,14 +20,14 @@ namespace UnityEngine
         public bool loop { get; set; }
 
         /// <summary>From Play until Stop, or until the clip's length has passed when it does not loop.</summary>
-        public bool isPlaying => started && clip != null && (loop || Time.unscaledTime - startTime < clip.length);
+        public bool isPlaying => playing && clip != null && (loop || Time.unscaledTime - startTime < clip.length);
 
         public void Play()
         {
-            started = true;
+            playing = true;
             startTime = Time.unscaledTime;
         }
 
-        public void Stop() => started = false;
+        public void Stop() => playing = false;
     }
 }

@@ -52,18 +52,6 @@ namespace UnityEngine
                 if (c.owner == this && c.methodName == methodName) Coroutines.Kill(c);
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in Coroutines.active.ToArray())
-                if (c.owner == this && c.routine == routine) Coroutines.Kill(c);
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (var c in Coroutines.active.ToArray())
-                if (c.owner == this) Coroutines.Kill(c);
-        }
-
         public static void print(object message) => Debug.Log(message);
     }
 

@@ -231,8 +231,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
     }
 
     public class RectTransform : Transform
@@ -249,8 +247,6 @@ namespace UnityEngine
             trueBools.Remove(name);
             if (value) trueBools.Add(name);
         }
-
-        public bool GetBool(string name) => trueBools.Contains(name);
     }
 
     public class Collider2D : Behaviour

@@ -39,8 +39,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button >= 0 && button < 3 && buttons[button];
         public static bool GetMouseButtonDown(int button) => GetMouseButton(button) && !buttonsBefore[button];
         public static bool GetMouseButtonUp(int button) => button >= 0 && button < 3 && !buttons[button] && buttonsBefore[button];
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !keysBefore.Contains(key);
         public static bool GetKeyUp(KeyCode key) => !keys.Contains(key) && keysBefore.Contains(key);
         public static Touch[] touches => (Touch[])touchList.Clone();
         public static int touchCount => touchList.Length;
@@ -69,11 +67,7 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
-    }
+    public enum RuntimePlatform { WindowsPlayer = 2, Android = 11 }
 
     public static class Application
     {
@@ -117,13 +111,11 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 540;
         public static int height { get; private set; } = 960;
-        public static bool fullScreen { get; private set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 
@@ -152,7 +144,6 @@ namespace UnityEngine
 
         public string error { get; }
         public string text { get; } = "";
-        public bool isDone => true;
     }
 
     /// <summary>Kept in a file (FilePath), read on first use and rewritten after each change.</summary>
@@ -171,15 +162,11 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue) => Get(key, 's', out var v) ? v : defaultValue;
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, 'i', out var v) ? int.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Get(key, 'f', out var v) ? float.Parse(v, CultureInfo.InvariantCulture) : defaultValue;
         public static void SetString(string key, string value) => Set(key, 's', value ?? "");
         public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", CultureInfo.InvariantCulture));
         public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-        public static void DeleteAll() { Prefs.Clear(); Save(); }
 
-        public static void Save()
+        static void Save()
         {
             var sb = new StringBuilder();
             foreach (var p in Prefs) sb.Append(p.Value.kind).Append('\t').Append(Escape(p.Key)).Append('\t').Append(Escape(p.Value.value)).Append('\n');
@@ -233,7 +220,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Console.Error.WriteLine(message == null ? "Null" : message.ToString());
-        public static void LogWarning(object message) => Log(message);
         public static void LogError(object message) => Log(message);
     }
 }
