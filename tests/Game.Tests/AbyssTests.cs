@@ -8,7 +8,7 @@ public class AbyssTests
     [Fact]
     public void TheChooseListShowsTheHeroesAndALockedOneRefuses()
     {
-        string[] looks = HostRun.Run(ToTheChooseList + "look\ncall HeroBar#2.ChooseHero\nwait 1\nlook\n").Split("state ").Skip(1).ToArray();
+        string[] looks = HostRun.Looks(ToTheChooseList + "look\ncall HeroBar#2.ChooseHero\nwait 1\nlook\n");
         Assert.StartsWith("abyss_choose abyss_setting", looks[0]);
         Assert.Contains("text heroName: 艾琳", looks[0]);
         Assert.Contains("text heroName: 卡尔", looks[0]);
@@ -20,9 +20,9 @@ public class AbyssTests
     [Fact]
     public void ARunEndsInARecordThatUnlocksTheNextHero()
     {
-        string[] looks = HostRun.Run(ToTheChooseList + "call HeroBar#1.ChooseHero\nwait 1\nlook\ncall COAbyss.ConfirmHeroChoosed\nwait 3\nlook\n"
+        string[] looks = HostRun.Looks(ToTheChooseList + "call HeroBar#1.ChooseHero\nwait 1\nlook\ncall COAbyss.ConfirmHeroChoosed\nwait 3\nlook\n"
             + "wait 120\nlook\ncall COMsgbox.ConfirmMsgBox 1\nwait 1\ncall COPanelList.FromAbyssRankingListToChooseList\nwait 1\n"
-            + "call HeroBar#2.ChooseHero\nwait 1\nlook\n").Split("state ").Skip(1).ToArray();
+            + "call HeroBar#2.ChooseHero\nwait 1\nlook\n");
         Assert.StartsWith("abyss_hero_choosed", looks[0]);
         Assert.Contains("text confirmBtnStr: 使用这位英雄，从Lv9开始", looks[0]);
         Assert.StartsWith("playing abyss", looks[1]);

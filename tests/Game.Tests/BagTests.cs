@@ -9,7 +9,7 @@ public class BagTests
 
     static string[] Looks(string commands)
     {
-        return HostRun.Run(StoryTests.ToTheForgeMission + commands).Split("state ").Skip(1).ToArray();
+        return HostRun.Looks(StoryTests.ToTheForgeMission + commands);
     }
 
     static int ItemCount(string look)

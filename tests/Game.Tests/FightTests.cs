@@ -6,8 +6,7 @@ public class FightTests
     [Fact]
     public void BigSkillsWinTheStageAndItEndsInTheVictoryBox()
     {
-        string[] looks = HostRun.Run(StoryTests.ToTheForestFight + "wait 1\nlook\n" + StoryTests.ToTheFightWon.Substring(StoryTests.ToTheForestFight.Length) + "look\n")
-            .Split("state ").Skip(1).ToArray();
+        string[] looks = HostRun.Looks(StoryTests.ToTheForestFight + "wait 1\nlook\n" + StoryTests.ToTheFightWon.Substring(StoryTests.ToTheForestFight.Length) + "look\n");
         Assert.StartsWith("playing_stopchange_fight", looks[0]);
         Assert.Contains("/400,atk=15,def=8", looks[0]);
         Assert.StartsWith("playing ", looks[1]);
@@ -17,8 +16,8 @@ public class FightTests
     [Fact]
     public void TheHeroFallingEndsInTheGameOverScreenAndBackToTheTitle()
     {
-        string[] looks = HostRun.Run(StoryTests.ToTheForestFight + "wait 1\ncall COPanelList.SwitchSCFight 3\nlook\nwait 15\nlook\n"
-            + "call COPanelList.FromGameOverToTitle\nwait 3\nlook\n").Split("state ").Skip(1).ToArray();
+        string[] looks = HostRun.Looks(StoryTests.ToTheForestFight + "wait 1\ncall COPanelList.SwitchSCFight 3\nlook\nwait 15\nlook\n"
+            + "call COPanelList.FromGameOverToTitle\nwait 3\nlook\n");
         Assert.Contains("text SCFightInfo: hp=250/250,atk=25,def=3", looks[0]);
         Assert.StartsWith("playing_stopchange_gameover", looks[1]);
         Assert.StartsWith("title", looks[2]);

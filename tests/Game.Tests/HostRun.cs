@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 /// <summary>
 /// Runs the start program, as `dotnet run --project host` does, on commands given one a line, with
@@ -10,6 +11,14 @@ public static class HostRun
     public static string NewPrefsFile()
     {
         return Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N") + ".txt");
+    }
+
+    /// <summary>
+    /// What each `look` printed, in order.
+    /// </summary>
+    public static string[] Looks(string commands, string prefsFile = null)
+    {
+        return Run(commands, prefsFile).Split("state ").Skip(1).ToArray();
     }
 
     public static string Run(string commands, string prefsFile = null, string dataDir = null)

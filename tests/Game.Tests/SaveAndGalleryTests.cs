@@ -1,18 +1,12 @@
-using System.Linq;
 using Xunit;
 
 public class SaveAndGalleryTests
 {
-    static string[] Looks(string output)
-    {
-        return output.Split("state ").Skip(1).ToArray();
-    }
-
     [Fact]
     public void PauseHoldsTheStoryUntilResumed()
     {
-        string[] looks = Looks(HostRun.Run("wait 2\ncall COPanelList.FromTitleToPlaying_newgame\nwait 2\n"
-            + "call COPanelList.ClickPauseBtn\nwait 1\nlook\ncall COPanelList.ExitPausePlaying\nwait 1\nlook\nkey Escape\nwait 1\nlook\n"));
+        string[] looks = HostRun.Looks("wait 2\ncall COPanelList.FromTitleToPlaying_newgame\nwait 2\n"
+            + "call COPanelList.ClickPauseBtn\nwait 1\nlook\ncall COPanelList.ExitPausePlaying\nwait 1\nlook\nkey Escape\nwait 1\nlook\n");
         Assert.StartsWith("playing_pause", looks[0]);
         Assert.StartsWith("playing ", looks[1]);
         Assert.StartsWith("playing_pause", looks[2]);
@@ -24,7 +18,7 @@ public class SaveAndGalleryTests
         string prefs = HostRun.NewPrefsFile();
         string saved = HostRun.Run(StoryTests.NewGameReadOn(7) + "look\ncall COPanelList.ClickPauseBtn\nwait 1\n"
             + "call COPanelList.OpenSaveMenuInPlaying\nwait 1\ncall COPanelList.TrySaveOrLoadInSlot 1\nwait 1\n", prefs);
-        string[] looks = Looks(HostRun.Run("wait 2\ncall COPanelList.OpenLoadMenuInTitle\nwait 1\nlook\ncall COPanelList.TrySaveOrLoadInSlot 1\nwait 3\nlook\n", prefs));
+        string[] looks = HostRun.Looks("wait 2\ncall COPanelList.OpenLoadMenuInTitle\nwait 1\nlook\ncall COPanelList.TrySaveOrLoadInSlot 1\nwait 3\nlook\n", prefs);
         Assert.Contains("text sentenceText: 拖动水晶可以合成新的物品。", saved);
         Assert.Contains("text btnSaveLoadSlotBrief[1]: 序章", looks[0]);
         Assert.Contains("text sentenceText: 拖动水晶可以合成新的物品。", looks[1]);
@@ -38,9 +32,9 @@ public class SaveAndGalleryTests
         // Into the town of knot 2, saved there.
         HostRun.Run(StoryTests.ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox 2\nwait 2\ncall COPanelList.ClickPauseBtn\nwait 1\n"
             + "call COPanelList.OpenSaveMenuInPlaying\nwait 1\ncall COPanelList.TrySaveOrLoadInSlot 1\nwait 1\n", prefs);
-        string[] looks = Looks(HostRun.Run("wait 2\ncall COPanelList.OpenLoadMenuInTitle\nwait 1\nlook\ncall COPanelList.CloseSaveOrLoadList\nwait 1\n"
+        string[] looks = HostRun.Looks("wait 2\ncall COPanelList.OpenLoadMenuInTitle\nwait 1\nlook\ncall COPanelList.CloseSaveOrLoadList\nwait 1\n"
             + "call COPanelList.OpenEndingList\nwait 2\nlook\n"
-            + "call COPanelList.TryStartGameFromKnot 2\nwait 1\nlook\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n", prefs));
+            + "call COPanelList.TryStartGameFromKnot 2\nwait 1\nlook\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n", prefs);
         // Knot 2 is a dream point: reading on there saved slot 0 by itself.
         Assert.Contains("text btnSaveLoadSlotBrief[0]: 第一章 森林", looks[0]);
         Assert.Contains("text Place02: 地点：1", looks[1]);

@@ -39,24 +39,22 @@ public class StoryTests
     [Fact]
     public void ANewGameReadsToAChoiceThatJumpsToItsPart()
     {
-        string output = HostRun.Run(ToTheFirstChoice + "look\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n"
+        string[] looks = HostRun.Looks(ToTheFirstChoice + "look\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n"
             + "call COPanelList.OpenHistorySentences\nwait 1\nlook\ncall COPanelList.CloseHistorySentences\nwait 1\nlook\n");
-        string[] looks = output.Split("state ");
-        Assert.Contains("text chooseListTitle: 你想去哪里？", looks[1]);
-        Assert.Contains("text sentenceText: 第一章 森林", looks[2]);
-        Assert.StartsWith("playing_historySentences", looks[3]);
-        Assert.Contains("拖动水晶可以合成新的物品。", looks[3].Split("historySentencePara: ")[1]);
-        Assert.StartsWith("playing ", looks[4]);
+        Assert.Contains("text chooseListTitle: 你想去哪里？", looks[0]);
+        Assert.Contains("text sentenceText: 第一章 森林", looks[1]);
+        Assert.StartsWith("playing_historySentences", looks[2]);
+        Assert.Contains("拖动水晶可以合成新的物品。", looks[2].Split("historySentencePara: ")[1]);
+        Assert.StartsWith("playing ", looks[3]);
     }
 
     [Fact]
     public void AMissionSucceedsWhenItsItemReachesTheLevel()
     {
-        string output = HostRun.Run(ToTheForgeMission + "look\ntap 90 570\nwait 1\n"
+        string[] looks = HostRun.Looks(ToTheForgeMission + "look\ntap 90 570\nwait 1\n"
             + Repeat("call COPanelList.Forge\n", 10) + "wait 3\nlook\n");
-        string[] looks = output.Split("state ");
-        Assert.Contains("text currentMission: 把红水晶锻造到2级。", looks[1]);
-        Assert.Contains("text sentenceText: 锻造成功！这些东西给你。", looks[2]);
+        Assert.Contains("text currentMission: 把红水晶锻造到2级。", looks[0]);
+        Assert.Contains("text sentenceText: 锻造成功！这些东西给你。", looks[1]);
     }
 
     [Fact]
