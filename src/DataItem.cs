@@ -15,12 +15,8 @@ public class DataItem
     public int pId;
     public float generateCD;
 
-    public DataItem(int id1, int lv1, int exp1, int pId1)
+    public DataItem(int id1, int lv1, int exp1, int pId1) : this(id1, lv1, exp1, pId1, 0)
     {
-        id = id1;
-        lv = lv1;
-        exp = exp1;
-        pId = pId1;
     }
 
     public DataItem(int id1, int lv1, int exp1, int pId1, float generateCD1)
@@ -32,13 +28,8 @@ public class DataItem
         generateCD = generateCD1;
     }
 
-    public DataItem(DataItem di)
+    public DataItem(DataItem di) : this(di.id, di.lv, di.exp, di.pId, di.generateCD)
     {
-        id = di.id;
-        lv = di.lv;
-        exp = di.exp;
-        pId = di.pId;
-        generateCD = di.generateCD;
     }
 
     /// <summary>
