@@ -15,10 +15,18 @@ public class COAbyssRankingList : MonoBehaviour
     private GameObject rankingStage;
     [SerializeField]
     private GameObject rankingTime;
+    private Text rankingOrderText;
+    private Text rankingNameText;
+    private Text rankingStageText;
+    private Text rankingTimeText;
 
     void Start()
     {
         abyss_rankinglist_newRecord_alert_text = abyss_rankinglist_newRecord_alert.GetComponent<Text>();
+        rankingOrderText = rankingOrder.GetComponent<Text>();
+        rankingNameText = rankingName.GetComponent<Text>();
+        rankingStageText = rankingStage.GetComponent<Text>();
+        rankingTimeText = rankingTime.GetComponent<Text>();
     }
 
 
@@ -28,10 +36,10 @@ public class COAbyssRankingList : MonoBehaviour
         // and position.
         if (GameStatus.CurrentSceneState == SceneState.abyss_ranking_list || GameStatus.CurrentSceneState == SceneState.abyss_ranking_list_outside)
         {
-            rankingOrder.GetComponent<Text>().text = GameSlot.AbyssRankingOrderListStr;
-            rankingName.GetComponent<Text>().text = GameSlot.AbyssRankingNameListStr;
-            rankingStage.GetComponent<Text>().text = GameSlot.AbyssRankingStageListStr;
-            rankingTime.GetComponent<Text>().text = GameSlot.AbyssRankingTimeListStr;
+            rankingOrderText.text = GameSlot.AbyssRankingOrderListStr;
+            rankingNameText.text = GameSlot.AbyssRankingNameListStr;
+            rankingStageText.text = GameSlot.AbyssRankingStageListStr;
+            rankingTimeText.text = GameSlot.AbyssRankingTimeListStr;
             if (GameSlot.currentAbyssRankingId > 0)
             {
                 abyss_rankinglist_newRecord_alert.transform.localScale = Vector3.one;

@@ -15,6 +15,7 @@ public class SuperTextBulletUnit : MonoBehaviour
     const float fadeTime = 1.5f;
     const float flySpeed = 400f;
 
+    Text text;
     bool animationStart = false;
     float t = 0.0f;
 
@@ -36,7 +37,7 @@ public class SuperTextBulletUnit : MonoBehaviour
             {
                 float direction = bType == SuperTextBulletType.rise ? 1 : -1;
                 transform.localPosition = startPosition + new Vector3(0, direction * 60 * t / fadeTime, 0);
-                GetComponent<Text>().color = new Color(basicColor.r, basicColor.g, basicColor.b, basicColor.a * (1 - t / fadeTime));
+                text.color = new Color(basicColor.r, basicColor.g, basicColor.b, basicColor.a * (1 - t / fadeTime));
                 if (t >= fadeTime)
                 {
                     Destroy(gameObject);
@@ -48,6 +49,7 @@ public class SuperTextBulletUnit : MonoBehaviour
     public void StartAnimation()
     {
         t = 0.0f;
+        text = GetComponent<Text>();
         transform.localPosition = startPosition;
         animationStart = true;
     }
