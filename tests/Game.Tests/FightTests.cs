@@ -8,7 +8,7 @@ public class FightTests
     {
         string[] looks = HostRun.Looks(StoryTests.ToTheForestFight + "wait 1\nlook\n" + StoryTests.ToTheFightWon.Substring(StoryTests.ToTheForestFight.Length) + "look\n");
         Assert.StartsWith("playing_stopchange_fight", looks[0]);
-        Assert.Contains("/400,atk=15,def=8", looks[0]);
+        Assert.Contains("/400,atk=15,def=16", looks[0]);
         Assert.StartsWith("playing ", looks[1]);
         Assert.Contains("text msgBoxSentence: 战斗胜利……等级上升……", looks[1]);
     }
@@ -34,7 +34,7 @@ public class FightDataTests
         MapDataSCFightStageLib lib = MapDataLib.SCFightStageLib;
         Assert.Equal(3, lib.heroData.Count);
         MapDataSCFightRole form = lib.heroData[1];
-        Assert.Equal((400, 15, 8, 2), (form.hp, form.atk, form.def, form.avatarId));
+        Assert.Equal((400, 15, 16, 2), (form.hp, form.atk, form.def, form.avatarId));
         MapDataSCFightSkill skill = Assert.Single(form.skills);
         Assert.Equal((1f, "重弹", 20, (SCFightSkillAniType)2), (skill.skillCD, skill.skillName, skill.skillAtkBonusX100, skill.skillAniType));
         MapDataSCFightStage stage = Assert.Single(lib.stageList);

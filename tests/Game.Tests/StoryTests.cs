@@ -26,9 +26,11 @@ public class StoryTests
         + Repeat("call COPanelList.RushReadStory\nwait 1.5\n", 3);
 
     /// <summary>
-    /// The fight won with a big skill in each of its two rounds.
+    /// The fight won with a big skill in each of its two rounds, each cast once its ball shows: the
+    /// charge takes 15 s of fighting, and the cast's own 6 s do not count.
     /// </summary>
-    public static readonly string ToTheFightWon = ToTheForestFight + Repeat("call COPanelList.CastSCFightBigSkill\nwait 8\n", 2);
+    public static readonly string ToTheFightWon = ToTheForestFight + "wait 15\ncall COPanelList.CastSCFightBigSkill\n"
+        + "wait 22\ncall COPanelList.CastSCFightBigSkill\nwait 8\n";
 
     /// <summary>
     /// Then on to the forging mission.
