@@ -30,7 +30,7 @@ public class SaveAndGalleryTests
     {
         string prefs = HostRun.NewPrefsFile();
         // Into the town of knot 2, saved there.
-        HostRun.Run(StoryTests.ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox 2\nwait 2\ncall COPanelList.ClickPauseBtn\nwait 1\n"
+        HostRun.Run(StoryTests.ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox2 2\nwait 2\ncall COPanelList.ClickPauseBtn\nwait 1\n"
             + "call COPanelList.OpenSaveMenuInPlaying\nwait 1\ncall COPanelList.TrySaveOrLoadInSlot 1\nwait 1\n", prefs);
         string[] looks = HostRun.Looks("wait 2\ncall COPanelList.OpenLoadMenuInTitle\nwait 1\nlook\ncall COPanelList.CloseSaveOrLoadList\nwait 1\n"
             + "call COPanelList.OpenEndingList\nwait 2\nlook\n"

@@ -22,7 +22,7 @@ public class StoryTests
     /// <summary>
     /// Then into the forest and its side fight.
     /// </summary>
-    public static readonly string ToTheForestFight = ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox 1\nwait 1\n"
+    public static readonly string ToTheForestFight = ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox2 1\nwait 1\n"
         + Repeat("call COPanelList.RushReadStory\nwait 1.5\n", 3);
 
     /// <summary>
@@ -38,10 +38,24 @@ public class StoryTests
     public static readonly string ToTheForgeMission = ToTheFightWon + "call COMsgbox.ConfirmMsgBox 1\n"
         + Repeat("call COPanelList.RushReadStory\nwait 2\n", 3);
 
+    /// <summary>
+    /// The red crystal forged to Lv2, the forging mission done: the hunter's gifts, among them the
+    /// rain bottle in cell 2, and the throwing mission.
+    /// </summary>
+    public static readonly string ToTheThrowMission = ToTheForgeMission + "tap 90 570\nwait 1\n"
+        + Repeat("call COPanelList.Forge\n", 10) + "wait 3\n";
+
+    /// <summary>
+    /// The rain bottle thrown away, which jumps to the last part; read up to the guide's line on
+    /// the time line.
+    /// </summary>
+    public static readonly string ToTheTimeLine = ToTheThrowMission + "call COPanelList.CloseInfoPanel\nwait 1\n"
+        + "drag 210 570 210 800\nwait 1\ncall COMsgbox.ConfirmMsgBox 1\nwait 2\n" + Repeat("call COPanelList.RushReadStory\nwait 1\n", 2);
+
     [Fact]
     public void ANewGameReadsToAChoiceThatJumpsToItsPart()
     {
-        string[] looks = HostRun.Looks(ToTheFirstChoice + "look\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n"
+        string[] looks = HostRun.Looks(ToTheFirstChoice + "look\ncall COMsgbox.ConfirmMsgBox2 1\nwait 3\nlook\n"
             + "call COPanelList.OpenHistorySentences\nwait 1\nlook\ncall COPanelList.CloseHistorySentences\nwait 1\nlook\n");
         Assert.Contains("text chooseListTitle: 你想去哪里？", looks[0]);
         Assert.Contains("text sentenceText: 第一章 森林", looks[1]);
@@ -53,8 +67,7 @@ public class StoryTests
     [Fact]
     public void AMissionSucceedsWhenItsItemReachesTheLevel()
     {
-        string[] looks = HostRun.Looks(ToTheForgeMission + "look\ntap 90 570\nwait 1\n"
-            + Repeat("call COPanelList.Forge\n", 10) + "wait 3\nlook\n");
+        string[] looks = HostRun.Looks(ToTheForgeMission + "look\n" + ToTheThrowMission.Substring(ToTheForgeMission.Length) + "look\n");
         Assert.Contains("text currentMission: 把红水晶锻造到2级。", looks[0]);
         Assert.Contains("text sentenceText: 锻造成功！这些东西给你。", looks[1]);
     }
@@ -64,5 +77,23 @@ public class StoryTests
     {
         string output = HostRun.Run(ToTheForgeMission + "wait 61\nlook\n");
         Assert.Contains("text sentenceText: 时间到了。不过没关系。", output);
+    }
+
+    [Theory]
+    [InlineData(1, "谢谢你的陪伴。")]
+    [InlineData(2, "这就是世界的真面目。")]
+    public void EachEndingShowsItsFarewellLineBeforeTheEndingList(int answer, string farewell)
+    {
+        // The guide's line, then the gallery's time layer and back to play, the last choice, its
+        // farewell line and its ending.
+        string[] looks = HostRun.Looks(ToTheTimeLine + "look\ncall COPanelList.RushReadStory\nwait 5\nlook\n"
+            + "call COPanelList.RushReadStory\nwait 1.5\ncall COMsgbox.ConfirmMsgBox2 " + answer + "\nwait 2\nlook\n"
+            + "call COPanelList.RushReadStory\nwait 2\nlook\n");
+        Assert.StartsWith("playing ", looks[0]);
+        Assert.Contains("text sentenceText: 看，时间线变了。", looks[0]);
+        Assert.StartsWith("playing ", looks[1]);
+        Assert.StartsWith("playing ", looks[2]);
+        Assert.Contains("text sentenceText: " + farewell, looks[2]);
+        Assert.StartsWith("endinglist", looks[3]);
     }
 }
