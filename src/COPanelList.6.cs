@@ -256,6 +256,19 @@ public partial class COPanelList : MonoBehaviour
 
 
 
+        // The level cap passed in is ten times the bag level, the same cap the forge checks use.
+        ItemNewData newItemData = MapDataLib.mdItemLib.GetNewItemData(itemLv, itemTheoryMaxExp, forgeAtk, GameSlot.dataBag.bagLevel * 10);
+
+        // A dissolve that would take the item below the target level is refused before it pays
+        // out or changes the item; one that uses the item up is not.
+        if (newItemData.level > 0 && newItemData.level < itemLv && itemLv <= GameSlot.targetDissolveLv)
+        {
+            base.StopCoroutine("CloseInfoPanelCR");
+            base.StartCoroutine(CloseInfoPanelCR());
+            GameSlot.itemInfoPanelState = ItemInfoPanelState.normal;
+            return 1;
+        }
+
         // Energy is charged before the item changes. Any refusal after this point would already
         // have spent energy, so new refusal checks belong above.
         if (forgeAtk > 0)
@@ -323,9 +336,6 @@ public partial class COPanelList : MonoBehaviour
                 BagAddEnergy(tempCalculate, isMute);
             }
         }
-
-        // The level cap passed in is ten times the bag level, the same cap the forge checks use.
-        ItemNewData newItemData = MapDataLib.mdItemLib.GetNewItemData(itemLv, itemTheoryMaxExp, forgeAtk, GameSlot.dataBag.bagLevel * 10);
 
         GameSlot.dataBag.item[orderId1 - 1].exp = newItemData.progress;
         // The horizontal offset runs from -150 to bubbleHeight and the vertical offset from -270
@@ -395,13 +405,6 @@ public partial class COPanelList : MonoBehaviour
 
                 CloseInfoPanel();
 
-                return 1;
-            }
-            else if (itemLv <= GameSlot.targetDissolveLv)
-            {
-                base.StopCoroutine("CloseInfoPanelCR");
-                base.StartCoroutine(CloseInfoPanelCR());
-                GameSlot.itemInfoPanelState = ItemInfoPanelState.normal;
                 return 1;
             }
             else

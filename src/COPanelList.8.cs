@@ -815,7 +815,7 @@ public partial class COPanelList : MonoBehaviour
     /// <summary>
     /// One frame of an abyss run. The stage's monster waits and then enters; the fight goes on
     /// while both live. A beaten monster counts for the hero, its exp is kept for the end, and the
-    /// next stage's wait begins. The hero's fall ends the run.
+    /// next stage's wait and music begin. The hero's fall ends the run.
     /// </summary>
     private void UpdateAbyssRun()
     {
@@ -839,6 +839,7 @@ public partial class COPanelList : MonoBehaviour
             bag.currentExpGot += bag.CurrentAddExp;
             bag.currentAbyssStageId++;
             bag.monsterWaitCD = bag.CurrentAbyssStage.waitSecondsList[0] + bag.TotalAddWaitTime;
+            GameSound.NewMusicPage(bag.CurrentAbyssStage.BGMId);
         }
         bag.UpdateAbyssFight();
     }

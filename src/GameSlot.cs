@@ -580,6 +580,7 @@ public class GameSlot {
         set { 
             hasReachedStoryKnot = value;
             COEndingTree.KnotChanged = true;
+            COEndingList.statisticsChanged = true;
         }
     }
 
@@ -1299,6 +1300,9 @@ public class GameSlot {
         switch (type)
         {
             case (ClearStoryKnotsType.ManualClear):
+                // The player's clear lasts: the cleared knots are kept as SaveSlot keeps them.
+                PlayerPrefs.SetString("hasReachedStoryKnot3", hasReachedStoryKnot);
+                PlayerPrefs.SetString("hasCompleteStoryKnot2", hasCompleteStoryKnot);
                 newMsgBoxList.Add(new MsgBox(SentenceBank.pack.sentences["complete"].ToString(),
                          SentenceBank.pack.sentences["complete_all_slot_clear"].ToString()
                          , 0, false));

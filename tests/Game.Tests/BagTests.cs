@@ -53,6 +53,19 @@ public class BagTests
     }
 
     [Fact]
+    public void ADissolveRefusedAtTheTargetLevelLeavesEnergyAndProgress()
+    {
+        // The red crystal forged to Lv2 by the forging mission; a dissolve would take it to Lv1.
+        string[] looks = HostRun.Looks(StoryTests.ToTheThrowMission + "tap " + Cell1 + "\nwait 1\n"
+            + string.Concat(Enumerable.Repeat("call COPanelList.AddDissolveTargetLv 1\n", 2))
+            + "look\ncall COPanelList.Dissolve\nwait 1\nlook\ntap " + Cell1 + "\nwait 1\nlook\n");
+        Assert.Equal("等级\\n2", Text(looks[0], "itemLevel"));
+        Assert.StartsWith("playing ", looks[1]);
+        Assert.Equal((Text(looks[0], "itemLevel"), Text(looks[0], "itemProgressValue"), Text(looks[0], "bagEnergyValue")),
+            (Text(looks[2], "itemLevel"), Text(looks[2], "itemProgressValue"), Text(looks[2], "bagEnergyValue")));
+    }
+
+    [Fact]
     public void ForgeToEndStopsAtTheTargetLevel()
     {
         string[] looks = Looks("tap " + Cell5 + "\nwait 1\ncall COPanelList.AddForgeTargetLv -7\ncall COPanelList.TryForgeToEnd\nwait 1\nlook\n");

@@ -2,6 +2,12 @@ using Xunit;
 
 public class SaveAndGalleryTests
 {
+    /// <summary>
+    /// Into the town of knot 2, saved there.
+    /// </summary>
+    static readonly string SavedInTheTown = StoryTests.ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox2 2\nwait 2\ncall COPanelList.ClickPauseBtn\nwait 1\n"
+        + "call COPanelList.OpenSaveMenuInPlaying\nwait 1\ncall COPanelList.TrySaveOrLoadInSlot 1\nwait 1\n";
+
     [Fact]
     public void PauseHoldsTheStoryUntilResumed()
     {
@@ -29,9 +35,7 @@ public class SaveAndGalleryTests
     public void TheGalleryShowsAKnotReachedBeforeARestartAndStartsFromIt()
     {
         string prefs = HostRun.NewPrefsFile();
-        // Into the town of knot 2, saved there.
-        HostRun.Run(StoryTests.ToTheFirstChoice + "call COMsgbox.ConfirmMsgBox2 2\nwait 2\ncall COPanelList.ClickPauseBtn\nwait 1\n"
-            + "call COPanelList.OpenSaveMenuInPlaying\nwait 1\ncall COPanelList.TrySaveOrLoadInSlot 1\nwait 1\n", prefs);
+        HostRun.Run(SavedInTheTown, prefs);
         string[] looks = HostRun.Looks("wait 2\ncall COPanelList.OpenLoadMenuInTitle\nwait 1\nlook\ncall COPanelList.CloseSaveOrLoadList\nwait 1\n"
             + "call COPanelList.OpenEndingList\nwait 2\nlook\n"
             + "call COPanelList.TryStartGameFromKnot 2\nwait 1\nlook\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n", prefs);
@@ -52,5 +56,17 @@ public class SaveAndGalleryTests
         string output = HostRun.Run("wait 2\ncall COPanelList.OpenEndingList\nwait 2\nlook\n", prefs);
         // Two knots besides the prologue: 2 (completed by then) and 4.
         Assert.Contains("text CompletePct: 5.71%", output);
+    }
+
+    [Fact]
+    public void AClearedGalleryStaysClearedAfterARestart()
+    {
+        string prefs = HostRun.NewPrefsFile();
+        HostRun.Run(SavedInTheTown, prefs);
+        HostRun.Run("wait 2\ncall COPanelList.OpenEndingList\nwait 2\ncall COPanelList.ClearStoryKnots\nwait 1\n"
+            + "call COMsgbox.ConfirmMsgBox 1\nwait 1\ncall COMsgbox.ConfirmMsgBox 1\nwait 1\n", prefs);
+        string output = HostRun.Run("wait 2\ncall COPanelList.OpenEndingList\nwait 2\nlook\n", prefs);
+        Assert.Contains("text Place02: ???", output);
+        Assert.Contains("text CompletePct: 0%", output);
     }
 }
