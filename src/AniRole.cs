@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -108,7 +109,8 @@ public class AniRole : MonoBehaviour
         get
         {
             // Format: HP,skillCount,readyCount[,cd#ready*cd#ready...][,type#atk*type#atk...];
-            // LoadState reads the fields back in this exact order.
+            // LoadState reads the fields back in this exact order. The cooldowns are written with a
+            // '.' whatever the device's culture, so no decimal comma splits a field.
             string str = HP + "," + skillStatusList.Count + "," + readyList.Count;
             if (skillStatusList.Count > 0)
             {
@@ -116,7 +118,7 @@ public class AniRole : MonoBehaviour
                 for (int i = 1; i <= skillStatusList.Count; i++)
                 {
 
-                    str += skillStatusList[i - 1].CDTime + "#" + skillStatusList[i - 1].readyToBullet;
+                    str += skillStatusList[i - 1].CDTime.ToString(CultureInfo.InvariantCulture) + "#" + skillStatusList[i - 1].readyToBullet;
                     if (i < skillStatusList.Count)
                     {
                         str += "*";
@@ -162,7 +164,7 @@ public class AniRole : MonoBehaviour
             for (int i = 1; i <= skillStatusListCount; i++)
             {
                 string[] sArray3 = sArray2[i - 1].Split('#');
-                skillStatusList[i - 1].CDTime = float.Parse(sArray3[0]);
+                skillStatusList[i - 1].CDTime = float.Parse(sArray3[0], CultureInfo.InvariantCulture);
                 skillStatusList[i - 1].readyToBullet = bool.Parse(sArray3[1]);
             }
         }

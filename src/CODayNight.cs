@@ -59,6 +59,8 @@ public class CODayNight : MonoBehaviour
         if (GameSlot.instantTimeChange)
         {
             GameSlot.instantTimeChange = false;
+            // A transition still running would carry t back toward its old target.
+            StopCoroutine("ChangeT");
             // New times arrive in thousandths of an hour, so 6500 means 6.5; 99999 marks that no
             // change is pending.
             t = GameSlot.newDayNightTime * 0.001f;
@@ -85,7 +87,9 @@ public class CODayNight : MonoBehaviour
         GameSlot.newDayNightTime = 99999;
 
         // A target earlier than now is reached by moving forward through midnight: t drops by 24
-        // and climbs back up.
+        // and climbs back up. A stopped transition may have left t negative, so it is brought
+        // back into 0..24 first.
+        t = T;
         if (newTime * 0.001f < t)
         {
             t -= 24f;

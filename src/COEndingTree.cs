@@ -67,8 +67,8 @@ public class COEndingTree : MonoBehaviour
 
             for (int i = 1; i <= bigKnotName.Count; i++)
             {
-                // Lookup uses id minus 1, unlike the knot loop above which indexes directly by id.
-                if (GameSlot.HasReachedStoryKnot[bigKnotNameId[i - 1] - 1] == 't')
+                // Indexed directly by id, as the knot loop above.
+                if (GameSlot.HasReachedStoryKnot[bigKnotNameId[i - 1]] == 't')
                 {
                     bigKnotNameText[i - 1].text = "地点：" + i;
                 }

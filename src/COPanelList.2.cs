@@ -345,11 +345,11 @@ public partial class COPanelList : MonoBehaviour
 				GameSlot.isSystemOrderFunctionOn = false;
 			}else if (GameSlot.systemOrderFunctionList[0].id == 21) {
 				StopCoroutine("ShowPlayingUIItemAndMissionCR");
-				StartCoroutine(ShowPlayingUIItemAndMissionCR());
+				StartCoroutine("ShowPlayingUIItemAndMissionCR");
 				GameSlot.isSystemOrderFunctionOn = false;
 			} else if (GameSlot.systemOrderFunctionList[0].id == 22) {
 				StopCoroutine("HidePlayingUIItemAndMissionCR");
-				StartCoroutine(HidePlayingUIItemAndMissionCR());
+				StartCoroutine("HidePlayingUIItemAndMissionCR");
 				GameSlot.isSystemOrderFunctionOn = false;
 			} else if (GameSlot.systemOrderFunctionList[0].id == 23) {
 				ClearAllBubble();
@@ -463,9 +463,8 @@ public partial class COPanelList : MonoBehaviour
 	private void UnlockLargePart()
 	{
 		int targetUnlock = GameSlot.systemOrderFunctionList[0].coef;
-		// The new reached string is built from the completed string with one char set to 't', so
-		// any reached-only marks are replaced by the completed state.
-		GameSlot.HasReachedStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.hasCompleteStoryKnot, targetUnlock, 't');
+		// One more char of the reached string is set to 't'; the knots reached so far stay.
+		GameSlot.HasReachedStoryKnot = MyStrFunc.ChangeStrChar(GameSlot.HasReachedStoryKnot, targetUnlock, 't');
 		PlayerPrefs.SetString("hasReachedStoryKnot3", GameSlot.HasReachedStoryKnot);
 	}
 

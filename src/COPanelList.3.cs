@@ -133,10 +133,11 @@ public partial class COPanelList : MonoBehaviour {
 		for (float t = 0.5f; t >= 0; t -= Time.deltaTime) {
 			yield return 0;
 		}
+		// A hide or unhide still running is stopped first; both are started by name, so the stops
+		// reach them.
+		StopCoroutine ("HidePlayingUIUnitsCR");
 		StopCoroutine ("UnHidePlayingUIUnitsCR");
-		// The hide and unhide coroutines are started from an IEnumerator, so stopping them by name
-		// has no effect on those instances; both may run together and fight over the panel scales.
-		StartCoroutine (UnHidePlayingUIUnitsCR ());
+		StartCoroutine ("UnHidePlayingUIUnitsCR");
 		storyParagraphBackLayer.transform.localScale = new Vector3 (0f, 1f, 1f);
 		storyParagraphBackBack.transform.localScale = new Vector3 (0f, 1f, 1f);
 		GameStatus.canControl = true;
@@ -156,8 +157,9 @@ public partial class COPanelList : MonoBehaviour {
 	private IEnumerator StoryParagraphAnimationCRFull () {
 		float curtainInTime = 1f;
 		StartCoroutine ("CurtainInOut", curtainInTime);
+		StopCoroutine ("UnHidePlayingUIUnitsCR");
 		StopCoroutine ("HidePlayingUIUnitsCR");
-		StartCoroutine (HidePlayingUIUnitsCR ());
+		StartCoroutine ("HidePlayingUIUnitsCR");
 		// Rush power also speeds up this 1 s curtain wait.
 		for (float t = 0f; t <= 1f; t += Time.deltaTime + GameSlot.RealReadRushPower) {
 			yield return 0;

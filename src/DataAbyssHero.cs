@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using System;
 
@@ -780,8 +781,8 @@ public class DataAbyssHero
 		lv = System.Int32.Parse(tempList[1]);
 		hp = System.Int32.Parse(tempList[2]);
 		side = System.Int32.Parse(tempList[3]);
-		debuffFadeCD = System.Single.Parse(tempList[4]);
-		attackCD = System.Single.Parse(tempList[5]);
+		debuffFadeCD = System.Single.Parse(tempList[4], CultureInfo.InvariantCulture);
+		attackCD = System.Single.Parse(tempList[5], CultureInfo.InvariantCulture);
 		List<string> equipList = MyStrFunc.GetSplitStringByChar(tempList[6], '|');
 		List<string> hasListList = MyStrFunc.GetSplitStringByChar(tempList[7], '|');
 		List<string> debuffList = MyStrFunc.GetSplitStringByChar(tempList[8], '|');
@@ -811,7 +812,7 @@ public class DataAbyssHero
 			string thatStr = "";
 			// Changing the order or adding fields here also requires updating the string
 			// constructor.
-			thatStr += id + "," + lv + "," + hp + "," + side + "," + debuffFadeCD + "," + attackCD + ",";
+			thatStr += id + "," + lv + "," + hp + "," + side + "," + debuffFadeCD.ToString(CultureInfo.InvariantCulture) + "," + attackCD.ToString(CultureInfo.InvariantCulture) + ",";
 			thatStr += EquipStr + "," + HasListStr + ",";
 			thatStr += debuff[0].DataStr + "|" + debuff[1].DataStr + "," + erosionDefence.DataStr + ",";
 			for (int i = 1; i <= buff.Count; i++)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -778,12 +779,12 @@ public class DataBag {
 				bagDataStr = bagDataStr + "<abyssBasic>" 
 					+ currentAbyssStageId + "#" 
 					+ currentMonsterId + "#"
-					+ monsterWaitCD + "#"
+					+ monsterWaitCD.ToString(CultureInfo.InvariantCulture) + "#"
 					+ money + "#"
 					+ currentExpGot + "#"
-					+ currentAbyssRoundTime + "#"
-					+ COWeather.rainPoolTargetLevel + "#"
-					+ environmentCD + "#"
+					+ currentAbyssRoundTime.ToString(CultureInfo.InvariantCulture) + "#"
+					+ COWeather.rainPoolTargetLevel.ToString(CultureInfo.InvariantCulture) + "#"
+					+ environmentCD.ToString(CultureInfo.InvariantCulture) + "#"
 					+ abyssHasCheat
 					+"</abyssBasic>";
 				bagDataStr = bagDataStr + "<abyssHero>" + hero.DataStr + "</abyssHero>";

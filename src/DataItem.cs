@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -50,7 +51,7 @@ public class DataItem
     /// </summary>
     public string DataStr
     {
-        get { return id + "#" + lv + "#" + exp + "#" + pId + "#" + generateCD; }
+        get { return id + "#" + lv + "#" + exp + "#" + pId + "#" + generateCD.ToString(CultureInfo.InvariantCulture); }
     }
 
     MapDataItem Data

@@ -5,6 +5,8 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Linq;
+using System.Globalization;
+using System.Text.RegularExpressions;
 
 public class GameSlot {
 
@@ -1142,11 +1144,14 @@ public class GameSlot {
         }
 
         // After an insert the list can hold at most one extra entry. Removing index 100 keeps the
-        // top 100. The rank is cleared even when the removed entry was some other record.
+        // top 100. The rank is cleared only when the removed entry is the new record.
         if (abyssRecordList.Count > maxAbyssRankingRecordSaveCount)
         {
             abyssRecordList.RemoveAt(maxAbyssRankingRecordSaveCount);
-            currentAbyssRankingId = 0;
+            if (currentAbyssRankingId > maxAbyssRankingRecordSaveCount)
+            {
+                currentAbyssRankingId = 0;
+            }
         }
 
     }
@@ -1159,7 +1164,7 @@ public class GameSlot {
             {
                 // Fields are split by '#' and records by ','. LoadAbyssRecordStr reads them back
                 // as floats and rounds the first three.
-                tempStr += abyssRecordList[i - 1].heroId + "#" + abyssRecordList[i - 1].heroLv + "#" + abyssRecordList[i - 1].reachedStage + "#" + abyssRecordList[i - 1].recordTime;
+                tempStr += abyssRecordList[i - 1].heroId + "#" + abyssRecordList[i - 1].heroLv + "#" + abyssRecordList[i - 1].reachedStage + "#" + abyssRecordList[i - 1].recordTime.ToString(CultureInfo.InvariantCulture);
                 if (i < abyssRecordList.Count)
                 {
                     tempStr += ",";
@@ -1323,12 +1328,11 @@ public class GameSlot {
     private static void FixCompleteKnots()
     {
         hasCompleteStoryKnot = "t";
-        // Rebuilds the complete string from the reached string, knot for knot. Starts with 't' and
-        // loops 35 times, so index i-1 of reached goes to position i: reached[0] (the prologue)
-        // lands at slot 1, and reached[35] is never copied.
+        // Rebuilds the complete string from the reached string, knot for knot: 't' for the
+        // prologue, then reached[1] to reached[35] at the same positions.
         for (int i = 1; i <= knotCountExceptPrologue; i++)
         {
-            if (hasReachedStoryKnot[i - 1] == 't')
+            if (hasReachedStoryKnot[i] == 't')
             {
                 hasCompleteStoryKnot += "t";
             }
@@ -1805,10 +1809,9 @@ public class GameSlot {
                     tempStr = tempStr + "<throwLv>" + manualThrowOutItem[i - 1].y + "</throwLv>";
                 }
 
-                // Stores the sentence after placeholder replacement, so values such as the bag
-                // level are baked into it. The load check compares it with the raw sentence, so a
-                // sentence holding placeholders never matches and the slot is reset.
-                tempStr = tempStr + "<checkString>" + ReplaceSentence(current_mss.sentence) + "</checkString>";
+                // Stores the raw sentence, placeholders and all, as the load check compares it with
+                // the raw sentence at the saved position.
+                tempStr = tempStr + "<checkString>" + current_mss.sentence + "</checkString>";
             }
             else
             {
@@ -3062,13 +3065,13 @@ public class GameSlot {
 
         if (tempRawSentence.Contains("$ItemLv"))
         {
-            // Only replaces "$ItemLv<id>" for ids held in the bag, and by prefix. "$ItemLv1" would
-            // also match the start of "$ItemLv12" if item 1 is handled first.
+            // Only replaces "$ItemLv<id>" for ids held in the bag. A placeholder followed by another
+            // digit is a longer id: "$ItemLv1" leaves "$ItemLv12" alone.
             for (int i = 1; i <= GameSlot.dataBag.item.Count; i++)
             {
                 if (tempRawSentence.Contains("$ItemLv" + GameSlot.dataBag.item[i - 1].id))
                 {
-                    tempRawSentence = tempRawSentence.Replace("$ItemLv" + GameSlot.dataBag.item[i - 1].id, GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.item[i - 1].id).ToString());
+                    tempRawSentence = Regex.Replace(tempRawSentence, "\\$ItemLv" + GameSlot.dataBag.item[i - 1].id + "(?!\\d)", GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.item[i - 1].id).ToString());
                 }
             }
         }

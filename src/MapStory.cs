@@ -143,10 +143,10 @@ public class MapStory
                 break;
             }
         }
-        // Even after an early break, the last line of the file is marked as an end. An empty input
-        // makes this throw.
-        sentences[sentenceNum - 1].isEndOfKnot = true;
-        sentences[sentenceNum - 1].isEndSentence = true;
+        // Even after an early break, the last line read is marked as an end. An empty input makes
+        // this throw.
+        sentences[sentences.Count - 1].isEndOfKnot = true;
+        sentences[sentences.Count - 1].isEndSentence = true;
         SetOtherVariable();
         // Links are checked only after every part start is known, since they can point forward.
         CheckLinks();
@@ -384,10 +384,11 @@ public class MapStory
                         }
                     }
                 }
-                if (sentences[startId - 1 + orderId - 1].caseItemIdList.Count > 0)
+                // After a put-in jump orderId is 0 and the sentence was left, so its cases are not
+                // checked.
+                if (orderId > 0 && sentences[startId - 1 + orderId - 1].caseItemIdList.Count > 0)
                 {
-                    // A positive result takes toPart[0], otherwise toPart[1]. This is evaluated
-                    // after the put-in jump, against whatever sentence the indexes now point to.
+                    // A positive result takes toPart[0], otherwise toPart[1].
                     if (GameSlot.dataBag.HasItemGroupByOr(sentences[startId - 1 + orderId - 1].caseItemIdList, sentences[startId - 1 + orderId - 1].caseItemLvList) > 0)
                     {
                         part1 = sentences[startId - 1 + orderId - 1].toPart[0].x;

@@ -259,11 +259,17 @@ public class MapStorySentence
             systemFunctionIdStr = temp[9];
             systemFunctionIdList = MyStrFunc.GetSplitIntByChar(systemFunctionIdStr, '#');
             speakerFontColorStr = temp[10];
-            // A colour string that fails to parse leaves no error flag; only the parse result is
-            // ignored.
-            ColorUtility.TryParseHtmlString(speakerFontColorStr, out speakerFontColor);
+            // A colour string that fails to parse leaves no error flag; the colour stays black, as
+            // Init set it.
+            if (!ColorUtility.TryParseHtmlString(speakerFontColorStr, out speakerFontColor))
+            {
+                speakerFontColor = Color.black;
+            }
             sentenceFontColorStr = temp[11];
-            ColorUtility.TryParseHtmlString(sentenceFontColorStr, out sentenceFontColor);
+            if (!ColorUtility.TryParseHtmlString(sentenceFontColorStr, out sentenceFontColor))
+            {
+                sentenceFontColor = Color.black;
+            }
             speaker = temp[12];
             sentence = temp[13];
             msPerWord = System.Int32.Parse(temp[14]);

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
 /// String helpers for the data and save formats. Every split of an empty string gives an empty
-/// list, and numbers are parsed as int or float, so a bad number throws to the caller.
+/// list, and numbers are parsed as int or float, so a bad number throws to the caller. Floats are
+/// read with a '.' whatever the device's culture, as the data files and saves write them.
 /// </summary>
 public class MyStrFunc
 {
@@ -25,7 +27,7 @@ public class MyStrFunc
 
     public static List<float> GetSplitFloatByChar(string s, char c)
     {
-        return GetSplitStringByChar(s, c).ConvertAll(float.Parse);
+        return GetSplitStringByChar(s, c).ConvertAll(v => float.Parse(v, CultureInfo.InvariantCulture));
     }
 
     /// <summary>

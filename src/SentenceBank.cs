@@ -13,8 +13,8 @@ public class SentenceBank
 
         bool lastismt = false;
 
-        // Each line is key,text. The last character of every line but an unterminated final one is
-        // cut off, which drops the '\r' of CRLF files; lines without '\r' lose a real character.
+        // Each line is key,text; the text may hold commas. The '\r' of CRLF files is cut off, and
+        // blank lines are skipped.
         string[] serifList = dataStr.Split('\n');
         int len = serifList.Length;
         if (serifList[len - 1] == "" || serifList[len - 1] == "\r")
@@ -38,9 +38,13 @@ public class SentenceBank
                 }
                 else
                 {
-                    lineData = serifList[i - 1].Substring(0, length - 1);
+                    lineData = serifList[i - 1].TrimEnd('\r');
                 }
-                string[] strs = lineData.Split(',');
+                if (lineData == "")
+                {
+                    continue;
+                }
+                string[] strs = lineData.Split(',', 2);
                 // Hashtable.Add throws on a duplicate key, and also on a line with no comma, so
                 // either stops loading the rest of the pack with errorId 1.
                 pack.sentences.Add(strs[0], strs[1]);

@@ -61,6 +61,14 @@ public class AbyssRulesTests
         Assert.Equal(0, Record(1, 9, 10, cheat: true));
         Assert.Equal(new[] { 5, 3, 3, 3 }, GameSlot.abyssRecordList.Select(r => r.reachedStage));
         Assert.Equal(new[] { 80f, 60f, 90f, 50f }, GameSlot.abyssRecordList.Select(r => r.recordTime));
+        // On a full list of 100, a new record keeps its rank unless it is the one that drops out.
+        while (GameSlot.abyssRecordList.Count < 100)
+        {
+            Record(9, 2, 50);
+        }
+        Assert.Equal(1, Record(9, 6, 50));
+        Assert.Equal(0, Record(9, 1, 50));
+        Assert.Equal(100, GameSlot.abyssRecordList.Count);
     }
 
     [Fact]

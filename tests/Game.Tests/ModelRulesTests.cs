@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 // The game keeps its data in statics, so the tests that set them run one at a time.
@@ -73,5 +74,38 @@ public class ModelRulesTests
         Assert.Equal(new List<int> { 0, 0 }, lib.GetValueList(9, AttributeType.attack_target_unit_atk_value, 0));
         Assert.Equal(new List<int> { 0 }, lib.GetValueList(9, AttributeType.copyItem, 3));
         Assert.Equal(1, new MapDataAttriLib("<attriLib><e>9,no_such_attribute,1</e></attriLib>").errorId);
+    }
+
+    [Fact]
+    public void AStoryLineWithoutColoursKeepsBlackText()
+    {
+        MapStorySentence line = new MapStorySentence("1,1,1,1,0,-1,0,2,1#1,0,,#12,a,b,60,1200,,,,,,,0,0,0,0,8000,11111,,", 1);
+        Assert.Equal((0, UnityEngine.Color.black, UnityEngine.Color.black), (line.errorId, line.speakerFontColor, line.sentenceFontColor));
+    }
+
+    [Fact]
+    public void AFightStateAndABagReadBackUnderADecimalCommaCulture()
+    {
+        AniRole hero = new UnityEngine.GameObject("hero").AddComponent<AniRole>();
+        hero.HPMAX = 300;
+        hero.HP = 100;
+        hero.skillStatusList.Add(new DataSCFightSkillStatus("0.8#a#0#1"));
+        hero.skillStatusList[0].CDTime = 0.25f;
+        DataBag bag = new DataBag();
+        bag.AddNewItem(7, 1, 0);
+        bag.item[0].generateCD = 1.5f;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            hero.LoadState(hero.StateStr);
+            bag.LoadSlotData(bag.DataStr);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal((100, 0.25f), (hero.HP, hero.skillStatusList[0].CDTime));
+        Assert.Equal((0, 1.5f), (bag.errorId, bag.item[0].generateCD));
     }
 }

@@ -41,8 +41,9 @@ public class SaveAndGalleryTests
             + "call COPanelList.TryStartGameFromKnot 2\nwait 1\nlook\ncall COMsgbox.ConfirmMsgBox 1\nwait 3\nlook\n", prefs);
         // Knot 2 is a dream point: reading on there saved slot 0 by itself.
         Assert.Contains("text btnSaveLoadSlotBrief[0]: 第一章 森林", looks[0]);
-        Assert.Contains("text Place02: 地点：1", looks[1]);
-        Assert.Contains("text Place03: ???", looks[1]);
+        Assert.Contains("text CompletePct: 2.85%", looks[1]);
+        // Knot 3 is not reached.
+        Assert.Contains("text Place02: ???", looks[1]);
         Assert.Contains("text msgBoxSentence: 要从这一章的开头开始吗？", looks[2]);
         Assert.Contains("text sentenceText: 第一章 森林", looks[3]);
     }
@@ -54,8 +55,9 @@ public class SaveAndGalleryTests
         // Order 85 unlocks knot 4 once the forest fight is won.
         HostRun.Run(StoryTests.ToTheForgeMission, prefs);
         string output = HostRun.Run("wait 2\ncall COPanelList.OpenEndingList\nwait 2\nlook\n", prefs);
-        // Two knots besides the prologue: 2 (completed by then) and 4.
+        // Two knots besides the prologue: 2 and 4, whose place is named.
         Assert.Contains("text CompletePct: 5.71%", output);
+        Assert.Contains("text Place03: 地点：2", output);
     }
 
     [Fact]

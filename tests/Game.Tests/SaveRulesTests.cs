@@ -1,3 +1,5 @@
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 [Collection("game statics")]
@@ -17,6 +19,8 @@ public class SaveRulesTests
         GameSlot.currentStoryPartLarge = 2;
         GameSlot.currentStoryPartSmall = 3;
         GameSlot.currentSentenceId = 1;
+        // A sentence that shows the bag level.
+        MapStory.sentences[MapStory.partStartId[1][2] - 1].sentence += "$BagLv";
         GameSlot.current_mss = MapStory.GetSentence(2, 3, 1);
         GameSlot.toShowMissionList.Clear();
         GameSlot.toShowMissionList.Add(MapStory.GetSentence(2, 1, 4));
@@ -31,6 +35,17 @@ public class SaveRulesTests
         Assert.Equal((2, 3, 1), (GameSlot.currentStoryPartLarge, GameSlot.currentStoryPartSmall, GameSlot.currentSentenceId));
         Assert.Equal("把红水晶锻造到2级。", Assert.Single(GameSlot.toShowMissionList).sentence);
         Assert.Equal((5, 3, 2), (GameSlot.dataBag.item[0].id, GameSlot.dataBag.item[0].lv, GameSlot.dataBag.item[0].exp));
+    }
+
+    [Fact]
+    public void AMissingCompletionStringIsRebuiltKnotForKnot()
+    {
+        string reached = "tft" + new string('f', 33);
+        PlayerPrefs.FilePath = HostRun.NewPrefsFile();
+        PlayerPrefs.SetString("hasReachedStoryKnot3", reached);
+        GameSlot.LoadGlobalSlot();
+        File.Delete(PlayerPrefs.FilePath);
+        Assert.Equal(reached, GameSlot.hasCompleteStoryKnot);
     }
 
     [Fact]

@@ -95,5 +95,7 @@ public class StoryTests
         Assert.StartsWith("playing ", looks[2]);
         Assert.Contains("text sentenceText: " + farewell, looks[2]);
         Assert.StartsWith("endinglist", looks[3]);
+        // Knots 2, 3 and 4 stay reached, whichever order closes the story.
+        Assert.Contains("text CompletePct: 8.57%", looks[3]);
     }
 }
