@@ -38,7 +38,7 @@ public class COItemBoard : MonoBehaviour
             {
                 // Row y=1 gets the highest y: x goes -180 to 180 and y 210 down to -150 in steps
                 // of 120.
-                cellCenterPosition[(y - 1) * 4 + x - 1] = new Vector2(-180 + (x - 1) * 120, -150 + (4 - y - 1) * 120);
+                cellCenterPosition[(y - 1) * 4 + x - 1] = new Vector2(-180 + (x - 1) * 120, -150 + (4 - y) * 120);
             }
         }
         for (int gridId = 1; gridId <= 16; gridId++)

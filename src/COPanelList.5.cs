@@ -451,9 +451,10 @@ public partial class COPanelList : MonoBehaviour
                                     Debug.Log(GameSlot.ThrowLevel + "," + GameSlot.dataBag.item[GameSlot.ToConfirmThrowItemOrderId - 1].ThrowLevel);
 
                                     // Items whose throw level is above the player's throw level
-                                    // are refused here. The return skips the hasClickDown reset at
-                                    // the end of this block.
+                                    // are refused here. The press is cleared before the return, as
+                                    // at the end of this block.
                                     if (GameSlot.ThrowLevel < GameSlot.dataBag.item[GameSlot.ToConfirmThrowItemOrderId - 1].ThrowLevel) {
+                                        hasClickDown = false;
 
                                         SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(SentenceBank.pack.sentences["throw_not_open_lv2"].ToString(), 39, new Color(0.588f, 0.478f, 0.4f), new Vector3(0, -90, 0), "", 0.5f));
                                         return;

@@ -558,19 +558,22 @@ public class DataAbyssHero
 			{
 				return ThrowTargetType.none;
 			}
-			while (hasList.Count > 0)
+			// The first backpack item that is thrown or eaten decides; the others are passed over
+			// and kept.
+			int i = 0;
+			while (i < hasList.Count)
 			{
-				if (hasList[0].IsThrowItem)
+				if (hasList[i].IsThrowItem)
 				{
 					return ThrowTargetType.enemy;
 				}
-				else if (hasList[0].IsFoodOrPotion)
+				else if (hasList[i].IsFoodOrPotion)
 				{
 					return ThrowTargetType.self;
 				}
 				else
 				{
-					hasList.RemoveAt(0);
+					i++;
 				}
 			}
 			return ThrowTargetType.none;
@@ -1611,7 +1614,7 @@ public class DataAbyssHero
 		for (int i = hasList.Count; i >= 1; i--)
 		{
 			int randNum = UnityEngine.Random.Range(1, 101);
-			Debug.Log("randNum = " + randNum + ",rate[" + (i - 1 + 5) + "]=" + realRateList[i - 1 + 5]);
+			Debug.Log("randNum = " + randNum + ",rate[5]=" + realRateList[5]);
 			if (randNum <= realRateList[5] + addDropRate)
 			{
 				dropList.Add(new DataItem(hasList[i - 1]));

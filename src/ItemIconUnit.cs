@@ -143,6 +143,7 @@ public class ItemIconUnit : MonoBehaviour
         if (newItemId == 0)
         {
             itemId = 0;
+            base.StopCoroutine("changeItem");
             itemIcon.transform.localScale = new Vector3(0, 0, 1);
             ChangeValue(0, 0);
         }
@@ -176,6 +177,7 @@ public class ItemIconUnit : MonoBehaviour
         {
             itemId = 0;
             itemIcon.transform.localScale = Vector3.zero;
+            ChangeValue(0, 0);
         }
 
         else
@@ -210,6 +212,8 @@ public class ItemIconUnit : MonoBehaviour
         if (newItemId == 0)
         {
             itemId = 0;
+            // A swap still running would look up the new item's picture with id 0.
+            base.StopCoroutine("changeItem");
             base.StopCoroutine("removeItem");
             base.StartCoroutine("removeItem", timeScale);
         }

@@ -42,10 +42,6 @@ public class MapDataItemLib
 
     public int errorId;
 
-    /// <summary>
-    /// arrowFadeCoefList and weaponIdRangeStr/List are not cleared here, so loading twice into the
-    /// same instance appends to them.
-    /// </summary>
     public void Init()
     {
         combineTable.Clear();
@@ -53,6 +49,9 @@ public class MapDataItemLib
         equipPositionStrList.Clear();
         equipIdRangeStr.Clear();
         equipIdRangeList.Clear();
+        weaponIdRangeStr.Clear();
+        weaponIdRangeList.Clear();
+        arrowFadeCoefList.Clear();
         basicThrowATKFuncCoefList.Clear();
         canPickList.Clear();
         throwPowerCoefList.Clear();
@@ -374,9 +373,10 @@ public class MapDataItemLib
                 if (lv <= 1)
                 {
                     // Draining below level 1 bottoms out at level 0 with progress 0; the leftover
-                    // is still subtracted below, so progress can go negative.
+                    // is used up.
                     lv = 0;
                     progress = 0;
+                    forgeAtk = 0;
                     break;
                 }
                 forgeAtk -= (progress + 1);

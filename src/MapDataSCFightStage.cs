@@ -51,16 +51,13 @@ public class MapDataSCFightStage
         get
         {
             string tempStr = "";
-            // Vector2Int prints in its own format rather than "x#y", so this text cannot be parsed
-            // back by the constructor.
-            tempStr += stageName + "," + heroBonus + "," + canSwitchFightMode + "," + gameoverJumpTo + ",";
+            // The same format the constructor reads, rounds included, none or many.
+            tempStr += stageName + "," + heroBonus + "," + canSwitchFightMode + "," + gameoverJumpTo.x + "#" + gameoverJumpTo.y;
             int count = roundList.Count;
-            for (int i = 1; i <= count - 1; i++)
+            for (int i = 1; i <= count; i++)
             {
-                tempStr += roundList[i - 1].DataStr + ",";
+                tempStr += "," + roundList[i - 1].DataStr;
             }
-            // Expects at least one round; with an empty roundList the index is -1 and it throws.
-            tempStr += roundList[count-1].DataStr;
             return tempStr;
         }
 

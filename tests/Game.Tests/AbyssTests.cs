@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
@@ -69,6 +70,25 @@ public class AbyssRulesTests
         Assert.Equal(1, Record(9, 6, 50));
         Assert.Equal(0, Record(9, 1, 50));
         Assert.Equal(100, GameSlot.abyssRecordList.Count);
+    }
+
+    [Fact]
+    public void AHerosBackpackIsKeptWhenReadAndDropsPastTheStageRates()
+    {
+        DataFilesTests.LoadRepoData();
+        GameSlot.dataBag = new DataBag();
+        GameSlot.dataBag.currentAbyssStageId = 1;
+        DataAbyssHero archer = new DataAbyssHero();
+        archer.id = 2;
+        // A sword is neither thrown nor eaten; the bread behind it is eaten.
+        archer.hasList.Add(new DataItem(37, 1, 0, 0));
+        archer.hasList.Add(new DataItem(48, 1, 0, 0));
+        Assert.Equal(ThrowTargetType.self, archer.NowCanThrowType);
+        Assert.Equal(2, archer.hasList.Count);
+        // Ten backpack items, one more than the stage's rates after the five gear slots.
+        archer.hasList.AddRange(Enumerable.Range(1, 8).Select(i => new DataItem(48, 1, 0, 0)));
+        List<DataItem> dropped = archer.GetDropList(DropItemType.drop);
+        Assert.Equal(10, archer.hasList.Count + dropped.Count);
     }
 
     [Fact]

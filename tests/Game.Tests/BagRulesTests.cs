@@ -32,7 +32,8 @@ public class BagRulesTests
         Assert.Equal((10, 0, 50), (capped.level, capped.progress, capped.overflow));
         ItemNewData down = lib.GetNewItemData(2, 3, -10, 10);
         Assert.Equal((1, 3), (down.level, down.progress));
-        Assert.Equal(0, lib.GetNewItemData(1, 2, -5, 10).level);
+        ItemNewData gone = lib.GetNewItemData(1, 2, -5, 10);
+        Assert.Equal((0, 0), (gone.level, gone.progress));
     }
 
     [Fact]

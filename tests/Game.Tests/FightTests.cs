@@ -40,6 +40,7 @@ public class FightDataTests
         MapDataSCFightStage stage = Assert.Single(lib.stageList);
         Assert.Equal(("森林之战", 1, UnityEngine.Vector2Int.zero), (stage.stageName, stage.canSwitchFightMode, stage.gameoverJumpTo));
         Assert.Equal(new[] { 1, 2 }, stage.roundList.Select(r => r.enemyList.Count));
+        Assert.Equal("空,0,1,2#3", new MapDataSCFightStage("空,0,1,2#3").DataStr);
         Assert.Equal(1, new MapDataSCFightStageLib("<SCFight><hero>300*20*5*1</hero><stage>bad,0</stage></SCFight>").errorId);
     }
 }
