@@ -306,6 +306,9 @@ public partial class COPanelList : MonoBehaviour {
         }
         for (int idx_s1 = 1; idx_s1 <= 4; idx_s1++) {
             for (int idx_s2 = 1; idx_s2 <= 4; idx_s2++) {
+                Sprite freezeSprite = BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1].GetComponent<Image>().sprite;
+                Destroy(freezeSprite.texture);
+                Destroy(freezeSprite);
                 Destroy(BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1]);
                 BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1] = null;
             }

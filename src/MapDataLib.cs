@@ -57,7 +57,7 @@ public class MapDataLib
         if (mdAttriLib.errorId > 0)
         {
             Debug.Log("error at mdAttriLib");
-            errorId = mdAttriLib.errorId;
+            errorId += mdAttriLib.errorId;
         }
 
 

@@ -138,6 +138,14 @@ public class MyMathf
             count1 += 1;
         }
         count2 = isPowerTwoIntUnder33554432(n + 1);
+        if (count2 < 0 && (n & (n + 1)) == 0)
+        {
+            // The lookup stops at 2^25: a longer run, or one up to the top bit (n is -1 then), is
+            // counted bit by bit.
+            for (count2 = 0; count2 < 32 - count1 && ((n >> count2) & 1) == 1; count2++)
+            {
+            }
+        }
         if (count2 < 0)
         {
             return new startEndCord(0, 0);
