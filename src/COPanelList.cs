@@ -1,9 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using System.Security.AccessControl;
-using static COPanelList;
-using System.Security.Cryptography;
-using Microsoft.Win32.SafeHandles;
 
 public partial class COPanelList : MonoBehaviour
 {
