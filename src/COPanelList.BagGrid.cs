@@ -446,7 +446,7 @@ public partial class COPanelList : MonoBehaviour
                                     // later, after the message box with code 17 is confirmed.
                                     GameSlot.ToConfirmThrowItemOrderId = GameSlot.dataBag.GetItemOrderId(startPositionId);
 
-                                    string tit1n = GameSlot.dataBag.item[GameSlot.ToConfirmThrowItemOrderId - 1].Name;
+                                    string throwItemName = GameSlot.dataBag.item[GameSlot.ToConfirmThrowItemOrderId - 1].Name;
 
                                     Debug.Log(GameSlot.ThrowLevel + "," + GameSlot.dataBag.item[GameSlot.ToConfirmThrowItemOrderId - 1].ThrowLevel);
 
@@ -471,7 +471,7 @@ public partial class COPanelList : MonoBehaviour
                                     }
                                     else
                                     {
-                                        GameSlot.newMsgBoxList.Add(new MsgBox(SentenceBank.pack.sentences["confirm_throw_title"].ToString(), "【" + tit1n + "】" + SentenceBank.pack.sentences["confirm_throw_sentence"].ToString(), 17, false));
+                                        GameSlot.newMsgBoxList.Add(new MsgBox(SentenceBank.pack.sentences["confirm_throw_title"].ToString(), "【" + throwItemName + "】" + SentenceBank.pack.sentences["confirm_throw_sentence"].ToString(), 17, false));
                                     }
                                 }
 
@@ -498,8 +498,8 @@ public partial class COPanelList : MonoBehaviour
         int orderItemId = GameSlot.ToConfirmThrowItemOrderId;
 
         // Id and level are read before removal, because they are needed after the item is gone.
-        int thowItemId = GameSlot.dataBag.item[orderItemId - 1].id;
-        int thowItemLv = GameSlot.dataBag.item[orderItemId - 1].lv;
+        int throwItemId = GameSlot.dataBag.item[orderItemId - 1].id;
+        int throwItemLv = GameSlot.dataBag.item[orderItemId - 1].lv;
 
         //丢弃
 
@@ -510,7 +510,7 @@ public partial class COPanelList : MonoBehaviour
             if (GameSlot.current_mss.throwJumpToList.Count > 0)
             {
                 //检查是否拒绝丢弃
-                if (GameSlot.current_mss.IsRefuseTypeThrowJump(thowItemId, thowItemLv)) {
+                if (GameSlot.current_mss.IsRefuseTypeThrowJump(throwItemId, throwItemLv)) {
                     Debug.Log("拒绝丢弃");
                 } else {
                     GameSlot.dataBag.RemoveItemByOrder(orderItemId);
@@ -531,9 +531,9 @@ public partial class COPanelList : MonoBehaviour
         {
             // In abyss mode, throwing an id 36 item raises the rain pool target by the item's
             // level, capped at 960. For example, 955 plus level 8 gives 960.
-            if (thowItemId == 36)
+            if (throwItemId == 36)
             {
-                COWeather.rainPoolTargetLevel += thowItemLv;
+                COWeather.rainPoolTargetLevel += throwItemLv;
                 if (COWeather.rainPoolTargetLevel > 960)
                 {
                     COWeather.rainPoolTargetLevel = 960;
@@ -550,13 +550,13 @@ public partial class COPanelList : MonoBehaviour
                 // are logged as manual throws.
                 if (GameSlot.current_mss.throwJumpToList.Count > 0) {
                     Debug.Log("has throw switch");
-                    missionId = GameSlot.current_mss.CheckThrowJump(thowItemId, thowItemLv);
+                    missionId = GameSlot.current_mss.CheckThrowJump(throwItemId, throwItemLv);
                 }
 
                 //手动丢弃
                 if (missionId == 0) {
                     Debug.Log("not match throw switch");
-                    GameSlot.manualThrowOutItem.Add(new Vector2Int(thowItemId, thowItemLv));
+                    GameSlot.manualThrowOutItem.Add(new Vector2Int(throwItemId, throwItemLv));
                 }
 
             }
@@ -574,17 +574,14 @@ public partial class COPanelList : MonoBehaviour
         int costItemId = GameSlot.dataBag.GetItemId(costPositionId);       
         int leftItemId = GameSlot.dataBag.GetItemId(leftPositionId);
         int addedExp = 0;
-        int costItemIdOrder = GameSlot.dataBag.GetItemOrderId(leftPositionId);
+        int leftOrderItemId = GameSlot.dataBag.GetItemOrderId(leftPositionId);
 
-        // costItemIdOrder is the order id of the item at leftPositionId, not of the consumed one.
         // Level, exp and id changes below all apply to the item that stays.
-        int lv = GameSlot.dataBag.item[costItemIdOrder - 1].lv;
-        int exp = GameSlot.dataBag.item[costItemIdOrder - 1].exp;
+        int lv = GameSlot.dataBag.item[leftOrderItemId - 1].lv;
+        int exp = GameSlot.dataBag.item[leftOrderItemId - 1].exp;
 
         // This value must be read before RemoveItem drops the consumed item at costPositionId.
         addedExp = GameSlot.dataBag.ValueOfCombine(costOrderItemId);
-
-        int effectEndPositionId = costPositionId;
 
         GameStatus.itemPanelEffectList.Add(new ItemPanelEffect(ParticleEffectsType.dissolve, 2, new Vector3(0, 0)));
         GameStatus.itemPanelEffectList.Add(new ItemPanelEffect(ParticleEffectsType.forge, 1, new Vector3(0, 0)));
@@ -598,14 +595,14 @@ public partial class COPanelList : MonoBehaviour
         // 30. Exp that goes past the cap comes back as overflow and is turned into bag energy
         // below.
         ItemNewData itemData = MapDataLib.mdItemLib.GetNewItemData(lv, exp, addedExp, GameSlot.dataBag.bagLevel * 10);
-        GameSlot.dataBag.item[costItemIdOrder - 1].exp = itemData.progress;
+        GameSlot.dataBag.item[leftOrderItemId - 1].exp = itemData.progress;
         if (itemData.level > lv)
         {
             // This label uses endPositionId, the field set by the drag handler, not the
             // leftPositionId parameter. So it is only placed right when called just after a drop
             // has set that field.
             SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(SentenceBank.pack.sentences["lv"] + "+" + (itemData.level - lv), 39, new Color(0.7f, 0.2f, 0.2f), bagCellBoardCanvas.cellCenterPosition[endPositionId - 1], "", 0.5f));
-            GameSlot.dataBag.item[costItemIdOrder - 1].lv = itemData.level;
+            GameSlot.dataBag.item[leftOrderItemId - 1].lv = itemData.level;
 
 
             // The bonus is a whole-number percent. With getExp 50 and a total bonus of 20, the bag
@@ -644,17 +641,17 @@ public partial class COPanelList : MonoBehaviour
          if (isNewItem)
          {
              //升级为新源质
-             GameSlot.dataBag.item[costItemIdOrder - 1].id = combinedItemId;
+             GameSlot.dataBag.item[leftOrderItemId - 1].id = combinedItemId;
              GameSlot.dataBag.boardHasChanged[leftPositionId - 1] = true;
 
              // The target keeps its position id, so only the consumed item's cell is cleared.
-             RemoveItem(effectEndPositionId);
+             RemoveItem(costPositionId);
          }
          else
          {
 
              //移除消耗源质
-             RemoveItem(effectEndPositionId);
+             RemoveItem(costPositionId);
 
 
              //显示经验增加

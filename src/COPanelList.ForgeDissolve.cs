@@ -129,12 +129,12 @@ public partial class COPanelList : MonoBehaviour
     /// </summary>
     private int TryForge(bool isMute = false)
     {
-        int pId1 = GameSlot.dataBag.currentChoosedPositionId;
-        int orderId1 = GameSlot.dataBag.GetItemOrderId(pId1);
+        int pId = GameSlot.dataBag.currentChoosedPositionId;
+        int orderId = GameSlot.dataBag.GetItemOrderId(pId);
         int itemId;
         int itemLv;
-        itemId = GameSlot.dataBag.GetItemId(pId1);
-        itemLv = GameSlot.dataBag.item[orderId1 - 1].lv;
+        itemId = GameSlot.dataBag.GetItemId(pId);
+        itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
         {
@@ -161,7 +161,7 @@ public partial class COPanelList : MonoBehaviour
         int newForgeAtk = 1 + GameSlot.dataBag.GetTotalForgeAtkPlus();
 
 
-        return ItemAddProgress(pId1, newForgeAtk, false, isMute);
+        return ItemAddProgress(pId, newForgeAtk, false, isMute);
     }
 
 
@@ -188,14 +188,14 @@ public partial class COPanelList : MonoBehaviour
     /// </summary>
     public void Forge()
     {
-        int pId1 = GameSlot.dataBag.currentChoosedPositionId;
+        int pId = GameSlot.dataBag.currentChoosedPositionId;
 
-        int orderId1 = GameSlot.dataBag.GetItemOrderId(pId1);
+        int orderId = GameSlot.dataBag.GetItemOrderId(pId);
         int itemId;
         int itemLv;
 
-        itemId = GameSlot.dataBag.GetItemId(pId1);
-        itemLv = GameSlot.dataBag.item[orderId1 - 1].lv;
+        itemId = GameSlot.dataBag.GetItemId(pId);
+        itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
         {
@@ -218,7 +218,7 @@ public partial class COPanelList : MonoBehaviour
         int newForgeAtk = 1 + GameSlot.dataBag.GetTotalForgeAtkPlus();
 
 
-        ItemAddProgress(pId1, newForgeAtk);
+        ItemAddProgress(pId, newForgeAtk);
     }
 
     /// <summary>
@@ -229,18 +229,17 @@ public partial class COPanelList : MonoBehaviour
     /// </summary>
     private int ItemAddProgress(int addPositionId, int forgeAtk, bool isAuto = false, bool isMute = false, bool isBite = false)
     {
-        int pId1 = addPositionId;
-        int orderId1 = GameSlot.dataBag.GetItemOrderId(pId1);
+        int orderId = GameSlot.dataBag.GetItemOrderId(addPositionId);
         int itemId;
         int itemLv;
         int itemExp;
 
-        itemId = GameSlot.dataBag.GetItemId(pId1);
-        itemLv = GameSlot.dataBag.item[orderId1 - 1].lv;
-        itemExp = GameSlot.dataBag.item[orderId1 - 1].exp;
+        itemId = GameSlot.dataBag.GetItemId(addPositionId);
+        itemLv = GameSlot.dataBag.item[orderId - 1].lv;
+        itemExp = GameSlot.dataBag.item[orderId - 1].exp;
         // The current progress is passed to GetNewItemData as the starting value, despite the
         // variable's name.
-        int itemTheoryMaxExp = GameSlot.dataBag.item[orderId1 - 1].exp;
+        int itemTheoryMaxExp = GameSlot.dataBag.item[orderId - 1].exp;
 
         // A dissolve has a negative forgeAtk, so this check only blocks forging. Auto mode fails
         // quietly, without the error text.
@@ -322,7 +321,7 @@ public partial class COPanelList : MonoBehaviour
                 // dissolved away, and no energy has been granted yet at this point.
                 if (tempReturn > itemExpNeed - 5)
                 {
-                    if (GameSlot.dataBag.item[orderId1 - 1].AttriTypeList.Contains(AttributeType.generatePotion) || GameSlot.dataBag.item[orderId1 - 1].AttriTypeList.Contains(AttributeType.copyItem))
+                    if (GameSlot.dataBag.item[orderId - 1].AttriTypeList.Contains(AttributeType.generatePotion) || GameSlot.dataBag.item[orderId - 1].AttriTypeList.Contains(AttributeType.copyItem))
                     {
                         if (GameStatus.CurrentPlayMode == PlayMode.abyss)
                         {
@@ -337,10 +336,10 @@ public partial class COPanelList : MonoBehaviour
             }
         }
 
-        GameSlot.dataBag.item[orderId1 - 1].exp = newItemData.progress;
+        GameSlot.dataBag.item[orderId - 1].exp = newItemData.progress;
         // The horizontal offset runs from -150 to bubbleHeight and the vertical offset from -270
         // to 270. Only dissolve effects use it.
-        Vector3 RandomBias = new Vector3(UnityEngine.Random.Range(-150, bubbleHeight), UnityEngine.Random.Range(-270, 270), 0);
+        Vector3 randomBias = new Vector3(UnityEngine.Random.Range(-150, bubbleHeight), UnityEngine.Random.Range(-270, 270), 0);
 
         if (isAuto == false && isMute == false)
         {
@@ -352,7 +351,7 @@ public partial class COPanelList : MonoBehaviour
             }
             else
             {
-                GameStatus.itemPanelEffectList.Add(new ItemPanelEffect(ParticleEffectsType.dissolve, 1, RandomBias));
+                GameStatus.itemPanelEffectList.Add(new ItemPanelEffect(ParticleEffectsType.dissolve, 1, randomBias));
                 GameSound.PlayForgeSoundByMode(1, 2);
                 SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(SuperTextBulletType.drop, forgeAtk.ToString(), 39, new Color(0.2f, 0.5f, 0.2f), forgeResultPosition));
             }
@@ -377,7 +376,7 @@ public partial class COPanelList : MonoBehaviour
             }
 
 
-            GameSlot.dataBag.item[orderId1 - 1].lv = newItemData.level;
+            GameSlot.dataBag.item[orderId - 1].lv = newItemData.level;
             // Bag experience from the level-up gets the bag's percentage bonus and is rounded, for
             // example 40 experience with a 25 bonus gives 50.
             BagAddExp(addPositionId, Mathf.RoundToInt(newItemData.getExp * (100 + GameSlot.dataBag.GetTotalExpBonus()) / 100f), isAuto);
@@ -387,7 +386,7 @@ public partial class COPanelList : MonoBehaviour
         {
             if (isMute == false)
             {
-                GameStatus.itemPanelEffectList.Add(new ItemPanelEffect(ParticleEffectsType.dissolve, 2, RandomBias));
+                GameStatus.itemPanelEffectList.Add(new ItemPanelEffect(ParticleEffectsType.dissolve, 2, randomBias));
             }
 
             // Level 0 means the item was used up. With no current selection the item at
@@ -409,7 +408,7 @@ public partial class COPanelList : MonoBehaviour
             }
             else
             {
-                GameSlot.dataBag.item[orderId1 - 1].lv = newItemData.level;
+                GameSlot.dataBag.item[orderId - 1].lv = newItemData.level;
 
                 if (isMute == false)
                 {
@@ -500,7 +499,7 @@ public partial class COPanelList : MonoBehaviour
     /// </summary>
     private void AddExpFlowEffect(int pId)
     {
-        Vector3[] RandomBiasList = new Vector3[4];
+        Vector3[] randomBiasList = new Vector3[4];
 
         Vector3 addExpStartPosition = expGotFlowStartPosition;
 
@@ -509,16 +508,16 @@ public partial class COPanelList : MonoBehaviour
             addExpStartPosition = (bagCellBoardCanvas.cellCenterPosition[pId - 1] - bagCellBoard.transform.localPosition);
         }
 
-        RandomBiasList[0] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90), UnityEngine.Random.Range(10, 90), 0));
-        RandomBiasList[1] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90), UnityEngine.Random.Range(10, 90) * -1, 0));
-        RandomBiasList[2] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90) * -1, UnityEngine.Random.Range(10, 90) * -1, 0));
-        RandomBiasList[3] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90) * -1, UnityEngine.Random.Range(10, 90), 0));
+        randomBiasList[0] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90), UnityEngine.Random.Range(10, 90), 0));
+        randomBiasList[1] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90), UnityEngine.Random.Range(10, 90) * -1, 0));
+        randomBiasList[2] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90) * -1, UnityEngine.Random.Range(10, 90) * -1, 0));
+        randomBiasList[3] = (addExpStartPosition + new Vector3(UnityEngine.Random.Range(10, 90) * -1, UnityEngine.Random.Range(10, 90), 0));
 
-        for (int i1 = 1; i1 <= 4; i1++)
+        for (int i = 1; i <= 4; i++)
         {
             // Each particle starts at the fixed flow start, passes through its biased point, and
             // ends at the experience display.
-            GameStatus.economyFlowEffectList.Add(new EconomyFlowEffect(expGotFlowStartPosition, RandomBiasList[i1 - 1], expGotResultPosition, new Color(UnityEngine.Random.Range(0.3f, 0.5f), UnityEngine.Random.Range(0.3f, 0.5f), UnityEngine.Random.Range(0.3f, 0.5f))));
+            GameStatus.economyFlowEffectList.Add(new EconomyFlowEffect(expGotFlowStartPosition, randomBiasList[i - 1], expGotResultPosition, new Color(UnityEngine.Random.Range(0.3f, 0.5f), UnityEngine.Random.Range(0.3f, 0.5f), UnityEngine.Random.Range(0.3f, 0.5f))));
         }
     }
 
@@ -528,32 +527,32 @@ public partial class COPanelList : MonoBehaviour
     /// </summary>
     private int TryDissolve(bool isMute = false)
     {
-        int pId1 = GameSlot.dataBag.currentChoosedPositionId;
-        int orderId1 = GameSlot.dataBag.GetItemOrderId(pId1);
+        int pId = GameSlot.dataBag.currentChoosedPositionId;
+        int orderId = GameSlot.dataBag.GetItemOrderId(pId);
         int itemId;
         int itemLv;
-        itemId = GameSlot.dataBag.GetItemId(pId1);
-        itemLv = GameSlot.dataBag.item[orderId1 - 1].lv;
+        itemId = GameSlot.dataBag.GetItemId(pId);
+        itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
         {
             return 1;
         }
 
-        int newForgeAtka = (1 + GameSlot.dataBag.GetTotalForgeAtkPlus()) * 5;
+        int newForgeAtk = (1 + GameSlot.dataBag.GetTotalForgeAtkPlus()) * 5;
 
 
-        return ItemAddProgress(pId1, -newForgeAtka, false, isMute);
+        return ItemAddProgress(pId, -newForgeAtk, false, isMute);
     }
 
     public void Dissolve()
     {
-        int pId1 = GameSlot.dataBag.currentChoosedPositionId;
-        int orderId1 = GameSlot.dataBag.GetItemOrderId(pId1);
+        int pId = GameSlot.dataBag.currentChoosedPositionId;
+        int orderId = GameSlot.dataBag.GetItemOrderId(pId);
         int itemId;
         int itemLv;
-        itemId = GameSlot.dataBag.GetItemId(pId1);
-        itemLv = GameSlot.dataBag.item[orderId1 - 1].lv;
+        itemId = GameSlot.dataBag.GetItemId(pId);
+        itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
         {
@@ -563,7 +562,7 @@ public partial class COPanelList : MonoBehaviour
         int newForgeAtk = (1 + GameSlot.dataBag.GetTotalForgeAtkPlus()) * 5;
 
 
-        ItemAddProgress(pId1, -newForgeAtk);
+        ItemAddProgress(pId, -newForgeAtk);
     }
 
 
@@ -574,61 +573,61 @@ public partial class COPanelList : MonoBehaviour
     /// </summary>
     private void UpdateCurrentItemValue(int autoPositionId = 0)
     {
-        int pId1 = 0;
+        int pId = 0;
         int itemLv = 0;
-        int orderId1 = 0;
+        int orderId = 0;
 
         if (autoPositionId > 0)
         {
-            orderId1 = GameSlot.dataBag.GetItemOrderId(autoPositionId);
+            orderId = GameSlot.dataBag.GetItemOrderId(autoPositionId);
         }
         else
         {
-            orderId1 = GameSlot.dataBag.CurrentChoosedOrderId;
+            orderId = GameSlot.dataBag.CurrentChoosedOrderId;
         }
 
         // Order ids are one-based. An out-of-range id means the item has gone, for example after
         // it was removed.
-        if (orderId1 >= 1 && orderId1 <= GameSlot.dataBag.item.Count)
+        if (orderId >= 1 && orderId <= GameSlot.dataBag.item.Count)
         {
             if (autoPositionId == 0)
             {
-                pId1 = GameSlot.dataBag.currentChoosedPositionId;
+                pId = GameSlot.dataBag.currentChoosedPositionId;
 
-                bagCellBoardCanvas.itemIconUnitList[pId1 - 1].ChangeValue(pId1);
+                bagCellBoardCanvas.itemIconUnitList[pId - 1].ChangeValue(pId);
             }
             else
             {
                 bagCellBoardCanvas.itemIconUnitList[autoPositionId - 1].ChangeValue(autoPositionId);
                 if (autoPositionId == GameSlot.dataBag.currentChoosedPositionId)
                 {
-                    pId1 = GameSlot.dataBag.currentChoosedPositionId;
+                    pId = GameSlot.dataBag.currentChoosedPositionId;
                 }
             }
 
-            if (pId1 == 0)
+            if (pId == 0)
             {
                 return;
             }
 
 
-            var itemId = GameSlot.dataBag.GetItemId(pId1);
-            itemLv = GameSlot.dataBag.item[orderId1 - 1].lv;
+            var itemId = GameSlot.dataBag.GetItemId(pId);
+            itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
 
-            itemNameText.text = (GameSlot.dataBag.item[orderId1 - 1].Name);
+            itemNameText.text = (GameSlot.dataBag.item[orderId - 1].Name);
             itemLevelText.text = SentenceBank.pack.sentences["lv"].ToString() + "\n" + itemLv.ToString();
-            itemDescText.text = (GameSlot.dataBag.item[orderId1 - 1].Desc);
-            GameStatus.targetItemProgressList.Add(new Vector2Int(GameSlot.dataBag.item[orderId1 - 1].exp, MapDataLib.mdItemLib.GetExpNeedByLv(itemLv)));
+            itemDescText.text = (GameSlot.dataBag.item[orderId - 1].Desc);
+            GameStatus.targetItemProgressList.Add(new Vector2Int(GameSlot.dataBag.item[orderId - 1].exp, MapDataLib.mdItemLib.GetExpNeedByLv(itemLv)));
         }
         else
         {
             Debug.Log("item can't find");
-            // pId1 is still 0 on this path, so the lookup at index -1 throws and the empty catch
+            // pId is still 0 on this path, so the lookup at index -1 throws and the empty catch
             // swallows it.
             try
             {
-                bagCellBoardCanvas.itemIconUnitList[pId1 - 1].UpdateItemId();
+                bagCellBoardCanvas.itemIconUnitList[pId - 1].UpdateItemId();
             }
             catch
             {
@@ -663,11 +662,11 @@ public partial class COPanelList : MonoBehaviour
         bagLvText.text = (bagLv).ToString();
     }
 
-    private void RemoveItem(int removePositionId1)
+    private void RemoveItem(int removePositionId)
     {
-        int orderId1 = GameSlot.dataBag.GetItemOrderId(removePositionId1);
+        int orderId = GameSlot.dataBag.GetItemOrderId(removePositionId);
 
-        GameSlot.dataBag.RemoveItemByOrder(orderId1);
+        GameSlot.dataBag.RemoveItemByOrder(orderId);
     }
 
     private void CreatePotion(int pId, int lv)
@@ -693,9 +692,9 @@ public partial class COPanelList : MonoBehaviour
         BagAddEnergy(-MapDataLib.mdItemLib.GetExpNeedByLv(1));
 
         int pId = GameSlot.dataBag.currentChoosedPositionId;
-        int orderId1 = GameSlot.dataBag.GetInsertOrderId(pId);
+        int orderId = GameSlot.dataBag.GetInsertOrderId(pId);
 
-        GameSlot.dataBag.AddItemByOrder(orderId1, new DataItem(id, 1, 0, pId));
+        GameSlot.dataBag.AddItemByOrder(orderId, new DataItem(id, 1, 0, pId));
 
     }
 
@@ -733,8 +732,8 @@ public partial class COPanelList : MonoBehaviour
             }
 
             // Setting the state back to normal makes the auto loops end on their next frame.
-            base.StopCoroutine("ExitAutoForgeDissovle");
-            base.StartCoroutine(ExitAutoForgeDissovle());
+            base.StopCoroutine("ExitAutoForgeDissolve");
+            base.StartCoroutine(ExitAutoForgeDissolve());
             GameSlot.itemInfoPanelState = ItemInfoPanelState.normal;
         }
 
@@ -752,25 +751,25 @@ public partial class COPanelList : MonoBehaviour
         Vector3 dissolveTarget = new Vector3(400, 120, 0);
         Vector3 autoForgeTarget;
         Vector3 autoDissolveTarget;
-        Vector3 autoForgeStartPositon;
-        Vector3 autoDissolveStartPositon = new Vector3(90, 270, 0);
+        Vector3 autoForgeStartPosition;
+        Vector3 autoDissolveStartPosition = new Vector3(90, 270, 0);
         // Both branches use the same positions.
         if (GameSlot.IsOpenAutoDissolve)
         {
-            autoForgeStartPositon = new Vector3(-90, 270, 0);
+            autoForgeStartPosition = new Vector3(-90, 270, 0);
             autoForgeTarget = new Vector3(-90, 990, 0);
-            autoDissolveStartPositon = new Vector3(90, 270, 0);
+            autoDissolveStartPosition = new Vector3(90, 270, 0);
             autoDissolveTarget = new Vector3(90, 990, 0);
         }
         else
         {
-            autoForgeStartPositon = new Vector3(-90, 270, 0);
+            autoForgeStartPosition = new Vector3(-90, 270, 0);
             autoForgeTarget = new Vector3(-90, 990, 0);
-            autoDissolveStartPositon = new Vector3(90, 270, 0);
+            autoDissolveStartPosition = new Vector3(90, 270, 0);
             autoDissolveTarget = new Vector3(90, 990, 0);
         }
-        btnAutoForgePanel.transform.localPosition = autoForgeStartPositon;
-        btnAutoDissolvePanel.transform.localPosition = autoDissolveStartPositon;
+        btnAutoForgePanel.transform.localPosition = autoForgeStartPosition;
+        btnAutoDissolvePanel.transform.localPosition = autoDissolveStartPosition;
         itemInfoPanelExitBtn.transform.localScale = new Vector3(0, 1, 1);
 
         // Eases everything for transTime seconds, then snaps it exactly to the targets, because
@@ -812,7 +811,7 @@ public partial class COPanelList : MonoBehaviour
         btnAutoDissolvePanel.transform.localPosition = autoDissolveTarget;
     }
 
-    private IEnumerator ExitAutoForgeDissovle()
+    private IEnumerator ExitAutoForgeDissolve()
     {
         for (float t = 0; t <= 0.5f; t += Time.deltaTime)
         {

@@ -12,69 +12,69 @@ public partial class COPanelList : MonoBehaviour {
     private void UpdateSCFightBullet() {
         // Walk the list from the end, because a bullet can be deleted mid-loop and RemoveAt shifts
         // only the entries after it. Positions are 1-based, so every access subtracts one.
-        for (int siteOfTheBullet = SCFightBullets.Count; siteOfTheBullet >= 1; siteOfTheBullet--) {
+        for (int bulletId = SCFightBullets.Count; bulletId >= 1; bulletId--) {
 
-            SCFightBullets[siteOfTheBullet - 1].transform.localPosition += SCFightBulletsData[siteOfTheBullet - 1].speed * Time.deltaTime;
+            SCFightBullets[bulletId - 1].transform.localPosition += SCFightBulletsData[bulletId - 1].speed * Time.deltaTime;
             // A bullet is removed only once it is fully outside the field: its edge, not its
             // centre, must pass the bound. For example, with radius 10 and SCFightXMin -270, x
             // must fall below -280.
-            if (SCFightBullets[siteOfTheBullet - 1].transform.localPosition.x + SCFightBulletsData[siteOfTheBullet - 1].radius < SCFightXMin ||
-                SCFightBullets[siteOfTheBullet - 1].transform.localPosition.x - SCFightBulletsData[siteOfTheBullet - 1].radius > SCFightXMax ||
-                SCFightBullets[siteOfTheBullet - 1].transform.localPosition.y + SCFightBulletsData[siteOfTheBullet - 1].radius < SCFightYMin ||
-                SCFightBullets[siteOfTheBullet - 1].transform.localPosition.y - SCFightBulletsData[siteOfTheBullet - 1].radius > SCFightYMax) {
-                SCFightDeleteBullet(siteOfTheBullet);
+            if (SCFightBullets[bulletId - 1].transform.localPosition.x + SCFightBulletsData[bulletId - 1].radius < SCFightXMin ||
+                SCFightBullets[bulletId - 1].transform.localPosition.x - SCFightBulletsData[bulletId - 1].radius > SCFightXMax ||
+                SCFightBullets[bulletId - 1].transform.localPosition.y + SCFightBulletsData[bulletId - 1].radius < SCFightYMin ||
+                SCFightBullets[bulletId - 1].transform.localPosition.y - SCFightBulletsData[bulletId - 1].radius > SCFightYMax) {
+                SCFightDeleteBullet(bulletId);
             }
 
-            else if (SCFightBulletsData[siteOfTheBullet - 1].party == 1) {
+            else if (SCFightBulletsData[bulletId - 1].party == 1) {
                 // Party 1 bullets hit enemies. The first enemy in range takes the hit and the
                 // bullet is gone, so one bullet never damages two enemies.
-                for (int siteOfTheEnemy = 1; siteOfTheEnemy <= SCFightEnemyList.Count; siteOfTheEnemy++) {
+                for (int enemyId = 1; enemyId <= SCFightEnemyList.Count; enemyId++) {
                     // The contact distance is half the summed radii, so the radius values act as
                     // diameters here. Two radius-40 shapes touch below 40 units.
-                    if (Vector3.Distance(SCFightBullets[siteOfTheBullet - 1].transform.localPosition, SCFightEnemyList[siteOfTheEnemy - 1].transform.localPosition) < (SCFightBulletsData[siteOfTheBullet - 1].radius + SCFightEnemyDataList[siteOfTheEnemy - 1].radius) * 0.5f) {
+                    if (Vector3.Distance(SCFightBullets[bulletId - 1].transform.localPosition, SCFightEnemyList[enemyId - 1].transform.localPosition) < (SCFightBulletsData[bulletId - 1].radius + SCFightEnemyDataList[enemyId - 1].radius) * 0.5f) {
                         // Defence can cancel a hit but never turn it into healing. For example,
                         // atk 30 against def 50 deals 0 and still shows "-0".
-                        int atk10 = Mathf.Max(0, SCFightBulletsData[siteOfTheBullet - 1].atk - SCFightEnemyDataList[siteOfTheEnemy - 1].def);
-                        SCFightEnemyDataList[siteOfTheEnemy - 1].RemoveHP(atk10);
+                        int damage = Mathf.Max(0, SCFightBulletsData[bulletId - 1].atk - SCFightEnemyDataList[enemyId - 1].def);
+                        SCFightEnemyDataList[enemyId - 1].RemoveHP(damage);
                         SuperTextBullet.superTextBulletList.Add(
                             new SuperTextBullet(
                                 SuperTextBulletType.drop,
-                                "-" + atk10,
+                                "-" + damage,
                                 39,
                                 new Color(0.7f, 0.2f, 0.2f),
-                                SCFightEnemyList[siteOfTheEnemy - 1].transform.localPosition + SCFightPanel.transform.localPosition,
-                                "enemy" + siteOfTheBullet,
+                                SCFightEnemyList[enemyId - 1].transform.localPosition + SCFightPanel.transform.localPosition,
+                                "enemy" + bulletId,
                                 0.3f
                                 )
                             );
                         // The loop must stop right after the delete, because the bullet's index is
                         // no longer valid.
-                        SCFightDeleteBullet(siteOfTheBullet);
+                        SCFightDeleteBullet(bulletId);
                         break;
                     }
                 }
             }
 
-            else if (SCFightBulletsData[siteOfTheBullet - 1].party == 2) {
+            else if (SCFightBulletsData[bulletId - 1].party == 2) {
                 // Party 2 bullets only check the hero. This counter is 1 on a hit and makes up the
                 // text key.
-                int siteOfHeroBeenHit = 0;
-                if (Vector3.Distance(SCFightBullets[siteOfTheBullet - 1].transform.localPosition, SCFightHero.transform.localPosition) < (SCFightBulletsData[siteOfTheBullet - 1].radius + SCFightHeroData.radius) * 0.5f) {
-                    siteOfHeroBeenHit++;
-                    int atk10 = Mathf.Max(0, SCFightBulletsData[siteOfTheBullet - 1].atk - SCFightHeroData.def);
-                    SCFightHeroData.RemoveHP(atk10);
+                int heroHitCount = 0;
+                if (Vector3.Distance(SCFightBullets[bulletId - 1].transform.localPosition, SCFightHero.transform.localPosition) < (SCFightBulletsData[bulletId - 1].radius + SCFightHeroData.radius) * 0.5f) {
+                    heroHitCount++;
+                    int damage = Mathf.Max(0, SCFightBulletsData[bulletId - 1].atk - SCFightHeroData.def);
+                    SCFightHeroData.RemoveHP(damage);
                     SuperTextBullet.superTextBulletList.Add(
                         new SuperTextBullet(
                             SuperTextBulletType.drop,
-                            "-" + atk10,
+                            "-" + damage,
                             39,
                             new Color(0.7f, 0.2f, 0.2f),
                             SCFightHero.transform.localPosition + SCFightPanel.transform.localPosition + new Vector3(UnityEngine.Random.Range(-50, 50), UnityEngine.Random.Range(-50, 50), 0),
-                            "hero" + siteOfHeroBeenHit,
+                            "hero" + heroHitCount,
                             0.3f
                             )
                         );
-                    SCFightDeleteBullet(siteOfTheBullet);
+                    SCFightDeleteBullet(bulletId);
                 }
             }
         }
@@ -93,8 +93,8 @@ public partial class COPanelList : MonoBehaviour {
     }
 
     private void SCFightDeleteAllBullet() {
-        for (int siteOfTheBullet = SCFightBullets.Count; siteOfTheBullet >= 1; siteOfTheBullet--) {
-            SCFightDeleteBullet(siteOfTheBullet);
+        for (int bulletId = SCFightBullets.Count; bulletId >= 1; bulletId--) {
+            SCFightDeleteBullet(bulletId);
         }
     }
 
@@ -110,9 +110,9 @@ public partial class COPanelList : MonoBehaviour {
         }
 
         // Go backwards for the same reason as bullet removal.
-        for (int siteOfTheEnemy = SCFightEnemyList.Count; siteOfTheEnemy >= 1; siteOfTheEnemy--) {
-            if (SCFightEnemyDataList[siteOfTheEnemy - 1].HP < 0) {
-                SCFightDeleteEnemy(siteOfTheEnemy);
+        for (int enemyId = SCFightEnemyList.Count; enemyId >= 1; enemyId--) {
+            if (SCFightEnemyDataList[enemyId - 1].HP < 0) {
+                SCFightDeleteEnemy(enemyId);
             }
         }
 
@@ -156,20 +156,20 @@ public partial class COPanelList : MonoBehaviour {
     private void UpdateBigSkillEffect() {
         SCFightBigSkillCastCD -= Time.deltaTime;
 
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
-            BigSkillEffectList_east[idx_s1 - 1].transform.localPosition += new Vector3(-12 * 45 * Time.deltaTime, 0, 0);
+        for (int i = 1; i <= 16; i++) {
+            BigSkillEffectList_east[i - 1].transform.localPosition += new Vector3(-12 * 45 * Time.deltaTime, 0, 0);
         }
 
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
-            BigSkillEffectList_south[idx_s1 - 1].transform.localPosition += new Vector3(0, 16 * 60 * Time.deltaTime, 0);
+        for (int i = 1; i <= 16; i++) {
+            BigSkillEffectList_south[i - 1].transform.localPosition += new Vector3(0, 16 * 60 * Time.deltaTime, 0);
         }
 
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
-            BigSkillEffectList_west[idx_s1 - 1].transform.localPosition += new Vector3(12 * 45 * Time.deltaTime, 0, 0);
+        for (int i = 1; i <= 16; i++) {
+            BigSkillEffectList_west[i - 1].transform.localPosition += new Vector3(12 * 45 * Time.deltaTime, 0, 0);
         }
 
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
-            BigSkillEffectList_north[idx_s1 - 1].transform.localPosition += new Vector3(0, -16 * 60 * Time.deltaTime, 0);
+        for (int i = 1; i <= 16; i++) {
+            BigSkillEffectList_north[i - 1].transform.localPosition += new Vector3(0, -16 * 60 * Time.deltaTime, 0);
         }
 
         // Once the 2-second timer ends, the screenshot coroutine starts. The state changes at once
@@ -189,20 +189,20 @@ public partial class COPanelList : MonoBehaviour {
         scrShotTex.ReadPixels(new Rect(0, 0, 540, 960), 0, 0);
         scrShotTex.Apply();
         Texture2D[,] screenShotPicList = new Texture2D[4, 4];
-        for (int idx_s2 = 1; idx_s2 <= 4; idx_s2++) {
-            for (int idx_s3 = 1; idx_s3 <= 4; idx_s3++) {
-                screenShotPicList[idx_s2 - 1, idx_s3 - 1] = new Texture2D(135, 240);
-                for (int idx_s4 = 0; idx_s4 < 135; idx_s4++) {
-                    for (int idx_s5 = 0; idx_s5 < 240; idx_s5++) {
-                        screenShotPicList[idx_s2 - 1, idx_s3 - 1].SetPixel(idx_s4, idx_s5, scrShotTex.GetPixel((idx_s2 - 1) * 135 + idx_s4, (idx_s3 - 1) * 240 + idx_s5));
+        for (int column = 1; column <= 4; column++) {
+            for (int row = 1; row <= 4; row++) {
+                screenShotPicList[column - 1, row - 1] = new Texture2D(135, 240);
+                for (int x = 0; x < 135; x++) {
+                    for (int y = 0; y < 240; y++) {
+                        screenShotPicList[column - 1, row - 1].SetPixel(x, y, scrShotTex.GetPixel((column - 1) * 135 + x, (row - 1) * 240 + y));
                     }
                 }
-                screenShotPicList[idx_s2 - 1, idx_s3 - 1].Apply();
-                BigSkillFreezePic[idx_s2 - 1, idx_s3 - 1] = Instantiate(EffectBlankPrefab, BigSkillEffectFreezeLayer.transform);
-                BigSkillFreezePic[idx_s2 - 1, idx_s3 - 1].GetComponent<Image>().sprite = Sprite.Create(screenShotPicList[idx_s2 - 1, idx_s3 - 1], new Rect(0, 0, 135, 240), new Vector2(0.5f, 0.5f));
+                screenShotPicList[column - 1, row - 1].Apply();
+                BigSkillFreezePic[column - 1, row - 1] = Instantiate(EffectBlankPrefab, BigSkillEffectFreezeLayer.transform);
+                BigSkillFreezePic[column - 1, row - 1].GetComponent<Image>().sprite = Sprite.Create(screenShotPicList[column - 1, row - 1], new Rect(0, 0, 135, 240), new Vector2(0.5f, 0.5f));
                 // Each tile is centred on its own slot in a 540x960 space whose origin is the
                 // middle. Tile (1,1) sits at (-202.5, -360) and tile (4,4) at (202.5, 360).
-                BigSkillFreezePic[idx_s2 - 1, idx_s3 - 1].transform.localPosition = new Vector3(-270 + 67.5f + (idx_s2 - 1) * 135, -480 + 120 + (idx_s3 - 1) * 240);
+                BigSkillFreezePic[column - 1, row - 1].transform.localPosition = new Vector3(-270 + 67.5f + (column - 1) * 135, -480 + 120 + (row - 1) * 240);
             }
         }
         GameStatus.CurrentSceneState = SceneState.playing_stopchange_bigskill_scrshot_step2;
@@ -211,28 +211,28 @@ public partial class COPanelList : MonoBehaviour {
     }
 
     private IEnumerator FreezeEffectsDropCR() {
-        for (int siteOfTheEffect = BigSkillEffectList_east.Count; siteOfTheEffect >= 1; siteOfTheEffect--) {
-            Destroy(BigSkillEffectList_east[siteOfTheEffect - 1]);
-            BigSkillEffectList_east[siteOfTheEffect - 1] = null;
-            BigSkillEffectList_east.RemoveAt(siteOfTheEffect - 1);
+        for (int effectId = BigSkillEffectList_east.Count; effectId >= 1; effectId--) {
+            Destroy(BigSkillEffectList_east[effectId - 1]);
+            BigSkillEffectList_east[effectId - 1] = null;
+            BigSkillEffectList_east.RemoveAt(effectId - 1);
         }
 
-        for (int siteOfTheEffect = BigSkillEffectList_south.Count; siteOfTheEffect >= 1; siteOfTheEffect--) {
-            Destroy(BigSkillEffectList_south[siteOfTheEffect - 1]);
-            BigSkillEffectList_south[siteOfTheEffect - 1] = null;
-            BigSkillEffectList_south.RemoveAt(siteOfTheEffect - 1);
+        for (int effectId = BigSkillEffectList_south.Count; effectId >= 1; effectId--) {
+            Destroy(BigSkillEffectList_south[effectId - 1]);
+            BigSkillEffectList_south[effectId - 1] = null;
+            BigSkillEffectList_south.RemoveAt(effectId - 1);
         }
 
-        for (int siteOfTheEffect = BigSkillEffectList_west.Count; siteOfTheEffect >= 1; siteOfTheEffect--) {
-            Destroy(BigSkillEffectList_west[siteOfTheEffect - 1]);
-            BigSkillEffectList_west[siteOfTheEffect - 1] = null;
-            BigSkillEffectList_west.RemoveAt(siteOfTheEffect - 1);
+        for (int effectId = BigSkillEffectList_west.Count; effectId >= 1; effectId--) {
+            Destroy(BigSkillEffectList_west[effectId - 1]);
+            BigSkillEffectList_west[effectId - 1] = null;
+            BigSkillEffectList_west.RemoveAt(effectId - 1);
         }
 
-        for (int siteOfTheEffect = BigSkillEffectList_north.Count; siteOfTheEffect >= 1; siteOfTheEffect--) {
-            Destroy(BigSkillEffectList_north[siteOfTheEffect - 1]);
-            BigSkillEffectList_north[siteOfTheEffect - 1] = null;
-            BigSkillEffectList_north.RemoveAt(siteOfTheEffect - 1);
+        for (int effectId = BigSkillEffectList_north.Count; effectId >= 1; effectId--) {
+            Destroy(BigSkillEffectList_north[effectId - 1]);
+            BigSkillEffectList_north[effectId - 1] = null;
+            BigSkillEffectList_north.RemoveAt(effectId - 1);
         }
 
         // About one second passes with the frozen image still whole before it shatters.
@@ -242,10 +242,10 @@ public partial class COPanelList : MonoBehaviour {
 
         Vector3[,] breakTexturesStartPosition = new Vector3[4, 4];
         Vector2[,] breakSpeedRandom = new Vector2[4, 4];
-        for (int idx_s1 = 1; idx_s1 <= 4; idx_s1++) {
-            for (int idx_s2 = 1; idx_s2 <= 4; idx_s2++) {
-                breakSpeedRandom[idx_s1 - 1, idx_s2 - 1] = new Vector2(UnityEngine.Random.Range(0.5f, 1.5f), UnityEngine.Random.Range(0.5f, 1.5f));
-                breakTexturesStartPosition[idx_s1 - 1, idx_s2 - 1] = BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1].transform.localPosition;
+        for (int column = 1; column <= 4; column++) {
+            for (int row = 1; row <= 4; row++) {
+                breakSpeedRandom[column - 1, row - 1] = new Vector2(UnityEngine.Random.Range(0.5f, 1.5f), UnityEngine.Random.Range(0.5f, 1.5f));
+                breakTexturesStartPosition[column - 1, row - 1] = BigSkillFreezePic[column - 1, row - 1].transform.localPosition;
             }
         }
 
@@ -273,14 +273,14 @@ public partial class COPanelList : MonoBehaviour {
         // screen. Odd grid columns drift left and even ones drift right, at 100 per second times
         // their factor.
         while (t <= 1) {
-            for (int idx_s1 = 1; idx_s1 <= 4; idx_s1++) {
-                for (int idx_s2 = 1; idx_s2 <= 4; idx_s2++) {
-                    if (idx_s1 % 2 == 1) {
-                        BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1].transform.localPosition =
-                            breakTexturesStartPosition[idx_s1 - 1, idx_s2 - 1] + new Vector3(-t * 100 * breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].y), 0);
+            for (int column = 1; column <= 4; column++) {
+                for (int row = 1; row <= 4; row++) {
+                    if (column % 2 == 1) {
+                        BigSkillFreezePic[column - 1, row - 1].transform.localPosition =
+                            breakTexturesStartPosition[column - 1, row - 1] + new Vector3(-t * 100 * breakSpeedRandom[column - 1, row - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[column - 1, row - 1].y), 0);
                     } else {
-                        BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1].transform.localPosition =
-                            breakTexturesStartPosition[idx_s1 - 1, idx_s2 - 1] + new Vector3(t * 100 * breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].y), 0);
+                        BigSkillFreezePic[column - 1, row - 1].transform.localPosition =
+                            breakTexturesStartPosition[column - 1, row - 1] + new Vector3(t * 100 * breakSpeedRandom[column - 1, row - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[column - 1, row - 1].y), 0);
                     }
                 }
             }
@@ -290,27 +290,27 @@ public partial class COPanelList : MonoBehaviour {
         // The fall goes on until t reaches 3, continuing from the same t, so the motion has no
         // break.
         while (t <= 3) {
-            for (int idx_s1 = 1; idx_s1 <= 4; idx_s1++) {
-                for (int idx_s2 = 1; idx_s2 <= 4; idx_s2++) {
-                    if (idx_s1 % 2 == 1) {
-                        BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1].transform.localPosition =
-                            breakTexturesStartPosition[idx_s1 - 1, idx_s2 - 1] + new Vector3(-t * 100 * breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].y), 0);
+            for (int column = 1; column <= 4; column++) {
+                for (int row = 1; row <= 4; row++) {
+                    if (column % 2 == 1) {
+                        BigSkillFreezePic[column - 1, row - 1].transform.localPosition =
+                            breakTexturesStartPosition[column - 1, row - 1] + new Vector3(-t * 100 * breakSpeedRandom[column - 1, row - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[column - 1, row - 1].y), 0);
                     } else {
-                        BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1].transform.localPosition =
-                            breakTexturesStartPosition[idx_s1 - 1, idx_s2 - 1] + new Vector3(t * 100 * breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[idx_s1 - 1, idx_s2 - 1].y), 0);
+                        BigSkillFreezePic[column - 1, row - 1].transform.localPosition =
+                            breakTexturesStartPosition[column - 1, row - 1] + new Vector3(t * 100 * breakSpeedRandom[column - 1, row - 1].x, (-0.02f * (t * t) * 10000 + 200 * t) * (breakSpeedRandom[column - 1, row - 1].y), 0);
                     }
                 }
             }
             t += Time.deltaTime;
             yield return 0;
         }
-        for (int idx_s1 = 1; idx_s1 <= 4; idx_s1++) {
-            for (int idx_s2 = 1; idx_s2 <= 4; idx_s2++) {
-                Sprite freezeSprite = BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1].GetComponent<Image>().sprite;
+        for (int column = 1; column <= 4; column++) {
+            for (int row = 1; row <= 4; row++) {
+                Sprite freezeSprite = BigSkillFreezePic[column - 1, row - 1].GetComponent<Image>().sprite;
                 Destroy(freezeSprite.texture);
                 Destroy(freezeSprite);
-                Destroy(BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1]);
-                BigSkillFreezePic[idx_s1 - 1, idx_s2 - 1] = null;
+                Destroy(BigSkillFreezePic[column - 1, row - 1]);
+                BigSkillFreezePic[column - 1, row - 1] = null;
             }
         }
         // The role check runs here, after the skill's damage, so any enemy it killed is removed
@@ -334,26 +334,26 @@ public partial class COPanelList : MonoBehaviour {
         BigSkillEffectList_south.Clear();
         BigSkillEffectList_west.Clear();
         BigSkillEffectList_east.Clear();
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
+        for (int i = 1; i <= 16; i++) {
             BigSkillEffectList_east.Add(Instantiate(BigSkillEffectPrefab, BigSkillEffectLayer.transform));
-            BigSkillEffectList_east[idx_s1 - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270) + 540, UnityEngine.Random.Range(-480, 480));
-            BigSkillEffectList_east[idx_s1 - 1].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+            BigSkillEffectList_east[i - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270) + 540, UnityEngine.Random.Range(-480, 480));
+            BigSkillEffectList_east[i - 1].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
         }
 
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
+        for (int i = 1; i <= 16; i++) {
             BigSkillEffectList_south.Add(Instantiate(BigSkillEffectPrefab, BigSkillEffectLayer.transform));
-            BigSkillEffectList_south[idx_s1 - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270), UnityEngine.Random.Range(-480, 480) - 960);
+            BigSkillEffectList_south[i - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270), UnityEngine.Random.Range(-480, 480) - 960);
         }
 
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
+        for (int i = 1; i <= 16; i++) {
             BigSkillEffectList_west.Add(Instantiate(BigSkillEffectPrefab, BigSkillEffectLayer.transform));
-            BigSkillEffectList_west[idx_s1 - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270) - 540, UnityEngine.Random.Range(-480, 480));
-            BigSkillEffectList_west[idx_s1 - 1].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
+            BigSkillEffectList_west[i - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270) - 540, UnityEngine.Random.Range(-480, 480));
+            BigSkillEffectList_west[i - 1].transform.localRotation = Quaternion.Euler(new Vector3(0, 0, 90));
         }
 
-        for (int idx_s1 = 1; idx_s1 <= 16; idx_s1++) {
+        for (int i = 1; i <= 16; i++) {
             BigSkillEffectList_north.Add(Instantiate(BigSkillEffectPrefab, BigSkillEffectLayer.transform));
-            BigSkillEffectList_north[idx_s1 - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270), UnityEngine.Random.Range(-480, 480) + 960);
+            BigSkillEffectList_north[i - 1].transform.localPosition = new Vector3(UnityEngine.Random.Range(-270, 270), UnityEngine.Random.Range(-480, 480) + 960);
         }
     }
 
@@ -385,8 +385,8 @@ public partial class COPanelList : MonoBehaviour {
         Destroy(SCFightHero);
         SCFightHero = null;
         SCFightHeroData = null;
-        for (int siteOfTheEnemy = SCFightEnemyList.Count; siteOfTheEnemy >= 1; siteOfTheEnemy--) {
-            SCFightDeleteEnemy(siteOfTheEnemy);
+        for (int enemyId = SCFightEnemyList.Count; enemyId >= 1; enemyId--) {
+            SCFightDeleteEnemy(enemyId);
         }
         SCFightDeleteAllBullet();
     }
