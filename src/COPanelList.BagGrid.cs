@@ -766,7 +766,6 @@ public partial class COPanelList : MonoBehaviour
             // this loop.
             StopCoroutine("OpenPanelAutoForgeCR");
             StopCoroutine("OpenPanelAutoDissolveCR");
-            int targetForgeLv = GameSlot.dataBag.CurrentItem.lv;
 
             float deltaCD = 0;
 
@@ -838,9 +837,6 @@ public partial class COPanelList : MonoBehaviour
 
     void TryDissolveToEndStep2()
     {
-        // The return value is not used here. Only the call itself is made.
-        GameSlot.dataBag.GetTotalForgeAtkPlus();
-
         // Nothing happens if the item is already at or below the dissolve target.
         if (GameSlot.dataBag.CurrentItem.lv <= GameSlot.targetDissolveLv)
         {
@@ -946,7 +942,6 @@ public partial class COPanelList : MonoBehaviour
         // The delays between forge steps come from a 4/4 tempo list, which is fetched again when
         // used up. The first step runs at once, because deltaT starts at 0.
         deltaTs = MyStrFunc.getTempoList_4_4();
-        int targetForgeLv = GameSlot.dataBag.CurrentItem.lv;
 
         // The loop ends when a forge fails, the panel closes, or the panel state changes away from
         // auto_forge.

@@ -131,9 +131,7 @@ public partial class COPanelList : MonoBehaviour
     {
         int pId = GameSlot.dataBag.currentChoosedPositionId;
         int orderId = GameSlot.dataBag.GetItemOrderId(pId);
-        int itemId;
         int itemLv;
-        itemId = GameSlot.dataBag.GetItemId(pId);
         itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
@@ -191,10 +189,8 @@ public partial class COPanelList : MonoBehaviour
         int pId = GameSlot.dataBag.currentChoosedPositionId;
 
         int orderId = GameSlot.dataBag.GetItemOrderId(pId);
-        int itemId;
         int itemLv;
 
-        itemId = GameSlot.dataBag.GetItemId(pId);
         itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
@@ -230,16 +226,11 @@ public partial class COPanelList : MonoBehaviour
     private int ItemAddProgress(int addPositionId, int forgeAtk, bool isAuto = false, bool isMute = false, bool isBite = false)
     {
         int orderId = GameSlot.dataBag.GetItemOrderId(addPositionId);
-        int itemId;
         int itemLv;
         int itemExp;
 
-        itemId = GameSlot.dataBag.GetItemId(addPositionId);
         itemLv = GameSlot.dataBag.item[orderId - 1].lv;
         itemExp = GameSlot.dataBag.item[orderId - 1].exp;
-        // The current progress is passed to GetNewItemData as the starting value, despite the
-        // variable's name.
-        int itemTheoryMaxExp = GameSlot.dataBag.item[orderId - 1].exp;
 
         // A dissolve has a negative forgeAtk, so this check only blocks forging. Auto mode fails
         // quietly, without the error text.
@@ -256,14 +247,14 @@ public partial class COPanelList : MonoBehaviour
 
 
         // The level cap passed in is ten times the bag level, the same cap the forge checks use.
-        ItemNewData newItemData = MapDataLib.mdItemLib.GetNewItemData(itemLv, itemTheoryMaxExp, forgeAtk, GameSlot.dataBag.bagLevel * 10);
+        ItemNewData newItemData = MapDataLib.mdItemLib.GetNewItemData(itemLv, itemExp, forgeAtk, GameSlot.dataBag.bagLevel * 10);
 
         // A dissolve that would take the item below the target level is refused before it pays
         // out or changes the item; one that uses the item up is not.
         if (newItemData.level > 0 && newItemData.level < itemLv && itemLv <= GameSlot.targetDissolveLv)
         {
-            base.StopCoroutine("CloseInfoPanelCR");
-            base.StartCoroutine(CloseInfoPanelCR());
+            StopCoroutine("CloseInfoPanelCR");
+            StartCoroutine(CloseInfoPanelCR());
             GameSlot.itemInfoPanelState = ItemInfoPanelState.normal;
             return 1;
         }
@@ -529,9 +520,7 @@ public partial class COPanelList : MonoBehaviour
     {
         int pId = GameSlot.dataBag.currentChoosedPositionId;
         int orderId = GameSlot.dataBag.GetItemOrderId(pId);
-        int itemId;
         int itemLv;
-        itemId = GameSlot.dataBag.GetItemId(pId);
         itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
@@ -549,9 +538,7 @@ public partial class COPanelList : MonoBehaviour
     {
         int pId = GameSlot.dataBag.currentChoosedPositionId;
         int orderId = GameSlot.dataBag.GetItemOrderId(pId);
-        int itemId;
         int itemLv;
-        itemId = GameSlot.dataBag.GetItemId(pId);
         itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
@@ -611,7 +598,6 @@ public partial class COPanelList : MonoBehaviour
             }
 
 
-            var itemId = GameSlot.dataBag.GetItemId(pId);
             itemLv = GameSlot.dataBag.item[orderId - 1].lv;
 
 
@@ -706,34 +692,34 @@ public partial class COPanelList : MonoBehaviour
     {
         if (GameStatus.CurrentSceneState != SceneState.playing_infopanel)
         {
-            base.StopCoroutine("OpenInfoPanelCR");
-            base.StopCoroutine("CloseInfoPanelCR");
-            base.StartCoroutine("CloseInfoPanelCR");
+            StopCoroutine("OpenInfoPanelCR");
+            StopCoroutine("CloseInfoPanelCR");
+            StartCoroutine("CloseInfoPanelCR");
 
             return;
         }
 
         if (GameSlot.itemInfoPanelState == ItemInfoPanelState.normal)
         {
-            base.StopCoroutine("OpenInfoPanelCR");
-            base.StopCoroutine("CloseInfoPanelCR");
-            base.StartCoroutine("CloseInfoPanelCR");
+            StopCoroutine("OpenInfoPanelCR");
+            StopCoroutine("CloseInfoPanelCR");
+            StartCoroutine("CloseInfoPanelCR");
         }
         else if (GameSlot.itemInfoPanelState == ItemInfoPanelState.auto_forge || GameSlot.itemInfoPanelState == ItemInfoPanelState.auto_dissolve)
         {
             Debug.Log("???");
             if (GameSlot.dataBag.CurrentChoosedOrderId == 0)
             {
-                base.StopCoroutine("OpenInfoPanelCR");
-                base.StopCoroutine("CloseInfoPanelCR");
-                base.StartCoroutine("CloseInfoPanelCR");
+                StopCoroutine("OpenInfoPanelCR");
+                StopCoroutine("CloseInfoPanelCR");
+                StartCoroutine("CloseInfoPanelCR");
 
                 return;
             }
 
             // Setting the state back to normal makes the auto loops end on their next frame.
-            base.StopCoroutine("ExitAutoForgeDissolve");
-            base.StartCoroutine(ExitAutoForgeDissolve());
+            StopCoroutine("ExitAutoForgeDissolve");
+            StartCoroutine(ExitAutoForgeDissolve());
             GameSlot.itemInfoPanelState = ItemInfoPanelState.normal;
         }
 
@@ -853,9 +839,9 @@ public partial class COPanelList : MonoBehaviour
 
     private void OpenInfoPanel()
     {
-        base.StopCoroutine("CloseInfoPanelCR");
-        base.StopCoroutine("OpenInfoPanelCR");
-        base.StartCoroutine("OpenInfoPanelCR");
+        StopCoroutine("CloseInfoPanelCR");
+        StopCoroutine("OpenInfoPanelCR");
+        StartCoroutine("OpenInfoPanelCR");
 
         btnAutoForgeToEndStrText.text = SentenceBank.pack.sentences["forge_btn_fast"].ToString();
         btnAutoDissolveToEndStrText.text = SentenceBank.pack.sentences["forge_btn_fast"].ToString();

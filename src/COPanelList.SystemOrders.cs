@@ -365,7 +365,7 @@ public partial class COPanelList : MonoBehaviour
 				GameSlot.isManualRead = false;
 				// Time scale is set from the default read speed. Example: with defaultReadSpeed
 				// 0.48 the scale is 0.5 / 0.5 = 1.
-				Time.timeScale = (float)0.5 / (0.02f + GameSlot.defaultReadSpeed);
+				Time.timeScale = 0.5f / (0.02f + GameSlot.defaultReadSpeed);
 				ExitSpeedSkipCurtain.transform.localScale = Vector3.one;
 				GameSlot.isSystemOrderFunctionOn = false;
 			} else if (GameSlot.systemOrderFunctionList[0].id == 42) {

@@ -736,7 +736,6 @@ public partial class COPanelList : MonoBehaviour
                     // Subtracting the interval instead of zeroing keeps the leftover time. For
                     // example, a cooldown of 3.4 leaves 0.4 toward the next 3-second tick.
                     GameSlot.autoForgeCD[i - 1] -= autoForgeInterval;
-                    GameSlot.dataBag.GetItemId(selectedItemId);
                     selectedItemOrderId = GameSlot.dataBag.GetItemOrderId(selectedItemId);
                     // Order ids are 1-based, so the item list is indexed with orderId - 1.
                     int fullLvCheckLv = GameSlot.dataBag.item[selectedItemOrderId - 1].lv;
