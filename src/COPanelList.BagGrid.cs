@@ -594,7 +594,7 @@ public partial class COPanelList : MonoBehaviour
         // value of the consumed item. The cap passed in is bagLevel*10, so a bag at level 3 gives
         // 30. Exp that goes past the cap comes back as overflow and is turned into bag energy
         // below.
-        ItemNewData itemData = MapDataLib.mdItemLib.GetNewItemData(lv, exp, addedExp, GameSlot.dataBag.bagLevel * 10);
+        ItemNewData itemData = MapDataLib.mdItemLib.GetNewItemData(lv, exp, addedExp, GameSlot.dataBag.NormalItemMaxLevel);
         GameSlot.dataBag.item[leftOrderItemId - 1].exp = itemData.progress;
         if (itemData.level > lv)
         {
@@ -777,10 +777,10 @@ public partial class COPanelList : MonoBehaviour
                 //正在限时任务中，检查任务状态
                 if (GameSlot.toShowMissionList.Count > 0 && GameSlot.IsLimitTimeStaticMission)
                 {
-                    // Values of 1e+8 and above turn off the countdown. Below that, each forge step
+                    // MaxMissionMS, the timer of a mission with no time limit, turns off the countdown. Below that, each forge step
                     // takes a fixed time slice, 0.16 or 0.016, from the mission timer. The loop
                     // returns without sound or UI refresh once the timer drops below 0.
-                    if (GameSlot.missionCompleteCheckCD < 1e+8)
+                    if (GameSlot.missionCompleteCheckCD < GameSlot.MaxMissionMS)
                     {
 
                         if (GameSlot.IsOpenPanelRealTime)
@@ -851,7 +851,7 @@ public partial class COPanelList : MonoBehaviour
             //正在限时任务中，检查任务状态
             if (GameSlot.toShowMissionList.Count > 0 && GameSlot.IsLimitTimeStaticMission)
             {
-                if (GameSlot.missionCompleteCheckCD < 1e+8)
+                if (GameSlot.missionCompleteCheckCD < GameSlot.MaxMissionMS)
                 {
                     if (GameSlot.IsOpenPanelRealTime)
                     {

@@ -139,7 +139,7 @@ public partial class COPanelList : MonoBehaviour
             return 1;
         }
 
-        if (itemLv >= GameSlot.dataBag.bagLevel * 10)
+        if (itemLv >= GameSlot.dataBag.NormalItemMaxLevel)
         {
             SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(SentenceBank.pack.sentences["has_maxlv"].ToString(), 39, new Color(0.7f, 0.2f, 0.2f), forgeErrorPosition));
             return 1;
@@ -204,7 +204,7 @@ public partial class COPanelList : MonoBehaviour
             return;
         }
 
-        if (itemLv >= GameSlot.dataBag.bagLevel * 10)
+        if (itemLv >= GameSlot.dataBag.NormalItemMaxLevel)
         {
             SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(SentenceBank.pack.sentences["error_notenouphbaglevel"].ToString(), 30, new Color(0.7f, 0.2f, 0.2f), forgeErrorPosition));
             return;
@@ -247,7 +247,7 @@ public partial class COPanelList : MonoBehaviour
 
 
         // The level cap passed in is ten times the bag level, the same cap the forge checks use.
-        ItemNewData newItemData = MapDataLib.mdItemLib.GetNewItemData(itemLv, itemExp, forgeAtk, GameSlot.dataBag.bagLevel * 10);
+        ItemNewData newItemData = MapDataLib.mdItemLib.GetNewItemData(itemLv, itemExp, forgeAtk, GameSlot.dataBag.NormalItemMaxLevel);
 
         // A dissolve that would take the item below the target level is refused before it pays
         // out or changes the item; one that uses the item up is not.
@@ -328,9 +328,9 @@ public partial class COPanelList : MonoBehaviour
         }
 
         GameSlot.dataBag.item[orderId - 1].exp = newItemData.progress;
-        // The horizontal offset runs from -150 to bubbleHeight and the vertical offset from -270
+        // The horizontal offset runs from -150 to 150 and the vertical offset from -270
         // to 270. Only dissolve effects use it.
-        Vector3 randomBias = new Vector3(UnityEngine.Random.Range(-150, bubbleHeight), UnityEngine.Random.Range(-270, 270), 0);
+        Vector3 randomBias = new Vector3(UnityEngine.Random.Range(-150, 150), UnityEngine.Random.Range(-270, 270), 0);
 
         if (isAuto == false && isMute == false)
         {

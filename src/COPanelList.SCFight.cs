@@ -490,11 +490,11 @@ public partial class COPanelList : MonoBehaviour {
     private int GetUpOrDown(Vector3 cp) {
         int returnValue = 0;
         // The board runs from x 30 to 510 (540/18 is 30 in integer division), and from
-        // bubbleHeight up to 630. Both ends are exclusive.
-        if (cp.x > 540 / 18 && cp.x < 540 - 540 / 18 && cp.y > bubbleHeight && cp.y < 630) {
+        // 150 up to 630. Both ends are exclusive.
+        if (cp.x > 540 / 18 && cp.x < 540 - 540 / 18 && cp.y > 150 && cp.y < 630) {
             // Inside each 120-high row, offsets 1 to 60 give 2 and 61 to 118 give 1. Offsets 0 and
             // 119 sit on the row border and give 0.
-            int remainder_y = (Mathf.RoundToInt(cp.y) - bubbleHeight) % 120;
+            int remainder_y = (Mathf.RoundToInt(cp.y) - 150) % 120;
             if (remainder_y >= 1 && remainder_y <= 120 / 2) {
                 returnValue = 2;
             } else if (remainder_y >= 120 / 2 + 1 && remainder_y <= 120 - 2) {
@@ -508,11 +508,11 @@ public partial class COPanelList : MonoBehaviour {
 
     /// <returns>1 ~ 16; 0 = none</returns>
     private int GetCellClickPosition(Vector3 cp) {
-        if (cp.x > 540 / 18 && cp.x < 540 - 540 / 18 && cp.y > bubbleHeight && cp.y < 630) {
+        if (cp.x > 540 / 18 && cp.x < 540 - 540 / 18 && cp.y > 150 && cp.y < 630) {
             // Columns are 120 wide from x=30. x=150 gives column 1 and x=151 gives column 2.
             int column = Mathf.CeilToInt((cp.x - 540 / 18) / 120);
-            int row = Mathf.CeilToInt((cp.y - bubbleHeight) / 120);
-            // Rows are counted upward from bubbleHeight, then flipped, so the lowest row is row 4.
+            int row = Mathf.CeilToInt((cp.y - 150) / 120);
+            // Rows are counted upward from 150, then flipped, so the lowest row is row 4.
             // For example, column 2 in the top row returns 2, and column 1 in the bottom row
             // returns 13.
             row = 5 - row;

@@ -30,7 +30,7 @@ public partial class COPanelList : MonoBehaviour {
 				// Other types spend 0.5 s in bubbleShift; UpdateFadeOutSpeakBubbles reads this
 				// remaining time as its animation factor k, running from 0.5 down to 0.
 				GameSlot.currentSentenceState = SentenceState.bubbleShift;
-				GameSlot.currentSentenceTime = 0.5f;
+				GameSlot.currentSentenceTime = GameSlot.bubbleShiftInTime;
 			}
 		} else {
 			// Types 2 and 4 stop ticking once justEndOfPart is set, so the end of a part holds
@@ -270,13 +270,13 @@ public partial class COPanelList : MonoBehaviour {
 			if (bubbleArray [i - 1] != null) {
 				bubbleArray [i - 1].transform.localScale = new Vector3 (0.7f, 0.7f, 1f);
 				// Slots 2 to 4 step down one bubbleHeight per slot, and the shared offset of -(1 -
-				// 2k) * 150 goes from 0 to -150 as k drops, so the stack scrolls together.
-				bubbleArray [i - 1].transform.localPosition = bubbleUnitArray [i - 1].startPosition + new Vector3 (displaySideWidth * bubbleUnitArray [i - 1].displaySide, -(i - 2) * bubbleHeight - (1f - k * 2) * 150, 0f);
+				// 2k) * bubbleHeight goes from 0 to -bubbleHeight as k drops, so the stack scrolls together.
+				bubbleArray [i - 1].transform.localPosition = bubbleUnitArray [i - 1].startPosition + new Vector3 (displaySideWidth * bubbleUnitArray [i - 1].displaySide, -(i - 2) * bubbleHeight - (1f - k * 2) * bubbleHeight, 0f);
 			}
 		}
 		if (bubbleArray [1] != null) {
 			bubbleArray [1].transform.localScale = new Vector3 (0.7f + k * 0.3f, 0.7f + k * 0.3f, 1f);
-			bubbleArray [1].transform.localPosition = bubbleUnitArray [1].startPosition + new Vector3 ((1f - k) * 70 * bubbleUnitArray [1].displaySide, -(1f - k * 2) * 150, 0f);
+			bubbleArray [1].transform.localPosition = bubbleUnitArray [1].startPosition + new Vector3 ((1f - k) * displaySideWidth * bubbleUnitArray [1].displaySide, -(1f - k * 2) * bubbleHeight, 0f);
 		}
 		if (bubbleArray [0] != null) {
 			bubbleArray [0].transform.localScale = new Vector3 ((0.5f - k) * 2, (0.5f - k) * 2, 1f);

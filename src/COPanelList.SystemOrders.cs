@@ -143,7 +143,7 @@ public partial class COPanelList : MonoBehaviour
 		}
 
 		//check关闭信息提示栏
-		if (GameSlot.current_mss.functionOpenState == 11111) {
+		if (GameSlot.current_mss.functionOpenState == MapStory.lockAllFunctionNum) {
 			panelLockHint.transform.localScale = new Vector3(1, 1, 1);
 			for (int i = 1; i <= 4; i++) {
 				autoForgeTitleText[i - 1].text = "";
@@ -218,7 +218,7 @@ public partial class COPanelList : MonoBehaviour
 				GameSlot.HasReachedStoryKnot += "t";
 				GameSlot.hasCompleteStoryKnot += "t";
 			}
-			for (int i = 22; i <= 35; i++) {
+			for (int i = 22; i <= GameSlot.knotCountExceptPrologue; i++) {
 				GameSlot.HasReachedStoryKnot += "f";
 				GameSlot.hasCompleteStoryKnot += "f";
 			}

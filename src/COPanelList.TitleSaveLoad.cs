@@ -434,14 +434,14 @@ public partial class COPanelList : MonoBehaviour
 			btnSaveLoadSlotBriefText[i-1].text=GameSlot.GetSlotBriefStr(slotId);
 			btnSaveLoadSlotIdText[i-1].text="#"+slotId;
 		}
-		saveSlotPageStrText.text="页："+GameSlot.currentSlotPage+"/"+20;
+		saveSlotPageStrText.text="页："+GameSlot.currentSlotPage+"/"+GameSlot.maxSlotPage;
 	}
 	
 	public void SwitchSaveLoadSlotPage(int delta){
 		GameSlot.currentSlotPage+=delta;
 		// Paging wraps at both ends over 20 pages, and the shown total is fixed at 20 to match.
-		if(GameSlot.currentSlotPage<1){GameSlot.currentSlotPage=20;}
-		if(GameSlot.currentSlotPage>20){GameSlot.currentSlotPage=1;}
+		if(GameSlot.currentSlotPage<1){GameSlot.currentSlotPage=GameSlot.maxSlotPage;}
+		if(GameSlot.currentSlotPage>GameSlot.maxSlotPage){GameSlot.currentSlotPage=1;}
 		UpdateSaveLoadSlotBriefText();
 	}
 	

@@ -745,7 +745,7 @@ public partial class COPanelList : MonoBehaviour
                     {
                         // The level cap is ten times the bag level. With bagLevel 3, items stop at
                         // level 30.
-                        if (fullLvCheckLv < GameSlot.dataBag.bagLevel * 10) //非满级才可
+                        if (fullLvCheckLv < GameSlot.dataBag.NormalItemMaxLevel) //非满级才可
                         {
                             autoForgeTitleText[i - 1].text = SentenceBank.pack.sentences["auto"].ToString();
                             // The amount added per tick is the full auto-forge total for this
