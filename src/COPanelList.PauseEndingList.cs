@@ -51,7 +51,7 @@ public partial class COPanelList : MonoBehaviour
     }
 
     private void PausePlaying()
-    { // CoroutineControl.
+    {
         // The state changes before the coroutine starts, so a second tap in the same frame falls
         // to the resume branch instead of restarting the pause. The pause is refused while a
         // message box is open.
@@ -116,7 +116,7 @@ public partial class COPanelList : MonoBehaviour
     }
 
     public void ExitPausePlaying()
-    { // CoroutineControl.
+    {
         if (GameStatus.CurrentSceneState == SceneState.playing_pause && GameSlot.IsMsgBoxOn == false)
         {
             GameStatus.CurrentSceneState = SceneState.playing;
