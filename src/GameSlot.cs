@@ -456,9 +456,8 @@ public class GameSlot {
     public static string Abyss_hero_eat_alert_str
     {
         get {
-            // A threshold of 100 or more shows "<100%". The alert is compared against
-            // maxAbyssRankingRecordSaveCount, which also equals 100.
-            if (abyss_hero_eat_alert >= maxAbyssRankingRecordSaveCount)
+            // A threshold of 100 or more shows "<100%".
+            if (abyss_hero_eat_alert >= 100)
             {
                 return "<100%";
             }
@@ -549,13 +548,13 @@ public class GameSlot {
 
     public static bool HasCompleteSurvey = false;
 
-    private static Dictionary<string, object> BasicSurveyPropeties = new Dictionary<string, object>();
+    private static Dictionary<string, object> BasicSurveyProperties = new Dictionary<string, object>();
 
 
-    private static void OutputBasicSurveyPropeties()
+    private static void OutputBasicSurveyProperties()
     {
         string tempStr = "";
-        foreach(var temp in BasicSurveyPropeties)
+        foreach(var temp in BasicSurveyProperties)
         {
             tempStr += temp.Key + ";" + temp.Value;
         }
@@ -1180,8 +1179,8 @@ public class GameSlot {
         abyssRecordList.Clear();
         for (int i = 1; i <= tempStrList.Count; i++)
         {
-            List<float> tempStrList2 = MyStrFunc.GetSplitFloatByChar(tempStrList[i - 1], '#');
-            abyssRecordList.Add(new AbyssResult(Mathf.RoundToInt(tempStrList2[0]), Mathf.RoundToInt(tempStrList2[1]), Mathf.RoundToInt(tempStrList2[2]), tempStrList2[3]));
+            List<float> recordFields = MyStrFunc.GetSplitFloatByChar(tempStrList[i - 1], '#');
+            abyssRecordList.Add(new AbyssResult(Mathf.RoundToInt(recordFields[0]), Mathf.RoundToInt(recordFields[1]), Mathf.RoundToInt(recordFields[2]), recordFields[3]));
         }
     }
 
@@ -2178,9 +2177,9 @@ public class GameSlot {
     public static string HistorySentenceParagraph
     {
         get {
-            string tempStrs = "";
+            string result = "";
             string tempStrSpeakerLast="";
-            string tempStrSentenceSentence = "";
+            string currentParagraph = "";
             if (historySentenceList.Count == 0)
             {
                 return SentenceBank.pack.sentences["no_history"].ToString();
@@ -2188,9 +2187,9 @@ public class GameSlot {
             tempStrSpeakerLast = historySpeakerList[0];
             if (historySpeakerList[0] != "")
             {
-                tempStrs = tempStrs + historySpeakerList[0]+"\n"; ;
+                result = result + historySpeakerList[0]+"\n";
             }
-            tempStrSentenceSentence = tempStrSentenceSentence + historySentenceList[0] + (historySpeakerList[0] == "" ? "\n":"");
+            currentParagraph = currentParagraph + historySentenceList[0] + (historySpeakerList[0] == "" ? "\n":"");
             for (int i = 2; i <= historySentenceList.Count; i++)
             {
                 // Starts a new paragraph when the speaker or the large knot changes. Lines with a
@@ -2198,24 +2197,24 @@ public class GameSlot {
                 // sentence.
                 if (historySpeakerList[i - 1] != tempStrSpeakerLast || historyLargeKnot[i - 1] != historyLargeKnot[i - 2])
                 {
-                    tempStrs = tempStrs + (tempStrSpeakerLast == "" ? tempStrSentenceSentence : MyStrFunc.turnToLines(tempStrSentenceSentence, 18)) + "\n\n";
-                    tempStrSentenceSentence = "";
+                    result = result + (tempStrSpeakerLast == "" ? currentParagraph : MyStrFunc.turnToLines(currentParagraph, 18)) + "\n\n";
+                    currentParagraph = "";
                     if (historySpeakerList[i - 1] != "")
                     {
-                        tempStrs = tempStrs + historySpeakerList[i - 1] + "\n";
+                        result = result + historySpeakerList[i - 1] + "\n";
                     }
 
                 }
-                tempStrSentenceSentence = tempStrSentenceSentence + historySentenceList[i - 1] + (historySpeakerList[i - 1] == "" ? "\n" : "");
+                currentParagraph = currentParagraph + historySentenceList[i - 1] + (historySpeakerList[i - 1] == "" ? "\n" : "");
                 tempStrSpeakerLast = historySpeakerList[i - 1];
             }
 
 
 
-            tempStrs = tempStrs + (tempStrSpeakerLast == "" ? tempStrSentenceSentence : MyStrFunc.turnToLines(tempStrSentenceSentence, 18)) + "\n\n";
+            result = result + (tempStrSpeakerLast == "" ? currentParagraph : MyStrFunc.turnToLines(currentParagraph, 18)) + "\n\n";
 
 
-            return tempStrs;
+            return result;
         }
     }
 
@@ -2491,8 +2490,8 @@ public class GameSlot {
     {
         if (!MissionContainItem(itemId))
         {
-            // 999 means no limit for items not named by any mission.
-            return 999;
+            // The item level cap means no limit for items not named by any mission.
+            return MapDataItemLib.MaxItemLv;
         }
         for (int i = 1; i <= toShowMissionList.Count; i++)
         {
@@ -2508,7 +2507,7 @@ public class GameSlot {
                 }
             }
         }
-        return 999;
+        return MapDataItemLib.MaxItemLv;
     }
 
     public static bool HasCompleteMissionWhileForgeToEnd(int itemId)
@@ -2834,21 +2833,21 @@ public class GameSlot {
                 string[] tempStrs = current_mss.sentence.Split(new char[] { '|' });
                 int tempCount = tempStrs.Length;
 
-                List<string> tempMsgBoxs = new List<string>();
-                List<int> tempMsgBoxs2 = new List<int>();
+                List<string> optionTexts = new List<string>();
+                List<int> optionFunctionIds = new List<int>();
                 for (int i = 1; i <= tempCount; i++)
                 {
-                    string[] tempStrs2= tempStrs[i - 1].Split(new char[] { '&' });
+                    string[] optionParts= tempStrs[i - 1].Split(new char[] { '&' });
 
-                    tempMsgBoxs.Add((tempStrs2[0]));
+                    optionTexts.Add((optionParts[0]));
                     // Each option is "text&number" and options are split by '|'. An option missing
                     // '&' throws here.
-                    tempMsgBoxs2.Add( int.Parse(tempStrs2[1]) );
+                    optionFunctionIds.Add( int.Parse(optionParts[1]) );
 
 
                 }
 
-                GameSlot.newMsgBoxList.Add(new MsgBox(current_mss.speaker, tempMsgBoxs , tempMsgBoxs2));
+                GameSlot.newMsgBoxList.Add(new MsgBox(current_mss.speaker, optionTexts , optionFunctionIds));
             }
 
         }
@@ -2951,7 +2950,7 @@ public class GameSlot {
         }
     }
 
-    private static bool CurrentMMSIsInMission()
+    private static bool RemoveCurrentMssFromMissionList()
     {
         for (int j = 1; j <= toShowMissionList.Count; j++)
         {
@@ -2968,11 +2967,11 @@ public class GameSlot {
         return false;
     }
 
-    private static void CheckCurrentMMSJumpAndMissionDisplayState(MapStorySentence mss, bool isYes,bool isThrownItem)
+    private static void CheckCurrentMssJumpAndMissionDisplayState(MapStorySentence mss, bool isYes,bool isThrownItem)
     {
         if (isYes)
         {
-            if (CurrentMMSIsInMission())
+            if (RemoveCurrentMssFromMissionList())
             {
                 missionCheckedToShow = true;
             }
@@ -2985,7 +2984,7 @@ public class GameSlot {
         }
         else
         {
-            if (CurrentMMSIsInMission())
+            if (RemoveCurrentMssFromMissionList())
             {
                 missionFailedToShow = true;
             }
@@ -3012,11 +3011,11 @@ public class GameSlot {
         Debug.Log("count = " + current_mss.caseItemIdList.Count);
         if (current_mss.caseItemIdList.Count > 0 && current_mss.toPart[0].x > 0)
         {
-            CheckCurrentMMSJumpAndMissionDisplayState(current_mss, dataBag.HasItemGroupByOr(current_mss.caseItemIdList, current_mss.caseItemLvList) > 0,false);
+            CheckCurrentMssJumpAndMissionDisplayState(current_mss, dataBag.HasItemGroupByOr(current_mss.caseItemIdList, current_mss.caseItemLvList) > 0,false);
         }
         else if (current_mss.getOutItemIdList.Count>0 && current_mss.toPart[0].x > 0)
         {
-            CheckCurrentMMSJumpAndMissionDisplayState(current_mss, HasThrownLegalItemOrList(current_mss.getOutItemIdList, current_mss.getOutItemLvList),true);
+            CheckCurrentMssJumpAndMissionDisplayState(current_mss, HasThrownLegalItemOrList(current_mss.getOutItemIdList, current_mss.getOutItemLvList),true);
         }
 
         GameSlot.StartNewSentence();
@@ -3057,26 +3056,25 @@ public class GameSlot {
 
     public static string ReplaceSentence(string rawSentence)
     {
-        string tempRawSentence = rawSentence;
-        if (tempRawSentence.Contains("$BagLv"))
+        if (rawSentence.Contains("$BagLv"))
         {
-            tempRawSentence = tempRawSentence.Replace("$BagLv", GameSlot.dataBag.bagLevel.ToString());
+            rawSentence = rawSentence.Replace("$BagLv", GameSlot.dataBag.bagLevel.ToString());
         }
 
-        if (tempRawSentence.Contains("$ItemLv"))
+        if (rawSentence.Contains("$ItemLv"))
         {
             // Only replaces "$ItemLv<id>" for ids held in the bag. A placeholder followed by another
             // digit is a longer id: "$ItemLv1" leaves "$ItemLv12" alone.
             for (int i = 1; i <= GameSlot.dataBag.item.Count; i++)
             {
-                if (tempRawSentence.Contains("$ItemLv" + GameSlot.dataBag.item[i - 1].id))
+                if (rawSentence.Contains("$ItemLv" + GameSlot.dataBag.item[i - 1].id))
                 {
-                    tempRawSentence = Regex.Replace(tempRawSentence, "\\$ItemLv" + GameSlot.dataBag.item[i - 1].id + "(?!\\d)", GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.item[i - 1].id).ToString());
+                    rawSentence = Regex.Replace(rawSentence, "\\$ItemLv" + GameSlot.dataBag.item[i - 1].id + "(?!\\d)", GameSlot.dataBag.GetItemMaxLv(GameSlot.dataBag.item[i - 1].id).ToString());
                 }
             }
         }
 
-        return tempRawSentence;
+        return rawSentence;
     }
 
     #region 商店系统
