@@ -314,12 +314,12 @@ public class COMsgbox : MonoBehaviour
 	{
 		// Buttons are stacked 160 units apart and centred on 0, with the title 160 above the top
 		// button. For 3 items the buttons sit at y 160, 0 and -160 and the title at 320.
-		chooseListTitleBack.transform.localPosition = new Vector3(0f, (float)(160 + (listCount - 1) * 80), 0f);
+		chooseListTitleBack.transform.localPosition = new Vector3(0f, 160 + (listCount - 1) * 80, 0f);
 		chooseListTitleBack.transform.localScale = Vector3.zero;
 
 		for (int i = 1; i <= listCount; i++) {
 			chooseListBtn[i-1].transform.localScale = Vector3.zero;
-			chooseListBtn [i - 1].transform.localPosition = new Vector3(0f, (float)((listCount - 1) * 80 - (i - 1) * 160), 0f);
+			chooseListBtn [i - 1].transform.localPosition = new Vector3(0f, (listCount - 1) * 80 - (i - 1) * 160, 0f);
 		}
 
 		float elapsedTime = 0f;

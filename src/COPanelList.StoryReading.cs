@@ -18,7 +18,7 @@ public partial class COPanelList : MonoBehaviour {
 		if (GameSlot.currentSentenceState == SentenceState.start_new_sentence) {
 			// Type 3 paragraphs do not start here on their own; they begin reading only once
 			// toContinueStory is set, and their bubble setup is skipped.
-			if (GameSlot.current_mss.sentenceType == 3) {
+			if (GameSlot.current_mss.sentenceType == (int)SentenceType.story) {
 				if (GameSlot.toContinueStory) {
 					GameSlot.currentSentenceState = SentenceState.reading;
 					GameSlot.currentSentenceTime = GameSlot.textFlowTime;
@@ -36,10 +36,10 @@ public partial class COPanelList : MonoBehaviour {
 			// Types 2 and 4 stop ticking once justEndOfPart is set, so the end of a part holds
 			// until something outside this method changes the sentence; types 1, 3 and 5 always
 			// tick.
-			if (GameSlot.current_mss.sentenceType == 1 || GameSlot.current_mss.sentenceType == 3
-				|| (GameSlot.current_mss.sentenceType == 2 && (!GameSlot.justEndOfPart))
-				|| (GameSlot.current_mss.sentenceType == 4 && (!GameSlot.justEndOfPart))
-				|| GameSlot.current_mss.sentenceType == 5) {
+			if (GameSlot.current_mss.sentenceType == (int)SentenceType.speak || GameSlot.current_mss.sentenceType == (int)SentenceType.story
+				|| (GameSlot.current_mss.sentenceType == (int)SentenceType.choice && (!GameSlot.justEndOfPart))
+				|| (GameSlot.current_mss.sentenceType == (int)SentenceType.mission && (!GameSlot.justEndOfPart))
+				|| GameSlot.current_mss.sentenceType == (int)SentenceType.confirmToStart) {
 				if ((GameSlot.currentSentenceState != SentenceState.wait) || (!GameSlot.IsRealManualRead)) {
 					// The timer drains by frame time plus RealReadRushPower, so a non-zero rush
 					// power speeds up every phase; the wait phase stops draining only when manual
@@ -48,7 +48,7 @@ public partial class COPanelList : MonoBehaviour {
 				}
 				if (GameSlot.currentSentenceTime <= 0) {
 					if (GameSlot.currentSentenceState == SentenceState.bubbleShift) {
-						if (GameSlot.current_mss.sentenceType == 1) {
+						if (GameSlot.current_mss.sentenceType == (int)SentenceType.speak) {
 							// Zeroing the time first lets the fade-out draw its final frame with k
 							// = 0, so bubbles land exactly on their resting scale and position.
 							GameSlot.currentSentenceTime = 0;
@@ -56,19 +56,19 @@ public partial class COPanelList : MonoBehaviour {
 						}
 						GameSlot.currentSentenceState = SentenceState.reading;
 						GameSlot.currentSentenceTime = GameSlot.textFlowTime;
-						if (GameSlot.current_mss.sentenceType == 1) {
+						if (GameSlot.current_mss.sentenceType == (int)SentenceType.speak) {
 							ClearFarBubble ();
 						}
-						if (GameSlot.current_mss.sentenceType == 5) {
+						if (GameSlot.current_mss.sentenceType == (int)SentenceType.confirmToStart) {
 							// Type 5 gets 2 s more reading time on top of textFlowTime.
 							GameSlot.currentSentenceTime += 2.0f;
 						}
 					} else if (GameSlot.currentSentenceState == SentenceState.reading) {
-						if (GameSlot.current_mss.sentenceType == 1) {
+						if (GameSlot.current_mss.sentenceType == (int)SentenceType.speak) {
 							// Show the whole sentence at once, since the per-frame Substring
 							// reveal may not have reached the last letter when the timer ran out.
 							bubbleUnitArray [0].sentenceText.text = bubbleUnitArray [0].fullStr;
-						} else if (GameSlot.current_mss.sentenceType == 3) {
+						} else if (GameSlot.current_mss.sentenceType == (int)SentenceType.story) {
 							if (GameSlot.current_mss.speaker != "") {
 								storyParagraphTitleStrText.text = GameSlot.current_mss.speaker;
 							} else {
@@ -95,13 +95,13 @@ public partial class COPanelList : MonoBehaviour {
 						}
 					}
 				} else {
-					if (GameSlot.current_mss.sentenceType == 1) {
+					if (GameSlot.current_mss.sentenceType == (int)SentenceType.speak) {
 						if (GameSlot.currentSentenceState == SentenceState.bubbleShift) {
 							UpdateFadeOutSpeakBubbles ();
 						} else if (GameSlot.currentSentenceState == SentenceState.reading) {
 							UpdateSpeakBubble ();
 						}
-					} else if (GameSlot.current_mss.sentenceType == 3) {
+					} else if (GameSlot.current_mss.sentenceType == (int)SentenceType.story) {
 						if (GameSlot.currentSentenceState == SentenceState.reading) {
 							UpdateSpeakParagraph ();
 						}
@@ -286,11 +286,11 @@ public partial class COPanelList : MonoBehaviour {
 	// 新气泡
 	/**********************************/
 	private void CheckNewSpeakBubble () {
-		if (GameSlot.current_mss.sentenceType == 5) {
+		if (GameSlot.current_mss.sentenceType == (int)SentenceType.confirmToStart) {
 			GameObject newBack = Instantiate (chapterBackPrefab, chapterStageLayer.transform);
 			newBack.transform.localPosition = new Vector3 (-1000f, 0f, 0f);
 			newBack.GetComponent<SpeakBubbleUnit> ().StartAnimation (GameSlot.current_mss);
-		} else if (GameSlot.current_mss.sentenceType == 1) {
+		} else if (GameSlot.current_mss.sentenceType == (int)SentenceType.speak) {
 			newBubbleList.Add (Instantiate (bubblePrefab [GameSlot.current_mss.diaBoxType - 1], LayerSpeakCenter.transform));
 			newBubbleList [newBubbleList.Count - 1].transform.localPosition = new Vector3 (startBubblePosition [1].x * GameSlot.current_mss.side, startBubblePosition [1].y, startBubblePosition [1].z);
 			bubbleUnitList.Add (newBubbleList [newBubbleList.Count - 1].GetComponent<SpeakBubbleUnit> ());

@@ -152,7 +152,7 @@ public partial class COPanelList : MonoBehaviour
 			panelLockHint.transform.localScale = new Vector3(0, 1, 1);
 		}
 
-		if (GameSlot.current_mss.sentenceType == 4 && GameSlot.current_mss.msAfterSentence > 0) {
+		if (GameSlot.current_mss.sentenceType == (int)SentenceType.mission && GameSlot.current_mss.msAfterSentence > 0) {
 			missionCountDownArea.transform.localScale = Vector3.one;
 			// The bar's x scale is the remaining fraction; missionCompleteCheckCD is in seconds
 			// and msAfterSentence in milliseconds, hence the 1000. Example: 3 s left of 6000 ms

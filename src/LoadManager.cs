@@ -172,8 +172,7 @@ public class LoadManager : MonoBehaviour
 
         if (www != null && string.IsNullOrEmpty(www.error))
         {
-            string str = "";
-            str = www.text;
+            string str = www.text;
 
             // First parse of the map text as is.
             try
@@ -244,8 +243,7 @@ public class LoadManager : MonoBehaviour
 
         if (www != null && string.IsNullOrEmpty(www.error))
         {
-            string str = "";
-            str = www.text;
+            string str = www.text;
 
             try
             {
@@ -295,8 +293,8 @@ public class LoadManager : MonoBehaviour
 
     void LoadAndMakeTex()
     {
-        int ItemCount = MapDataLib.mdItemLib.item.Count;
-        for (int i = 1; i <= ItemCount; i++)
+        int count = MapDataLib.mdItemLib.item.Count;
+        for (int i = 1; i <= count; i++)
         {
             // Every item needs at least one picture id; an empty list throws. Ids are 1-based into
             // itemTextures.
@@ -345,16 +343,16 @@ public class LoadManager : MonoBehaviour
             }
         }
 
-        ItemCount = abyssHeroPanel.Count;
+        count = abyssHeroPanel.Count;
         // Cleared first so a repeated load does not duplicate hero images.
         MapDataAbyss.abyssHeroPanel.Clear();
-        for (int i = 1; i <= ItemCount; i++)
+        for (int i = 1; i <= count; i++)
         {
             MapDataAbyss.abyssHeroPanel.Add(abyssHeroPanel[i - 1]);
         }
-        ItemCount = abyssHeroPic.Count;
+        count = abyssHeroPic.Count;
         MapDataAbyss.abyssHeroPic.Clear();
-        for (int i = 1; i <= ItemCount; i++)
+        for (int i = 1; i <= count; i++)
         {
             MapDataAbyss.abyssHeroPic.Add(abyssHeroPic[i - 1]);
         }

@@ -147,7 +147,7 @@ public class MapStory
         // this throw.
         sentences[sentences.Count - 1].isEndOfKnot = true;
         sentences[sentences.Count - 1].isEndSentence = true;
-        SetOtherVariable();
+        MarkBeforeEndOfKnot();
         // Links are checked only after every part start is known, since they can point forward.
         CheckLinks();
         CheckBagShowHide();
@@ -168,7 +168,7 @@ public class MapStory
                     break;
                 }
             }
-            else if ((sentences[i - 1].sentenceType != 4) && (sentences[i - 1].caseItemIdList.Count > 0))
+            else if ((sentences[i - 1].sentenceType != (int)SentenceType.mission) && (sentences[i - 1].caseItemIdList.Count > 0))
             {
                 if (!((ExistPart(sentences[i - 1].toPart[0])) && (ExistPart(sentences[i - 1].toPart[1]))))
                 {
@@ -176,7 +176,7 @@ public class MapStory
                     break;
                 }
             }
-            else if ((sentences[i - 1].sentenceType == 4) && (sentences[i - 1].waitMissionId == 0))
+            else if ((sentences[i - 1].sentenceType == (int)SentenceType.mission) && (sentences[i - 1].waitMissionId == 0))
             {
                 if (sentences[i - 1].msAfterSentence == 0)
                 {
@@ -215,7 +215,7 @@ public class MapStory
         sentences[sentencesCount - 1].isHideBagPanel = true;
         for (int i = 2; i <= sentencesCount - 1; i++)
         {
-            if (sentences[i - 1].sentenceType == 4)
+            if (sentences[i - 1].sentenceType == (int)SentenceType.mission)
             {
                 sentences[i - 1].isHideBagPanel = false;
             }
@@ -273,7 +273,7 @@ public class MapStory
     /// Marks the sentence right before a knot's last line when both are in the same large part. The
     /// first sentence is never checked.
     /// </summary>
-    private static void SetOtherVariable()
+    private static void MarkBeforeEndOfKnot()
     {
         for (int i = 2; i <= sentences.Count; i++)
         {
@@ -327,7 +327,7 @@ public class MapStory
             // Plays non-stopping sentences, applying their item effects and history, until
             // reaching type 2, type 4 or the line before a knot end. The result is (part1, part2,
             // orderId) of that stop.
-            while ((sentences[startId - 1 + orderId - 1].sentenceType != 2) && (sentences[startId - 1 + orderId - 1].sentenceType != 4) && (!(sentences[startId - 1 + orderId - 1].isBeforeEndOfKnot == true)))
+            while ((sentences[startId - 1 + orderId - 1].sentenceType != (int)SentenceType.choice) && (sentences[startId - 1 + orderId - 1].sentenceType != (int)SentenceType.mission) && (!(sentences[startId - 1 + orderId - 1].isBeforeEndOfKnot == true)))
             {
                 GameSlot.AddHistorySentence(part1, sentences[startId - 1 + orderId - 1].speaker, GameSlot.ReplaceSentence(sentences[startId - 1 + orderId - 1].sentence));
 
@@ -406,8 +406,7 @@ public class MapStory
                 }
                 orderId++;
             }
-            Vector3Int returnVector3 = new Vector3Int(part1, part2, orderId);
-            return returnVector3; ;
+            return new Vector3Int(part1, part2, orderId);
         }
         catch
         {
@@ -429,17 +428,17 @@ public class MapStory
         try
         {
             startId = partStartId[largePartId - 1][0];
-            bool idEnd = false;
+            bool isEnd = false;
             for (int i = startId; i <= sentences.Count; i++)
             {
                 if (sentences[i - 1].largePartId != largePartId)
                 {
                     res = i - startId;
-                    idEnd = true;
+                    isEnd = true;
                     break;
                 }
             }
-            if (!idEnd)
+            if (!isEnd)
             {
                 res = sentences.Count - startId + 1;
             }

@@ -233,11 +233,11 @@ public class MapStorySentence
 
         // Columns 0 to 29 are read by fixed position, so the spreadsheet column order must not
         // change. Any missing column or bad number falls to the catch and sets errorId 1.
-        List<string> temp = MyStrFunc.GetSplitStrByCSVFormat(dataStr);
+        List<string> columns = MyStrFunc.GetSplitStrByCSVFormat(dataStr);
         try
         {
-            largePartId = System.Int32.Parse(temp[0]);
-            smallPartId = System.Int32.Parse(temp[1]);
+            largePartId = System.Int32.Parse(columns[0]);
+            smallPartId = System.Int32.Parse(columns[1]);
             // A part id of 0 or below stops loading early with errorId 3, leaving the rest of the
             // fields at their Init values.
             if (largePartId <= 0 || smallPartId <= 0)
@@ -248,55 +248,55 @@ public class MapStorySentence
                 errorId = 3;
                 return;
             }
-            sentenceType = System.Int32.Parse(temp[2]);
-            diaBoxType = System.Int32.Parse(temp[3]);
-            waitMissionId = System.Int32.Parse(temp[4]);
-            side = float.Parse(temp[5]);
-            soundId = System.Int32.Parse(temp[6]);
-            BGMId = System.Int32.Parse(temp[7]);
-            scenePrefabSwitchStr = temp[8];
+            sentenceType = System.Int32.Parse(columns[2]);
+            diaBoxType = System.Int32.Parse(columns[3]);
+            waitMissionId = System.Int32.Parse(columns[4]);
+            side = float.Parse(columns[5]);
+            soundId = System.Int32.Parse(columns[6]);
+            BGMId = System.Int32.Parse(columns[7]);
+            scenePrefabSwitchStr = columns[8];
             scenePrefabSwitchInt = MyStrFunc.GetSplitIntByChar(scenePrefabSwitchStr, '#');
-            systemFunctionIdStr = temp[9];
+            systemFunctionIdStr = columns[9];
             systemFunctionIdList = MyStrFunc.GetSplitIntByChar(systemFunctionIdStr, '#');
-            speakerFontColorStr = temp[10];
+            speakerFontColorStr = columns[10];
             // A colour string that fails to parse leaves no error flag; the colour stays black, as
             // Init set it.
             if (!ColorUtility.TryParseHtmlString(speakerFontColorStr, out speakerFontColor))
             {
                 speakerFontColor = Color.black;
             }
-            sentenceFontColorStr = temp[11];
+            sentenceFontColorStr = columns[11];
             if (!ColorUtility.TryParseHtmlString(sentenceFontColorStr, out sentenceFontColor))
             {
                 sentenceFontColor = Color.black;
             }
-            speaker = temp[12];
-            sentence = temp[13];
-            msPerWord = System.Int32.Parse(temp[14]);
-            msAfterSentence = System.Int32.Parse(temp[15]);
-            putInItemIdStr = temp[16];
-            putInItemLvStr = temp[17];
+            speaker = columns[12];
+            sentence = columns[13];
+            msPerWord = System.Int32.Parse(columns[14]);
+            msAfterSentence = System.Int32.Parse(columns[15]);
+            putInItemIdStr = columns[16];
+            putInItemLvStr = columns[17];
             // Item lists are OR groups split by '|', each an AND list split by '&'.
             putInItemIdList = MyStrFunc.Get2DSplitIntListBy2Char(putInItemIdStr, '|', '&');
             putInItemLvList = MyStrFunc.Get2DSplitIntListBy2Char(putInItemLvStr, '|', '&');
-            getOutItemIdStr = temp[18];
-            getOutItemLvStr = temp[19];
+            getOutItemIdStr = columns[18];
+            getOutItemLvStr = columns[19];
             getOutItemIdList = MyStrFunc.Get2DSplitIntListBy2Char(getOutItemIdStr, '|', '&');
             getOutItemLvList = MyStrFunc.Get2DSplitIntListBy2Char(getOutItemLvStr, '|', '&');
-            caseItemIdStr = temp[20];
-            caseItemLvStr = temp[21];
+            caseItemIdStr = columns[20];
+            caseItemLvStr = columns[21];
             caseItemIdList = MyStrFunc.Get2DSplitIntListBy2Char(caseItemIdStr, '|', '&');
             caseItemLvList = MyStrFunc.Get2DSplitIntListBy2Char(caseItemLvStr, '|', '&');
-            toPart[0] = new Vector2Int(int.Parse(temp[22]), int.Parse(temp[23]));
-            toPart[1] = new Vector2Int(int.Parse(temp[24]), int.Parse(temp[25]));
-            targetDayNightTime = int.Parse(temp[26]);
-            functionOpenState = int.Parse(temp[27]);
+            toPart[0] = new Vector2Int(int.Parse(columns[22]), int.Parse(columns[23]));
+            toPart[1] = new Vector2Int(int.Parse(columns[24]), int.Parse(columns[25]));
+            targetDayNightTime = int.Parse(columns[26]);
+            functionOpenState = int.Parse(columns[27]);
             // Each ';' entry is one throw-jump rule; rules whose own errorId is set are dropped
             // next.
-            List<string> tempSifter = MyStrFunc.GetSplitStringByChar(temp[28],';');
-            for (int i = 1; i <= tempSifter.Count; i++)
+            List<string> throwJumpStrs = MyStrFunc.GetSplitStringByChar(columns[28],';');
+            for (int i = 1; i <= throwJumpStrs.Count; i++)
             {
-                throwJumpToList.Add(new ThrowJumpData(tempSifter[i-1]));
+                throwJumpToList.Add(new ThrowJumpData(throwJumpStrs[i-1]));
             }
             // Walks backwards so RemoveAt does not shift entries still to be checked.
             for (int i = throwJumpToList.Count; i >= 1; i--)
@@ -309,9 +309,9 @@ public class MapStorySentence
 
             // An empty weather column keeps the zero weather from Init; fewer than two numbers
             // also gives zero.
-            if (temp[29] != "")
+            if (columns[29] != "")
             {
-                List<int> weatherTemp = MyStrFunc.GetSplitIntByChar(temp[29], '#');
+                List<int> weatherTemp = MyStrFunc.GetSplitIntByChar(columns[29], '#');
                 if (weatherTemp.Count >= 2)
                 {
                     weather = new Vector2Int(weatherTemp[0], weatherTemp[1]);
@@ -442,7 +442,7 @@ public class MapStorySentence
     {
         get
         {
-            if (sentenceType == 1)
+            if (sentenceType == (int)SentenceType.speak)
             {
                 if (putInItemIdList.Count == 0 && getOutItemIdList.Count == 0 && caseItemIdList.Count == 0)
                 {
@@ -459,7 +459,7 @@ public class MapStorySentence
     {
         get
         {
-            if (sentenceType == 1 || sentenceType == 2||sentenceType==4)
+            if (sentenceType == (int)SentenceType.speak || sentenceType == (int)SentenceType.choice||sentenceType==(int)SentenceType.mission)
             {
                 return true;
             }
@@ -600,11 +600,11 @@ public class ThrowJumpData
         Init();
         dataStrBackup = dataStr;
         try {
-            string[] strs1 = dataStr.Split('_');
-            itemList = MyStrFunc.Get2DSplitVector2IntListBy3Char(strs1[0], '|', '&', '#');
-            List<int> toPartTemp = MyStrFunc.GetSplitIntByChar(strs1[1], '#');
+            string[] fields = dataStr.Split('_');
+            itemList = MyStrFunc.Get2DSplitVector2IntListBy3Char(fields[0], '|', '&', '#');
+            List<int> toPartTemp = MyStrFunc.GetSplitIntByChar(fields[1], '#');
             toPart = new Vector2Int(toPartTemp[0], toPartTemp[1]);
-            if (strs1.Length == 2)
+            if (fields.Length == 2)
             {
                 isRefuse = false;
             }

@@ -11,7 +11,7 @@ public class SentenceBank
     public static void LoadData(string dataStr)
     {
 
-        bool lastismt = false;
+        bool isLastBlank = false;
 
         // Each line is key,text; the text may hold commas. The '\r' of CRLF files is cut off, and
         // blank lines are skipped.
@@ -20,7 +20,7 @@ public class SentenceBank
         if (serifList[len - 1] == "" || serifList[len - 1] == "\r")
         {
             Debug.Log("last is blank line");
-            lastismt = true;
+            isLastBlank = true;
             len -= 1;
         }
         Debug.Log("pack len = " + len);
@@ -31,7 +31,7 @@ public class SentenceBank
 
                 int length = serifList[i - 1].Length;
                 string lineData = "";
-                if (lastismt == false && i == len)
+                if (isLastBlank == false && i == len)
                 {
                     lineData = serifList[i - 1].Substring(0, length);
 
