@@ -30,7 +30,7 @@ public class COBGCongratulation : MonoBehaviour
         // The integer Random.Range excludes its upper bound, so this picks index 0 or 1, and x
         // falls in -200 to 199.
         new_obj= Instantiate(effectPrefab[Random.Range(0,2)], this.transform);
-        new_obj.transform.localPosition = new Vector3((float)Random.Range(-200, 200), (float)Random.Range(-350, 350), 0f);
+        new_obj.transform.localPosition = new Vector3(Random.Range(-200, 200), Random.Range(-350, 350), 0f);
         // Each channel is at least 0.5 so the sparkles stay bright, at a fixed alpha of 0.8.
         new_obj.GetComponent<Image>().color = new Color(Random.Range(0.5f, 1f), Random.Range(0.5f, 1f), Random.Range(0.5f, 1f), 0.8f);
         new_unit = new_obj.GetComponent<ItemPanelEffectUnit>();

@@ -31,7 +31,6 @@ public class COBGUnderwater : MonoBehaviour
 
     private void UpdateWaterLight()
     {
-        float waterLight = Mathf.Cos(Time.time * 2f);
         backWaterImage.color = new Color(backWaterImage.color.r*0.99f, backWaterImage.color.g * 0.99f, backWaterImage.color.b * 0.99f, 1f);
     }
 
@@ -70,19 +69,19 @@ public class COBGUnderwater : MonoBehaviour
         if (bubbleList.Count < 2)
         {
             bubbleList.Add(Instantiate(bubblePrefab, this.transform));
-            bubbleList[bubbleList.Count - 1].transform.localPosition = new Vector3((float)Random.Range(-230, 230), -530f, 0f);
-            float temp = Random.Range(0.3f, 1.3f);
-            bubbleList[bubbleList.Count - 1].transform.localScale = new Vector3(temp, temp,1f);
+            bubbleList[bubbleList.Count - 1].transform.localPosition = new Vector3(Random.Range(-230, 230), -530f, 0f);
+            float scale = Random.Range(0.3f, 1.3f);
+            bubbleList[bubbleList.Count - 1].transform.localScale = new Vector3(scale, scale,1f);
         }
         if (fishList.Count < 2)
         {
             fishList.Add(Instantiate(fishPrefab, this.transform));
             // Fish start between y -630 and -531, below the bubbles' start, with rotation from
             // -180 to 179.
-            fishList[fishList.Count - 1].transform.localPosition = new Vector3((float)Random.Range(-230, 230),(float) Random.Range(-630,-530), 0f);
-            fishList[fishList.Count - 1].transform.localRotation = Quaternion.Euler(0f, 0f, (float)Random.Range(-180,180));
-            float temp = Random.Range(0.3f, 0.7f);
-            fishList[fishList.Count - 1].transform.localScale = new Vector3(temp,temp,1f);
+            fishList[fishList.Count - 1].transform.localPosition = new Vector3(Random.Range(-230, 230), Random.Range(-630,-530), 0f);
+            fishList[fishList.Count - 1].transform.localRotation = Quaternion.Euler(0f, 0f, Random.Range(-180,180));
+            float scale = Random.Range(0.3f, 0.7f);
+            fishList[fishList.Count - 1].transform.localScale = new Vector3(scale,scale,1f);
             // Each channel lies between 0.9 and 1.0, so fish are tinted only slightly.
             fishList[fishList.Count - 1].GetComponent<Image>().color = new Color(0.9f + Random.Range(0f, 0.1f), 0.9f + Random.Range(0f, 0.1f), 0.9f + Random.Range(0f, 0.1f));
         }

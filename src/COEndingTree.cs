@@ -22,7 +22,7 @@ public class COEndingTree : MonoBehaviour
         // Index 0 is a placeholder so knotsCord indices line up with knot ids 1-35.
         MapDataCord.knotsCord.Clear();
         MapDataCord.knotsCord.Add(new Vector3(0, 0, 0));
-        for (int i = 1; i <= 35; i++)
+        for (int i = 1; i <= GameSlot.knotCountExceptPrologue; i++)
         {
             MapDataCord.knotsCord.Add(knots[i].transform.localPosition);
         }
@@ -51,7 +51,7 @@ public class COEndingTree : MonoBehaviour
         if (KnotChanged)
         {
             KnotChanged = false;
-            for (int i = 1; i <= 35; i++)
+            for (int i = 1; i <= GameSlot.knotCountExceptPrologue; i++)
             {
                 // HasReachedStoryKnot holds one character per knot, 't' meaning reached; zero
                 // scale hides a knot without deactivating it.

@@ -50,10 +50,10 @@ public class COPlayingBack2 : MonoBehaviour
             // Example: width 200 wraps when x drops below -370.
             if (farCloud[i - 1].transform.localPosition.x+farCloudWidth[i-1]*0.5f < -270f)
             {
-                float temp = farCloud[i - 1].transform.localPosition.y;
+                float y = farCloud[i - 1].transform.localPosition.y;
                 // Re-enters at x 270 + width, which puts its left edge half a width beyond 270,
                 // off the right side; y is kept.
-                farCloud[i - 1].transform.localPosition = new Vector3(270+farCloudWidth[i-1], temp,0f);
+                farCloud[i - 1].transform.localPosition = new Vector3(270+farCloudWidth[i-1], y,0f);
             }
         }
         for (int i = 1; i <= closeCloud.Count; i++)
@@ -61,8 +61,8 @@ public class COPlayingBack2 : MonoBehaviour
             closeCloud[i - 1].transform.localPosition -= new Vector3(closeSpeed * Time.deltaTime, 0f, 0f);
             if (closeCloud[i - 1].transform.localPosition.x + closeCloudWidth[i - 1] * 0.5f < -270f)
             {
-                float temp = closeCloud[i - 1].transform.localPosition.y;
-                closeCloud[i - 1].transform.localPosition = new Vector3(270 + closeCloudWidth[i - 1], temp, 0f);
+                float y = closeCloud[i - 1].transform.localPosition.y;
+                closeCloud[i - 1].transform.localPosition = new Vector3(270 + closeCloudWidth[i - 1], y, 0f);
             }
         }
     }

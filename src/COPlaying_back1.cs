@@ -8,7 +8,7 @@ public class COPlaying_back1 : MonoBehaviour
     //ps stars
     private GameObject stars;
     private Image starsImage;
-    private float starT;
+    private float starBrightness;
 
     // Start is called before the first frame update
     void Start()
@@ -22,15 +22,15 @@ public class COPlaying_back1 : MonoBehaviour
         // Stars only twinkle while playing in story mode; otherwise they keep their last colour.
         if (GameStatus.CurrentSceneState == SceneState.playing && GameStatus.CurrentPlayMode == PlayMode.story)
         {
-            StarShinning();
+            StarShining();
         }
     }
 
-    private void StarShinning()
+    private void StarShining()
     {
         // Cosine in [-1, 1] maps to 0.6 to 1.0, for example cos = -1 gives 0.6 and cos = 1 gives
         // 1.0; the cycle repeats every 2π seconds.
-        starT = (Mathf.Cos(Time.time) + 1f) * 0.2f + 0.6f;
-        starsImage.color = new Color(starT, starT, starT, starT);
+        starBrightness = (Mathf.Cos(Time.time) + 1f) * 0.2f + 0.6f;
+        starsImage.color = new Color(starBrightness, starBrightness, starBrightness, starBrightness);
     }
 }

@@ -87,16 +87,16 @@ public class MapDataOfficialSlot
                 int count = strArray.Length - 2;
                 for (int i = 1; i <= count; i++)
                 {
-                    string[] tempArray2 = strArray[i + 1].Split('#');
-                    itemId.Add(int.Parse(tempArray2[0]));
-                    itemLv.Add(int.Parse(tempArray2[1]));
-                    if (tempArray2.Length == 2)
+                    string[] itemFields = strArray[i + 1].Split('#');
+                    itemId.Add(int.Parse(itemFields[0]));
+                    itemLv.Add(int.Parse(itemFields[1]));
+                    if (itemFields.Length == 2)
                     {
                         isImportant.Add(0);
                     }
                     else
                     {
-                        isImportant.Add(int.Parse(tempArray2[2]));
+                        isImportant.Add(int.Parse(itemFields[2]));
                     }
 
                 }

@@ -31,7 +31,6 @@ public class MapDataStoryKnot
         xmlDoc.XmlResolver = null;
         try
         {
-            string allText = "";
             xmlDoc.LoadXml(dataStr);
             int knotCount = xmlDoc.GetElementsByTagName("officialSlot").Count;
             for (int i = 1; i <= knotCount; i++)
@@ -49,7 +48,6 @@ public class MapDataStoryKnot
                     // lists.
                     break;
                 }
-                allText += knotTitle[i - 1] + "\n";
             }
         }
         catch

@@ -142,14 +142,14 @@ public class MapDataSurvey
             {
                 // The i-th saved group belongs to the i-th question. Extra or shorter groups throw
                 // and are caught, so earlier values are kept.
-                List<int> chooseList = MyStrFunc.GetSplitIntByChar(surveyResultStrArray[i - 1], '#');
+                List<int> savedStates = MyStrFunc.GetSplitIntByChar(surveyResultStrArray[i - 1], '#');
                 try
                 {
-                    for (int j = 1; j <= chooseList.Count; j++)
+                    for (int j = 1; j <= savedStates.Count; j++)
                     {
                         // Values are copied unchecked, so a saved 2 counts as chosen for
                         // HasChoosed but not for the ==1 checks.
-                        questions[i - 1].chooseState[j - 1] = chooseList[j - 1];
+                        questions[i - 1].chooseState[j - 1] = savedStates[j - 1];
                     }
                 }
                 catch

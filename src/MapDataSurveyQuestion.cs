@@ -124,8 +124,8 @@ public class MapDataSurveyQuestion
         // element throws to the survey loader.
         title = xmlDoc.GetElementsByTagName("t")[0].InnerText;
         maxChoiceCount = int.Parse(xmlDoc.GetElementsByTagName("c")[0].InnerText);
-        string splitIntStr = xmlDoc.GetElementsByTagName("l")[0].InnerText;
-        chooseList = MyStrFunc.GetSplitStrByCSVFormat(splitIntStr);
+        string optionsCsv = xmlDoc.GetElementsByTagName("l")[0].InnerText;
+        chooseList = MyStrFunc.GetSplitStrByCSVFormat(optionsCsv);
         // Must run after chooseList is replaced, so that the state list matches the new option
         // count.
         InitChoice();

@@ -125,8 +125,8 @@ public class MyMathf
     /// </summary>
     public static startEndCord isBitConsecutiveInt(int n)
     {
-        int count1 = 0;
-        int count2 = 0;
+        int trailingZeroCount = 0;
+        int runLength = 0;
         if (n == 0)
         {
             return new startEndCord(0, 0);
@@ -135,22 +135,22 @@ public class MyMathf
         // remaining bits are ones.
         for (; n % 2 == 0; n >>= 1)
         {
-            count1 += 1;
+            trailingZeroCount += 1;
         }
-        count2 = isPowerTwoIntUnder33554432(n + 1);
-        if (count2 < 0 && (n & (n + 1)) == 0)
+        runLength = isPowerTwoIntUnder33554432(n + 1);
+        if (runLength < 0 && (n & (n + 1)) == 0)
         {
             // The lookup stops at 2^25: a longer run, or one up to the top bit (n is -1 then), is
             // counted bit by bit.
-            for (count2 = 0; count2 < 32 - count1 && ((n >> count2) & 1) == 1; count2++)
+            for (runLength = 0; runLength < 32 - trailingZeroCount && ((n >> runLength) & 1) == 1; runLength++)
             {
             }
         }
-        if (count2 < 0)
+        if (runLength < 0)
         {
             return new startEndCord(0, 0);
         }
-        return new startEndCord((byte)(33 - count2 - count1), (byte)(32 - count1));
+        return new startEndCord((byte)(33 - runLength - trailingZeroCount), (byte)(32 - trailingZeroCount));
 
     }
 
@@ -299,22 +299,22 @@ public class MyMathf
     {
         // The coefficient count picks the formula. For 4 or 6 entries coefs[3] is a period: level
         // wraps by it before the quadratic, so coefs[3] below 1 makes the modulo divide by zero.
-        // Example: coefs {1,0,0,5}, lv 7 gives lv1 2 and result 4.
+        // Example: coefs {1,0,0,5}, lv 7 gives wrappedLv 2 and result 4.
         if (coefs.Count == 4)
         {
             //二次函数
-            int lv1 = lv % Mathf.FloorToInt(coefs[3]);
+            int wrappedLv = lv % Mathf.FloorToInt(coefs[3]);
 
-            return Mathf.FloorToInt(coefs[0] * lv1 * lv1 + coefs[1] * lv1 + coefs[2]);
+            return Mathf.FloorToInt(coefs[0] * wrappedLv * wrappedLv + coefs[1] * wrappedLv + coefs[2]);
         }
         if (coefs.Count == 6)
         {
             //二次函数,a
-            int lv1 = lv % Mathf.FloorToInt(coefs[3]);
+            int wrappedLv = lv % Mathf.FloorToInt(coefs[3]);
 
             // The six-term form adds a linear part on the unwrapped level, so the value keeps
             // growing across periods.
-            return Mathf.FloorToInt(coefs[0] * lv1 * lv1 + coefs[1] * lv1 + coefs[2] + lv * coefs[4] + coefs[5]);
+            return Mathf.FloorToInt(coefs[0] * wrappedLv * wrappedLv + coefs[1] * wrappedLv + coefs[2] + lv * coefs[4] + coefs[5]);
         }
         if (coefs.Count == 2)
         {

@@ -39,11 +39,11 @@ public class TurningLeafUnit : MonoBehaviour
         }
     }
 
-    public void startLeaf(int angle, Vector3 position, int speed, LeafTurningType type)
+    public void startLeaf(int angle, Vector3 offset1, int speed, LeafTurningType type)
     {
         startAngle = angle;
         startPosition = transform.localPosition;
-        offset = position;
+        offset = offset1;
         duration = 3f / speed;
         turningType = type;
         t = 0.0f;
