@@ -37,7 +37,7 @@ public partial class COPanelList : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Same cooldown rule as PotionGenerate, but copies the item given by FirstUnliveOrderId into
+	/// Same cooldown rule as PotionGenerate, but copies the item given by LastUnliveItemId into
 	/// the first empty slot.
 	/// </summary>
 	private void CopyItems()
@@ -54,7 +54,7 @@ public partial class COPanelList : MonoBehaviour
 						break;
 					}
 
-					int id = GameSlot.dataBag.FirstUnliveOrderId;
+					int id = GameSlot.dataBag.LastUnliveItemId;
 					CreateItem(id, emptyId, GameSlot.dataBag.item[i - 1].GetValueByAttribute(AttributeType.copyItem)[0], 0);
 				}
 			}

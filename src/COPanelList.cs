@@ -698,29 +698,29 @@ public partial class COPanelList : MonoBehaviour
             if (totalAutoForge > 0)
             {
                 //1是晶体主体最低级在上位，2是其他材料最低级在上位
-                int selectedItemId = 0;
+                int selectedPositionId = 0;
                 int selectedItemOrderId = 0;
                 if (i == 1)
                 {
                     // Slot 1 always targets the item in the first bag position.
-                    selectedItemId = GameSlot.dataBag.item[0].pId;
+                    selectedPositionId = GameSlot.dataBag.item[0].pId;
 
                 }
                 else if (i == 2)
                 {
-                    selectedItemId = GameSlot.dataBag.GetLeastLevelId();
-                    // An id of 0 means no item qualifies. The label is moved off-screen to x 999
+                    selectedPositionId = GameSlot.dataBag.GetLeastLevelPositionId();
+                    // A position of 0 means no item qualifies. The label is moved off-screen to x 999
                     // and the slot is skipped.
-                    if(selectedItemId == 0)
+                    if(selectedPositionId == 0)
                     {
                         autoForgeTitle[i - 1].transform.localPosition = new Vector3(999, 0, 0);
                         continue;
                     }
                 }
 
-                // Item ids are 1-based cell indices. The label floats 130 units above the cell and
+                // Positions are 1-based cell indices. The label floats 130 units above the cell and
                 // bobs by ±6 using cos(4·time).
-                autoForgeTitle[i - 1].transform.localPosition = bagCellBoardCanvas.cellCenterPosition[selectedItemId - 1]
+                autoForgeTitle[i - 1].transform.localPosition = bagCellBoardCanvas.cellCenterPosition[selectedPositionId - 1]
                     + new Vector3(0, 130 + Mathf.Cos(Time.time * 4) * 6, 0);
 
                 if (GameSlot.IsRecoverByReadMode == true)
@@ -736,7 +736,7 @@ public partial class COPanelList : MonoBehaviour
                     // Subtracting the interval instead of zeroing keeps the leftover time. For
                     // example, a cooldown of 3.4 leaves 0.4 toward the next 3-second tick.
                     GameSlot.autoForgeCD[i - 1] -= autoForgeInterval;
-                    selectedItemOrderId = GameSlot.dataBag.GetItemOrderId(selectedItemId);
+                    selectedItemOrderId = GameSlot.dataBag.GetItemOrderId(selectedPositionId);
                     // Order ids are 1-based, so the item list is indexed with orderId - 1.
                     int fullLvCheckLv = GameSlot.dataBag.item[selectedItemOrderId - 1].lv;
 
@@ -750,10 +750,10 @@ public partial class COPanelList : MonoBehaviour
                             autoForgeTitleText[i - 1].text = SentenceBank.pack.sentences["auto"].ToString();
                             // The amount added per tick is the full auto-forge total for this
                             // slot.
-                            ItemAddProgress(selectedItemId, totalAutoForge, isAuto: true, false, false);
+                            ItemAddProgress(selectedPositionId, totalAutoForge, isAuto: true, false, false);
                             // Marks the cell as dirty so the item board redraws after an automatic
                             // upgrade.
-                            GameSlot.dataBag.boardHasChanged[selectedItemId - 1] = true;//003加这个可以在自动强化时更新背包装备板
+                            GameSlot.dataBag.boardHasChanged[selectedPositionId - 1] = true;//003加这个可以在自动强化时更新背包装备板
                         }
                         else //满级不可
                         {

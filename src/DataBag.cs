@@ -76,8 +76,8 @@ public class DataBag {
 				                                                  string.Empty,
 				                                                  0.5f));
 				GameSlot.AddSystemOrderFunction(2);
-				if (bagLevel > 30) {
-					bagLevel = 30;
+				if (bagLevel > MaxLevel) {
+					bagLevel = MaxLevel;
 				}
 			}
 		}
@@ -116,7 +116,7 @@ public class DataBag {
 			if(currentAbyssStageId <= 30) {
 				return 300;
 			}
-			return Mathf.Min(999,currentAbyssStageId * 10);
+			return Mathf.Min(MapDataItemLib.MaxItemLv,currentAbyssStageId * 10);
 		}
 	}
 	/// <summary>
@@ -124,7 +124,7 @@ public class DataBag {
 	/// </summary>
 	public int EvolveItemMaxLevel {
 		get {
-			if(bagLevel < 30) {
+			if(bagLevel < MaxLevel) {
 				return NormalItemMaxLevel;
 			}
 			return EvolveMaxLevel;
@@ -588,18 +588,18 @@ public class DataBag {
 		currentChoosedPositionId = 0;
 		currentAbyssStageId = 1;
 		currentMonsterId = 1;
-		int chosedHeroId = GameSlot.currentChoosedAbyssHero;
-		int chosedHeroLv = Mathf.Max(MapDataLib.abyss.abyssHeroList[chosedHeroId - 1].startLv,GameSlot.abyssHeroLvList[chosedHeroId - 1]);
-		int heroLvToSet = chosedHeroLv;
+		int chosenHeroId = GameSlot.currentChoosedAbyssHero;
+		int chosenHeroLv = Mathf.Max(MapDataLib.abyss.abyssHeroList[chosenHeroId - 1].startLv,GameSlot.abyssHeroLvList[chosenHeroId - 1]);
+		int heroLvToSet = chosenHeroLv;
 		if(restrictLv  > 0) {
 			heroLvToSet = restrictLv;
 		}
-		int spareLv = chosedHeroLv - heroLvToSet;
-		hero = new DataAbyssHero(chosedHeroId,heroLvToSet,-1);
+		int spareLv = chosenHeroLv - heroLvToSet;
+		hero = new DataAbyssHero(chosenHeroId,heroLvToSet,-1);
 		money = hero.StartMoney;
 		if(spareLv >= 1) {
 			//每多一级5%额外收益
-			money = Mathf.RoundToInt((float)money * (1 + spareLv * 0.05f));
+			money = Mathf.RoundToInt(money * (1 + spareLv * 0.05f));
 		}
 		for (int i = 1 ; i <= MapDataAbyss.testTempItemList.Count ; i++) {
 			AddNewItem(MapDataAbyss.testTempItemList[i - 1].x,
@@ -611,9 +611,9 @@ public class DataBag {
 		// item, while one who can throw skips throwables and food. Arrow bags start at level 3 or
 		// more. New items take position Count+1, which relies on positions 1..Count being filled.
 		for(int i = 6 ; i <= 9; i++) {
-			if(MapDataLib.abyss.abyssHeroList[chosedHeroId - 1].initItemList[i-1].x > 0) {
-				if(UnityEngine.Random.Range(1,101) <= MapDataLib.abyss.abyssHeroList[chosedHeroId - 1].initItemList[i-1].y) {
-					int itemId = MapDataLib.abyss.abyssHeroList[chosedHeroId - 1].initItemList[i-1].x;
+			if(MapDataLib.abyss.abyssHeroList[chosenHeroId - 1].initItemList[i-1].x > 0) {
+				if(UnityEngine.Random.Range(1,101) <= MapDataLib.abyss.abyssHeroList[chosenHeroId - 1].initItemList[i-1].y) {
+					int itemId = MapDataLib.abyss.abyssHeroList[chosenHeroId - 1].initItemList[i-1].x;
 					if(!MapDataLib.mdItemLib.item[itemId -1].IsThrowItem 
 						&& !MapDataLib.mdItemLib.item[itemId - 1].IsFood
 						|| !hero.CanThrow) {
@@ -668,11 +668,11 @@ public class DataBag {
 				}
 			} else {
 				//背包存档信息，得到背包等级和经验用
-				List<int> batInfoList = MyStrFunc.GetSplitIntByChar(doc.GetElementsByTagName("bagInfo")[0].InnerText,'#');
-				bagLevel = batInfoList[0];
-				bagExp = batInfoList[1];
-				bagEnergy = batInfoList[2];
-				Debug.Log("batinfolist=" + MyStrFunc.IntListString(batInfoList));
+				List<int> bagInfoList = MyStrFunc.GetSplitIntByChar(doc.GetElementsByTagName("bagInfo")[0].InnerText,'#');
+				bagLevel = bagInfoList[0];
+				bagExp = bagInfoList[1];
+				bagEnergy = bagInfoList[2];
+				Debug.Log("batinfolist=" + MyStrFunc.IntListString(bagInfoList));
 				//物品存档信息
 				Debug.Log(doc.GetElementsByTagName("item")[0].InnerText);
 				List<string> itemStrList = MyStrFunc.GetSplitStrByCSVFormat(doc.GetElementsByTagName("item")[0].InnerText);
@@ -1144,12 +1144,12 @@ public class DataBag {
 		return bestOrderId;
 	}
 	/// <summary>
-	/// i is an order id. Returns the exp still needed to finish the current level.
+	/// Returns the exp still needed to finish the current level.
 	/// </summary>
-	public int GetProgressLeft(int i) {
-		int lv = item[i-1].lv;
+	public int GetProgressLeft(int orderId) {
+		int lv = item[orderId-1].lv;
 		int expMax = MapDataLib.mdItemLib.GetExpNeedByLv(lv);
-		int nowExp = item[i-1].exp;
+		int nowExp = item[orderId-1].exp;
 		return expMax - nowExp;
 	}
 
@@ -1273,7 +1273,7 @@ public class DataBag {
 	/// Scans from the end and returns the id of the last item whose IsLive is 0, or 1 when there is
 	/// none.
 	/// </summary>
-	public int FirstUnliveOrderId {
+	public int LastUnliveItemId {
 		get{
 			int count = item.Count;
 			for(int i = count ; i >= 1 ; i--) {
@@ -1294,19 +1294,19 @@ public class DataBag {
 	/// <summary>
 	/// Position of the lowest-level item, taking the first one on ties. Returns 0 for an empty bag.
 	/// </summary>
-	public int GetLeastLevelId() {
+	public int GetLeastLevelPositionId() {
 		if(item.Count == 0) {
 			return 0;
 		}
-		int theLeastLevelId = 1;
-		int leastValue = item[theLeastLevelId-1].lv;
+		int leastLevelOrderId = 1;
+		int leastValue = item[leastLevelOrderId-1].lv;
 		for(int i = 2 ; i <= item.Count ; i++) {
 			if(item[i-1].lv < leastValue) {
-				theLeastLevelId = i ;
+				leastLevelOrderId = i ;
 				leastValue = item[i-1].lv;
 			}
 		}
-		return item[theLeastLevelId - 1].pId;
+		return item[leastLevelOrderId - 1].pId;
 	}
 
 	public int GetPotionCount() {
@@ -1325,10 +1325,10 @@ public class DataBag {
 	/// by combineProgressUsePct and by (1000 + dissolve bonus) per mille. With startExpNeed 100, lv
 	/// 3, expNeedSum[1] 300, exp 20, pct 0.5 and bonus 200: (50+300+20) * 0.5 * 1.2 = 222.
 	/// </summary>
-	public int ValueOfCombine(int j) {
+	public int ValueOfCombine(int orderId) {
 		int totalProValue = Mathf.RoundToInt(MapDataLib.mdItemLib.startExpNeed * .5f);
-		int theLv = item[j-1].lv;
-		int theExp = item[j-1].exp;
+		int theLv = item[orderId-1].lv;
+		int theExp = item[orderId-1].exp;
 		if(theLv <= 1) {
 			totalProValue = totalProValue + theExp;
 		} else {
@@ -1350,8 +1350,8 @@ public class DataBag {
 					if(i != j) {
 						if(item[j-1].id == 10) {
 							//i can be feed and j can be Erase!!
-							int maxLevel = item[i - 1].lv;
-							int expMax = MapDataLib.mdItemLib.GetExpNeedByLv(maxLevel);
+							int itemLv = item[i - 1].lv;
+							int expMax = MapDataLib.mdItemLib.GetExpNeedByLv(itemLv);
 							int erasePro = ValueOfCombine(j);
 							if(item[i-1].exp + erasePro > expMax) {
 								return new Vector2Int(item[i-1].pId,item[j-1].pId);
@@ -1388,8 +1388,8 @@ public class DataBag {
 	/// </summary>
 	public static int RealDamage(int atk,int def) {
 		if(atk > 0) {
-			int mini = Mathf.Max(1,Mathf.RoundToInt(atk * 0.2f));
-			int result =  Mathf.Max(atk - def,mini); 
+			int minDamage = Mathf.Max(1,Mathf.RoundToInt(atk * 0.2f));
+			int result =  Mathf.Max(atk - def,minDamage); 
 			return result;
 		}
 		return atk;
@@ -1428,20 +1428,20 @@ public class DataBag {
 			if(hero.attackCD > hero.AttackDelta) {
 				hero.attackCD = hero.attackCD - hero.AttackDelta;
 				//回避
-				int evOdd = 0;
+				int hitChance = 0;
 				// Hit chance in percent, clamped to 20..100: 100, plus the attacker's level lead
 				// (never negative), minus the target's evasion. Hero lv 12, monster lv 10 and
 				// evasion 30 give 72; an evasion of 200 still leaves 20.
-				evOdd = Mathf.Max(20,Mathf.Min(100,100 + Mathf.Max(0,hero.lv - monster.lv) - monster.TotalEvadeWithEquipment));
-				if(UnityEngine.Random.Range(1,101) <= evOdd) {
+				hitChance = Mathf.Max(20,Mathf.Min(100,100 + Mathf.Max(0,hero.lv - monster.lv) - monster.TotalEvadeWithEquipment));
+				if(UnityEngine.Random.Range(1,101) <= hitChance) {
 					//判断是否有队列物品,给他提供是否使用的选择机能。
 					int firstChoice = hero.FirstThrowId;
 					if(firstChoice > 0 && hero.CanThrow) {
 						//早于扣血，并且改变了队列
 						string firstChoiceName = hero.hasList[firstChoice-1].Name;
 						//英雄投掷
-						int th = RealDamage(hero.CurrentThrowAtk,monster.Defence);
-						monster.RemoveHP(th,UnityEngine.Random.Range(2,6),hero.GetErosionAttackValue,true);
+						int damage = RealDamage(hero.CurrentThrowAtk,monster.Defence);
+						monster.RemoveHP(damage,UnityEngine.Random.Range(2,6),hero.GetErosionAttackValue,true);
 						monster.RecoverFromFood(hero.hasList[firstChoice - 1],ThrowItemFromType.enemy);
 						GameSlot.AddSystemOrderFunction(55);
 						hero.hasList.RemoveAt(firstChoice-1);
@@ -1453,22 +1453,22 @@ public class DataBag {
 						                                                  string.Empty,
 						                                                  0.5f));
 					} else if(hero.equip[0].WeaponTypeInt == 3) {
-						int arrowBagId = FirstArrowBagOrderId;
-						if(arrowBagId > 0) {
+						int arrowBagOrderId = FirstArrowBagOrderId;
+						if(arrowBagOrderId > 0) {
 							//英雄拉弓
-							DataItem arrowBagFunctionItem = new DataItem(item[arrowBagId - 1]);
-							int th = RealDamage(hero.ATKWithLowHPBonus + arrowBagFunctionItem.GetValueByAttribute(AttributeType.arrow_atk)[0],monster.Defence);
-							monster.RemoveHP(th,UnityEngine.Random.Range(2,6),hero.GetErosionAttackValue,true);
+							DataItem arrowBagFunctionItem = new DataItem(item[arrowBagOrderId - 1]);
+							int damage = RealDamage(hero.ATKWithLowHPBonus + arrowBagFunctionItem.GetValueByAttribute(AttributeType.arrow_atk)[0],monster.Defence);
+							monster.RemoveHP(damage,UnityEngine.Random.Range(2,6),hero.GetErosionAttackValue,true);
 							monster.RecoverFromFood(arrowBagFunctionItem,ThrowItemFromType.enemy);
 							WeaponCastBuff(AbyssAttackDirection.HeroToMonster);
 							hero.EquipFade(EquipType.hand,0,1f);
 							GameSlot.AddSystemOrderFunction(55);
 							// The position is read before a possible removal, so the emptied slot
 							// is still flagged for redraw.
-							int currentPID = item[arrowBagId - 1].pId;
-							item[arrowBagId - 1].UseArrow();
-							if(item[arrowBagId - 1].lv == 0) {
-								RemoveItemByOrder(arrowBagId);
+							int currentPID = item[arrowBagOrderId - 1].pId;
+							item[arrowBagOrderId - 1].UseArrow();
+							if(item[arrowBagOrderId - 1].lv == 0) {
+								RemoveItemByOrder(arrowBagOrderId);
 							}
 							boardHasChanged[currentPID - 1] = true;
 						} else {
@@ -1481,17 +1481,17 @@ public class DataBag {
 						}
 					} else {
 						//英雄攻击
-						int th = RealDamage(hero.ATKWithLowHPBonus,monster.Defence);
-						monster.RemoveHP(th,UnityEngine.Random.Range(2,6),hero.GetErosionAttackValue,true);
+						int damage = RealDamage(hero.ATKWithLowHPBonus,monster.Defence);
+						monster.RemoveHP(damage,UnityEngine.Random.Range(2,6),hero.GetErosionAttackValue,true);
 						//英雄吸取
 						if(hero.SuckBloodPct > 0f) {
-							int bt = Mathf.RoundToInt(th * hero.SuckBloodPct / 100f);
-							hero.RecoverHPBySuck(bt);
+							int suckHP = Mathf.RoundToInt(damage * hero.SuckBloodPct / 100f);
+							hero.RecoverHPBySuck(suckHP);
 						}
 						//英雄反伤
 						if(monster.ReflectDamagePct > 0f) {
-							int rt = Mathf.RoundToInt(th * monster.ReflectDamagePct / 100f);
-							hero.RemoveHPByReflect(rt);
+							int reflectDamage = Mathf.RoundToInt(damage * monster.ReflectDamagePct / 100f);
+							hero.RemoveHPByReflect(reflectDamage);
 						}
 
 						WeaponCastBuff(AbyssAttackDirection.HeroToMonster);
@@ -1518,15 +1518,15 @@ public class DataBag {
 			if(monster.attackCD > monster.AttackDelta) {
 				monster.attackCD = monster.attackCD - monster.AttackDelta;
 				//英雄回避
-				int evOdd = Mathf.Max(20,Mathf.Min(100,100 + Mathf.Max(0,monster.lv - hero.lv) - hero.TotalEvadeWithEquipment));
-				if(UnityEngine.Random.Range(1,101) <= evOdd) {
+				int hitChance = Mathf.Max(20,Mathf.Min(100,100 + Mathf.Max(0,monster.lv - hero.lv) - hero.TotalEvadeWithEquipment));
+				if(UnityEngine.Random.Range(1,101) <= hitChance) {
 					//判断是否有队列物品,给他提供是否使用的选择机能。
 					int firstChoice = monster.FirstThrowId;
 					if(firstChoice > 0 && monster.CanThrow) {
 						//怪投掷
 						String firstChoiceName = monster.hasList[firstChoice-1].Name;
-						int th = RealDamage(monster.CurrentThrowAtk,hero.Defence);
-						hero.RemoveHP(th,UnityEngine.Random.Range(2,6),monster.GetErosionAttackValue,true);
+						int damage = RealDamage(monster.CurrentThrowAtk,hero.Defence);
+						hero.RemoveHP(damage,UnityEngine.Random.Range(2,6),monster.GetErosionAttackValue,true);
 						hero.RecoverFromFood(monster.hasList[firstChoice - 1],ThrowItemFromType.enemy);
 						GameSlot.AddSystemOrderFunction(55);
 						monster.hasList.RemoveAt(firstChoice-1);
@@ -1539,18 +1539,18 @@ public class DataBag {
 						                                                            0.5f));
 					} else if(monster.equip[0].WeaponTypeInt == 3) {
 						//怪拉弓
-						int arrowBagId = monster.FirstArrowBagOrderId;
-						if(arrowBagId > 0) {
-							DataItem arrowBagFunctionItem = new DataItem(monster.hasList[arrowBagId - 1]);
-							int th = RealDamage(monster.ATKWithLowHPBonus + arrowBagFunctionItem.GetValueByAttribute(AttributeType.arrow_atk)[0],hero.Defence);
-							hero.RemoveHP(th,UnityEngine.Random.Range(2,6),monster.GetErosionAttackValue,true);
+						int arrowBagOrderId = monster.FirstArrowBagOrderId;
+						if(arrowBagOrderId > 0) {
+							DataItem arrowBagFunctionItem = new DataItem(monster.hasList[arrowBagOrderId - 1]);
+							int damage = RealDamage(monster.ATKWithLowHPBonus + arrowBagFunctionItem.GetValueByAttribute(AttributeType.arrow_atk)[0],hero.Defence);
+							hero.RemoveHP(damage,UnityEngine.Random.Range(2,6),monster.GetErosionAttackValue,true);
 							hero.RecoverFromFood(arrowBagFunctionItem,ThrowItemFromType.enemy);
 							WeaponCastBuff(AbyssAttackDirection.MonsterToHero);
 							monster.EquipFade(EquipType.hand,0,1f);
 							GameSlot.AddSystemOrderFunction(55);
-							monster.hasList[arrowBagId - 1].UseArrow();
-							if(monster.hasList[arrowBagId - 1].lv == 0) {
-								monster.hasList.RemoveAt(arrowBagId - 1);
+							monster.hasList[arrowBagOrderId - 1].UseArrow();
+							if(monster.hasList[arrowBagOrderId - 1].lv == 0) {
+								monster.hasList.RemoveAt(arrowBagOrderId - 1);
 							}
 						} else {
 							SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(SentenceBank.pack.sentences["abyss_out_of_arrow"].ToString(),
@@ -1562,17 +1562,17 @@ public class DataBag {
 						}
 					} else {
 						//怪攻击
-						int th = RealDamage(monster.ATKWithLowHPBonus,hero.Defence);
-						hero.RemoveHP(th,UnityEngine.Random.Range(2,6),monster.GetErosionAttackValue,true);
+						int damage = RealDamage(monster.ATKWithLowHPBonus,hero.Defence);
+						hero.RemoveHP(damage,UnityEngine.Random.Range(2,6),monster.GetErosionAttackValue,true);
 						//怪吸取
 						if(monster.SuckBloodPct > 0f) {
-							int bt = Mathf.RoundToInt(th * monster.SuckBloodPct / 100f);
-							monster.RecoverHPBySuck(bt);
+							int suckHP = Mathf.RoundToInt(damage * monster.SuckBloodPct / 100f);
+							monster.RecoverHPBySuck(suckHP);
 						}
 						//怪反伤
 						if(hero.ReflectDamagePct > 0f) {
-							int rt = Mathf.RoundToInt(th * hero.ReflectDamagePct / 100f);
-							monster.RemoveHPByReflect(rt);
+							int reflectDamage = Mathf.RoundToInt(damage * hero.ReflectDamagePct / 100f);
+							monster.RemoveHPByReflect(reflectDamage);
 						}
 						WeaponCastBuff(AbyssAttackDirection.MonsterToHero);
 						monster.EquipFade(EquipType.hand,0,1f);
@@ -1849,15 +1849,15 @@ public class DataBag {
 				return 0;
 			}
 			int bestValue = Mathf.Abs(hero.HPMaxWithEquipment - (hero.hp + PotionPrepareList[0].GetValueByAttribute(AttributeType.potion_food_recover)[0]));
-			int bestId = 1;
+			int bestIndex = 1;
 			for(int i = 2 ; i <= theList.Count ; i++) {
 				int thisValue = Mathf.Abs(hero.HPMaxWithEquipment - (hero.hp + PotionPrepareList[i-1].GetValueByAttribute(AttributeType.potion_food_recover)[0]));
 				if(thisValue < bestValue) {
 					bestValue = thisValue;
-					bestId = i;
+					bestIndex = i;
 				}
 			}
-			int bestPid = theList[bestId-1].pId;
+			int bestPid = theList[bestIndex-1].pId;
 			return GetItemOrderId(bestPid);
 		}
 	}
@@ -1885,7 +1885,6 @@ public class DataBag {
 						SentenceBank.pack.sentences["abyss_eat_wrong_desc"].ToString().Replace("f",potionItemName).Replace("n",hero.Name),0,false));
 				}
 				int thePosition = item[potionOrderId - 1].pId;
-				int theId = item[potionOrderId - 1].id;
 				RemoveItemByOrder(potionOrderId);
 				GameSlot.AddSystemOrderFunction(55);
 				// Order 31 is only added when the eaten potion sat at the chosen position, which

@@ -38,12 +38,12 @@ public class DataItem
     /// </summary>
     public DataItem(string dataStr)
     {
-        List<float> temp = MyStrFunc.GetSplitFloatByChar(dataStr, '#');
-        id = Mathf.RoundToInt(temp[0]);
-        lv = Mathf.RoundToInt(temp[1]);
-        exp = Mathf.RoundToInt(temp[2]);
-        pId = Mathf.RoundToInt(temp[3]);
-        generateCD = temp[4];
+        List<float> fields = MyStrFunc.GetSplitFloatByChar(dataStr, '#');
+        id = Mathf.RoundToInt(fields[0]);
+        lv = Mathf.RoundToInt(fields[1]);
+        exp = Mathf.RoundToInt(fields[2]);
+        pId = Mathf.RoundToInt(fields[3]);
+        generateCD = fields[4];
     }
 
     /// <summary>

@@ -33,21 +33,21 @@ public class MapDataItem
     public MapDataItem(string dataStr1)
     {
         dataStr = dataStr1;
-        List<string> temp = MyStrFunc.GetSplitStrByCSVFormat(dataStr);
-        id = int.Parse(temp[0]);
-        name = temp[1];
-        desc = temp[2];
-        picIdList = MyStrFunc.GetSplitIntByChar(temp[3], '#');
-        ColorUtility.TryParseHtmlString(temp[4], out numColor);
-        ColorUtility.TryParseHtmlString(temp[5], out barColor);
-        isFood = MyMathf.IntToBool(int.Parse(temp[6]));
-        isPotion = MyMathf.IntToBool(int.Parse(temp[7]));
-        isStone = MyMathf.IntToBool(int.Parse(temp[8]));
-        isLittle = MyMathf.IntToBool(int.Parse(temp[9]));
-        canForge = MyMathf.IntToBool(int.Parse(temp[10]));
-        throwLevel = int.Parse(temp[11]);
-        price = int.Parse(temp[12]);
-        generateCD = float.Parse(temp[13]);
+        List<string> columns = MyStrFunc.GetSplitStrByCSVFormat(dataStr);
+        id = int.Parse(columns[0]);
+        name = columns[1];
+        desc = columns[2];
+        picIdList = MyStrFunc.GetSplitIntByChar(columns[3], '#');
+        ColorUtility.TryParseHtmlString(columns[4], out numColor);
+        ColorUtility.TryParseHtmlString(columns[5], out barColor);
+        isFood = MyMathf.IntToBool(int.Parse(columns[6]));
+        isPotion = MyMathf.IntToBool(int.Parse(columns[7]));
+        isStone = MyMathf.IntToBool(int.Parse(columns[8]));
+        isLittle = MyMathf.IntToBool(int.Parse(columns[9]));
+        canForge = MyMathf.IntToBool(int.Parse(columns[10]));
+        throwLevel = int.Parse(columns[11]);
+        price = int.Parse(columns[12]);
+        generateCD = float.Parse(columns[13]);
     }
 
     public bool IsThrowItem
