@@ -24,7 +24,7 @@ public class COAbyss : MonoBehaviour
 
     private bool hasLoadUITexts;
     private List<GameObject> heroList = new List<GameObject>();
-    private Vector3 startPostion = new Vector3(-9f, 120f, 0f);
+    private Vector3 startPosition = new Vector3(-9f, 120f, 0f);
     private const int heightDelta = 300;
 
 
@@ -175,8 +175,6 @@ public class COAbyss : MonoBehaviour
     {
         try
         {
-            int value1 = 0;
-
             // Each bar takes heightDelta pixels plus 120 of padding; 10 heroes give a content
             // height of 3120.
             int sizeHeight = GameSlot.AbyssHeroCount * heightDelta + 120;
@@ -185,15 +183,15 @@ public class COAbyss : MonoBehaviour
             content.GetComponent<RectTransform>().sizeDelta = new Vector2(540f, sizeHeight);
             // The first bar sits 240 below the top edge of the centred content; with height 3120
             // that is y = 1320, and each later bar is 300 lower.
-            startPostion = new Vector3(-9f, sizeHeight / 2f - 90f - 150f - value1, 0f);
-            Debug.Log("startposition = " + startPostion);
+            startPosition = new Vector3(-9f, sizeHeight / 2f - 90f - 150f, 0f);
+            Debug.Log("startposition = " + startPosition);
             for (int i = 1; i <= GameSlot.AbyssHeroCount; i++)
             {
                 heroList.Add(Instantiate(HeroBarPrefab, back.transform));
                 // Setting the parent again after Instantiate keeps back as the parent before the
                 // local position is set.
                 heroList[i - 1].transform.parent = back.transform;
-                heroList[i - 1].transform.localPosition = startPostion - new Vector3(0f, heightDelta, 0f) * (i - 1);
+                heroList[i - 1].transform.localPosition = startPosition - new Vector3(0f, heightDelta, 0f) * (i - 1);
                 // Ids are 1-based to match currentChoosedAbyssHero, which indexes the hero list
                 // with id - 1.
                 heroList[i - 1].GetComponent<HeroBar>().id = i;
@@ -251,12 +249,12 @@ public class COAbyss : MonoBehaviour
         {
             restrictLvPanel.transform.localScale = Vector3.one;
             restrictLvText.text = restrictLevel.ToString();
-            confirmBtnStrText.text = SentenceBank.pack.sentences["use_this_abyss_hero_start_lv"].ToString().Replace("$n", restrictLevel.ToString()); ;
+            confirmBtnStrText.text = SentenceBank.pack.sentences["use_this_abyss_hero_start_lv"].ToString().Replace("$n", restrictLevel.ToString());
         }
         else
         {
             restrictLvPanel.transform.localScale = Vector3.zero;
-            confirmBtnStrText.text = SentenceBank.pack.sentences["use_this_abyss_hero_start_lv"].ToString().Replace("$n", level.ToString()); ;
+            confirmBtnStrText.text = SentenceBank.pack.sentences["use_this_abyss_hero_start_lv"].ToString().Replace("$n", level.ToString());
         }
 
 

@@ -68,7 +68,7 @@ public class DataAbyssHero
 			return MapDataLib.abyss.abyssHeroList[id - 1].throwPower;
 		}
 	}
-	public int AttakRange
+	public int AttackRange
 	{
 		get
 		{
@@ -93,34 +93,34 @@ public class DataAbyssHero
 	{
 		get
 		{
-			int thatValue = 0;
+			int bonus = 0;
 			for (int i = 1; i <= 5; i++)
 			{
 				// Only id is checked here, unlike ExistEquip, so an item with a nonzero id still
 				// counts even at level 0.
-				if (equip[i - 1].id > 0) thatValue += equip[i - 1].GetValueByAttribute(AttributeType.cloth_hp_max)[0];
+				if (equip[i - 1].id > 0) bonus += equip[i - 1].GetValueByAttribute(AttributeType.cloth_hp_max)[0];
 			}
 			for (int i = 1; i <= buff.Count; i++)
 			{
-				thatValue += buff[i - 1].GetValueByAttribute(AttributeType.cloth_hp_max)[0];
+				bonus += buff[i - 1].GetValueByAttribute(AttributeType.cloth_hp_max)[0];
 			}
-			return BasicHpMax + thatValue;
+			return BasicHpMax + bonus;
 		}
 	}
 	public int ATKWithEquipment
 	{
 		get
 		{
-			int thatValue = 0;
+			int bonus = 0;
 			for (int i = 1; i <= 5;i++)
 			{
-				if (equip[i - 1].id > 0) thatValue += equip[i - 1].GetValueByAttribute(AttributeType.weapon_atk)[0];
+				if (equip[i - 1].id > 0) bonus += equip[i - 1].GetValueByAttribute(AttributeType.weapon_atk)[0];
 			}
             for (int i = 1; i <= buff.Count; i++)
             {
-                thatValue += buff[i - 1].GetValueByAttribute(AttributeType.weapon_atk)[0];
+                bonus += buff[i - 1].GetValueByAttribute(AttributeType.weapon_atk)[0];
             }
-            return BasicATK + thatValue;
+            return BasicATK + bonus;
 		}
 	}
 	public int LowHPBonus
@@ -998,9 +998,9 @@ public class DataAbyssHero
 				// The delta is subtracted rather than the timer being reset, so leftover time
 				// carries over. At most one item is made per frame.
 				itemGenerateCD -= itemGenerateDelta;
-				int id = UnityEngine.Random.Range(1, GenerateItemIdList.Count + 1);
-				int tempId = GenerateItemIdList[id - 1];
-				hasList.Add(new DataItem(tempId, itemGenerateLv, 0, 0));
+				int pick = UnityEngine.Random.Range(1, GenerateItemIdList.Count + 1);
+				int itemId = GenerateItemIdList[pick - 1];
+				hasList.Add(new DataItem(itemId, itemGenerateLv, 0, 0));
 				Debug.Log("side = " + side + ",haslist=" + HasListStr);
 			}
 		}
@@ -1010,9 +1010,8 @@ public class DataAbyssHero
 		debuffFadeCD += Time.deltaTime;
 		if (debuffFadeCD > DebuffFadeDelta)
 		{
-			// Subtracting 1 matches DebuffFadeDelta = 1 and keeps the leftover fraction, as with
-			// the other timers.
-			debuffFadeCD--;
+			// Subtracting the delta keeps the leftover fraction, as with the other timers.
+			debuffFadeCD -= DebuffFadeDelta;
 			// Health lost to the hot debuff is applied before the debuffs fade, so this tick still
 			// uses the strength from before fading.
 			if (HPDropDebuffValue < 0)
@@ -1039,7 +1038,7 @@ public class DataAbyssHero
 		buffFadeCD += Time.deltaTime / (1 + BuffTimeMultipleX100 * 0.01f);
 		if (buffFadeCD > BuffFadeDelta)
 		{
-			buffFadeCD--;
+			buffFadeCD -= BuffFadeDelta;
 			if (HPRiseBuffValue > 0)
 			{
 				hp += HPRiseBuffValue;
@@ -1093,11 +1092,11 @@ public class DataAbyssHero
 	{
 		if (debuff[0].lv > 0)
 		{
-			int commboId = FirstHasHotCurePotionId;
-			if (commboId > 0)
+			int potionId = FirstHasHotCurePotionId;
+			if (potionId > 0)
 			{
-				RecoverFromFood(hasList[commboId - 1], ThrowItemFromType.self);
-				hasList.RemoveAt(commboId - 1);
+				RecoverFromFood(hasList[potionId - 1], ThrowItemFromType.self);
+				hasList.RemoveAt(potionId - 1);
 			}
 		}
 	}
@@ -1105,11 +1104,11 @@ public class DataAbyssHero
 	{
 		if (debuff[1].lv > 0)
 		{
-			int commboId = FirstHasColdCurePotionId;
-			if (commboId > 0)
+			int potionId = FirstHasColdCurePotionId;
+			if (potionId > 0)
 			{
-				RecoverFromFood(hasList[commboId - 1], ThrowItemFromType.self);
-				hasList.RemoveAt(commboId - 1);
+				RecoverFromFood(hasList[potionId - 1], ThrowItemFromType.self);
+				hasList.RemoveAt(potionId - 1);
 			}
 		}
 	}
@@ -1219,7 +1218,7 @@ public class DataAbyssHero
 	private void AddBuff(AttributeType attributeType, int exp)
 	{
 		// Holds an index plus one, with zero meaning no matching buff exists yet.
-		int buffCount = 0;//储存当前已有status索引，>0表示有这种buff可以set，公式为实际索引为该值-1
+		int matchedBuffId = 0;//储存当前已有status索引，>0表示有这种buff可以set，公式为实际索引为该值-1
 		AttributeType deputyType = AttributeType.weapon_atk;
 		if (attributeType == AttributeType.add_atk_buff_exp)
 		{
@@ -1243,33 +1242,33 @@ public class DataAbyssHero
 		{
 			if (buff[i - 1].AttriTypeList.Contains(deputyType))
 			{
-				buffCount = i;
+				matchedBuffId = i;
 			}
 		}
-		if (buffCount > 0)
+		if (matchedBuffId > 0)
 		{
-			buff[buffCount - 1].Upgrade(exp);
+			buff[matchedBuffId - 1].Upgrade(exp);
 		}
 		else
 		{
-			int id = 0;
+			int buffItemId = 0;
 			if (attributeType == AttributeType.add_atk_buff_exp)
 			{
-				id = 85;//外殼堅硬術 brn_tmp09.png
+				buffItemId = 85;//外殼堅硬術 brn_tmp09.png
 			}
 			else if (attributeType == AttributeType.add_hp_generate_exp)
 			{
-				id = 86;//活化舒緩術 brn_tmp10.png
+				buffItemId = 86;//活化舒緩術 brn_tmp10.png
 			}
 			else if (attributeType == AttributeType.add_abyss_exp_bonus_buff_exp)
 			{
-				id = 87;//深淵領悟術 brn_tmp12.png
+				buffItemId = 87;//深淵領悟術 brn_tmp12.png
 			}
 			else if (attributeType == AttributeType.add_hpmax_buff_exp)
 			{
-				id = 88;//堅忍心態術 brn_tmp13.png
+				buffItemId = 88;//堅忍心態術 brn_tmp13.png
 			}
-			buff.Add(new DataItem(id, 1, 0, 0));
+			buff.Add(new DataItem(buffItemId, 1, 0, 0));
 			buff[buff.Count - 1].Upgrade(exp - 5);
 			//只保留3个buff
 			if (buff.Count > 3)
@@ -1373,7 +1372,7 @@ public class DataAbyssHero
 		int remainDamage = value - poisonDefence;//穿过防御，剩余的伤害值
 		// The leftover exp is turned back into a level, one lower, for the item placed in the
 		// shared bag or used for direct erosion damage.
-		int intDamage = MapDataLib.mdItemLib.GetLvByProgress(remainDamage) - 1;//向下取整，多减1是因为如果防御通道失效，就要用物品伤害了，索引-1
+		int damageLv = MapDataLib.mdItemLib.GetLvByProgress(remainDamage) - 1;//向下取整，多减1是因为如果防御通道失效，就要用物品伤害了，索引-1
 		if (remainDamage > 0)
 		{
 			if (poisonType == AttributeType.hot_poison_lv)
@@ -1382,7 +1381,7 @@ public class DataAbyssHero
 				// bag holds fewer than 16 items. Otherwise the exp goes into the hot debuff.
 				if (GameSlot.dataBag.item.Count < 16 && side == -1)
 				{
-					GameSlot.dataBag.AddNewItem(14, intDamage, 0);
+					GameSlot.dataBag.AddNewItem(14, damageLv, 0);
 					string bagAbsorbPoison = SentenceBank.pack.sentences["abyss_bag_absorb_hot"].ToString();
 					SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(bagAbsorbPoison, 39, new Color(0.7f, 0.2f, 0.2f), new Vector3(0,  -100 - GameStatus.weatherAbsorbTextBulletCount * 40 , 0), "", 0.5f));
 				}
@@ -1395,7 +1394,7 @@ public class DataAbyssHero
 			{
 				if (GameSlot.dataBag.item.Count < 16 && side == -1)
 				{
-					GameSlot.dataBag.AddNewItem(15, intDamage, 0);
+					GameSlot.dataBag.AddNewItem(15, damageLv, 0);
 					string bagAbsorbPoison = SentenceBank.pack.sentences["abyss_bag_absorb_cold"].ToString();
                     SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(bagAbsorbPoison, 39, new Color(0.7f, 0.2f, 0.2f), new Vector3(0,  -100 - GameStatus.weatherAbsorbTextBulletCount * 40 , 0), "", 0.5f));
 				}
@@ -1420,7 +1419,7 @@ public class DataAbyssHero
 				{
                     Debug.Log("side = " + side + "直接腐蚀伤害");
                     //直接受到腐蚀伤害
-                    RemoveHP(MapDataLib.mdItemLib.GetThrowAtkValueByIdAndLv(16, intDamage), 0, 0, false);
+                    RemoveHP(MapDataLib.mdItemLib.GetThrowAtkValueByIdAndLv(16, damageLv), 0, 0, false);
                     SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(SentenceBank.pack.sentences["abyss_erosion_damage"].ToString(), 28, new Color(0.7f, 0.2f, 0.2f), new Vector3(135 * side, 180, 0), "", 0.5f));
                 }
 				else
@@ -1431,7 +1430,7 @@ public class DataAbyssHero
 					// shared bag when there is room.
 					if (equip[position - 1].lv == 0 && GameSlot.dataBag.item.Count < 16 && side == -1)
 					{
-						GameSlot.dataBag.AddNewItem(16, intDamage, 0);
+						GameSlot.dataBag.AddNewItem(16, damageLv, 0);
 						string bagAbsorbErosionPoison = SentenceBank.pack.sentences["abyss_erosion_equip_put_in"].ToString();
                         SuperTextBullet.superTextBulletList.Add(new SuperTextBullet(bagAbsorbErosionPoison, 39, new Color(0.7f, 0.2f, 0.2f), new Vector3(0, -100, 0), "", 0.5f));
                     }
@@ -1557,7 +1556,7 @@ public class DataAbyssHero
 		// adding to the debuffs.
 		if (poisonEquipCD > PoisonEquipDelta)
 		{
-			poisonEquipCD--;
+			poisonEquipCD -= PoisonEquipDelta;
 			if (TotalHotPoisonEquipAddExp > 0)
 			{
 				debuff[0].Upgrade(TotalHotPoisonEquipAddExp);

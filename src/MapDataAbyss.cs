@@ -68,8 +68,7 @@ public class MapDataAbyss
 
 				//读取深渊英雄列表
 				xmlDocTemp.LoadXml(xmlDocOrg.GetElementsByTagName("abyssHero")[0].OuterXml);
-				int count = 0;
-				count = xmlDocTemp.GetElementsByTagName("e").Count;
+				int count = xmlDocTemp.GetElementsByTagName("e").Count;
 				for (int i = 1; i <= count; i++)
 				{
 					abyssHeroList.Add(new MapDataAbyssHero(xmlDocTemp.GetElementsByTagName("e")[i - 1].InnerText));
@@ -87,8 +86,7 @@ public class MapDataAbyss
 			{
 				//读取每一批的装备数据
 				xmlDocTemp.LoadXml(xmlDocOrg.GetElementsByTagName("stage")[0].OuterXml);
-				int count = 0;
-				count = xmlDocTemp.GetElementsByTagName("e").Count;
+				int count = xmlDocTemp.GetElementsByTagName("e").Count;
 				for (int i = 1; i <= count; i++)
 				{
 					stageList.Add(new MapDataAbyssStage(xmlDocTemp.GetElementsByTagName("e")[i - 1].InnerText));
@@ -159,17 +157,17 @@ public class MapDataAbyss
 	/// </summary>
 	public string GetUnlockDesc(int id)
 	{
-		string str1 = "";
+		string desc = "";
 		
 		for (int i=1; i <= unlockDescList.Count; i++)
 		{
 			if(id == unlockDescList[i-1].id)
 			{
-				str1 = unlockDescList[i - 1].text;
+				desc = unlockDescList[i - 1].text;
 				break;
 			}
 		}
-		return str1;
+		return desc;
 	}
 }
 
