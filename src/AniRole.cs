@@ -66,9 +66,9 @@ public class AniRole : MonoBehaviour
 
                 // skillAtkBonusX100 is a percent bonus on top of atk; atk 40 with bonus 25 fires
                 // at 50.
-                int atk1 = Mathf.RoundToInt(atk * (1f + skillStatusList[i - 1].skillAtkBonusX100 * 0.01f));
+                int skillAtk = Mathf.RoundToInt(atk * (1f + skillStatusList[i - 1].skillAtkBonusX100 * 0.01f));
 
-                readyList.Add(new ReadySkill(skillStatusList[i - 1].skillAniType, atk1));
+                readyList.Add(new ReadySkill(skillStatusList[i - 1].skillAniType, skillAtk));
 
                 ani.SetBool("isHit", true);
                 animationCD = 0.5f;
@@ -149,35 +149,35 @@ public class AniRole : MonoBehaviour
 
     public void LoadState(string stateStr)
     {
-        string[] sArray = stateStr.Split(',');
+        string[] stateFields = stateStr.Split(',');
         // Restored HP is capped at the current HPMAX, so a smaller multiplier on reload cannot
         // leave HP above full.
-        HP = Mathf.Min(HPMAX, int.Parse(sArray[0]));
-        int skillStatusListCount = int.Parse(sArray[1]);
-        int readyListCount = int.Parse(sArray[2]);
+        HP = Mathf.Min(HPMAX, int.Parse(stateFields[0]));
+        int skillStatusListCount = int.Parse(stateFields[1]);
+        int readyListCount = int.Parse(stateFields[2]);
 
         if (skillStatusListCount > 0)
         {
             // This writes into existing skill entries, so Init with the same skill list must have
             // run first or the indexes fall outside the list.
-            string[] sArray2 = sArray[3].Split('*');
+            string[] skillEntries = stateFields[3].Split('*');
             for (int i = 1; i <= skillStatusListCount; i++)
             {
-                string[] sArray3 = sArray2[i - 1].Split('#');
-                skillStatusList[i - 1].CDTime = float.Parse(sArray3[0], CultureInfo.InvariantCulture);
-                skillStatusList[i - 1].readyToBullet = bool.Parse(sArray3[1]);
+                string[] skillFields = skillEntries[i - 1].Split('#');
+                skillStatusList[i - 1].CDTime = float.Parse(skillFields[0], CultureInfo.InvariantCulture);
+                skillStatusList[i - 1].readyToBullet = bool.Parse(skillFields[1]);
             }
         }
 
         if (readyListCount > 0)
         {
-            string[] sArray4 = sArray[4].Split('*');
+            string[] readyEntries = stateFields[4].Split('*');
             for (int i = 1; i <= readyListCount; i++)
             {
-                string[] sArray5 = sArray4[i - 1].Split('#');
+                string[] readyFields = readyEntries[i - 1].Split('#');
                 // Entries are appended, not replaced, so ready skills already queued stay ahead of
                 // the restored ones.
-                readyList.Add(new ReadySkill((SCFightSkillAniType)int.Parse(sArray5[0]), int.Parse(sArray5[1])));
+                readyList.Add(new ReadySkill((SCFightSkillAniType)int.Parse(readyFields[0]), int.Parse(readyFields[1])));
             }
         }
     }

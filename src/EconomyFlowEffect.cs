@@ -21,11 +21,11 @@ public class EconomyFlowEffect
         color = new Color(Random.Range(0.8f, 1.0f), Random.Range(0.8f, 1.0f), Random.Range(0.8f, 1.0f));
     }
 
-    public EconomyFlowEffect(Vector3 startPositionb, Vector3 targetPosition1b, Vector3 targetPosition2b, Color color1)
+    public EconomyFlowEffect(Vector3 newStartPosition, Vector3 newTargetPosition1, Vector3 newTargetPosition2, Color color1)
     {
-        startPosition = startPositionb;
-        targetPosition1 = targetPosition1b;
-        targetPosition2 = targetPosition2b;
+        startPosition = newStartPosition;
+        targetPosition1 = newTargetPosition1;
+        targetPosition2 = newTargetPosition2;
         color = color1;
     }
 

@@ -200,10 +200,10 @@ public class HeroBar : MonoBehaviour
             lockIcon.transform.localScale = Vector3.one;
         }
 
-        int heroLvTemp = GameSlot.abyssHeroLvList[id - 1];
-        if (heroLvTemp > 0)
+        int ownedHeroLv = GameSlot.abyssHeroLvList[id - 1];
+        if (ownedHeroLv > 0)
         {
-            int expNeed = MapDataLib.mdItemLib.GetExpNeedByLv(heroLvTemp);
+            int expNeed = MapDataLib.mdItemLib.GetExpNeedByLv(ownedHeroLv);
             // Fill fraction equals exp divided by the exp needed for this level; for example, 30
             // of 120 gives 0.25.
             expBar.transform.localScale = new Vector3(GameSlot.abyssHeroExpList[id - 1] * 1.0f / expNeed, 1.0f, 1.0f);

@@ -143,7 +143,7 @@ public class ItemIconUnit : MonoBehaviour
         if (newItemId == 0)
         {
             itemId = 0;
-            base.StopCoroutine("changeItem");
+            StopCoroutine("changeItem");
             itemIcon.transform.localScale = new Vector3(0, 0, 1);
             ChangeValue(0, 0);
         }
@@ -152,8 +152,8 @@ public class ItemIconUnit : MonoBehaviour
         {
             itemId = newItemId;
 
-            base.StopCoroutine("addItem");
-            base.StartCoroutine("addItem", timeScale);
+            StopCoroutine("addItem");
+            StartCoroutine("addItem", timeScale);
         }
     }
 
@@ -213,21 +213,21 @@ public class ItemIconUnit : MonoBehaviour
         {
             itemId = 0;
             // A swap still running would look up the new item's picture with id 0.
-            base.StopCoroutine("changeItem");
-            base.StopCoroutine("removeItem");
-            base.StartCoroutine("removeItem", timeScale);
+            StopCoroutine("changeItem");
+            StopCoroutine("removeItem");
+            StartCoroutine("removeItem", timeScale);
         }
         else if (itemId == 0)
         {
             itemId = newItemId;
-            base.StopCoroutine("addItem");
-            base.StartCoroutine("addItem", timeScale);
+            StopCoroutine("addItem");
+            StartCoroutine("addItem", timeScale);
         }
         else if (itemId != newItemId)
         {
             itemId = newItemId;
-            base.StopCoroutine("changeItem");
-            base.StartCoroutine("changeItem", timeScale);
+            StopCoroutine("changeItem");
+            StartCoroutine("changeItem", timeScale);
         }
         else
         {
@@ -365,7 +365,7 @@ public class ItemIconUnit : MonoBehaviour
     }
     public void StartSystemItemOutAnimation()
     {
-        base.StartCoroutine("StartSystemItemOutAnimationCR");
+        StartCoroutine("StartSystemItemOutAnimationCR");
     }
 
     IEnumerator StartSystemItemOutAnimationCR()
@@ -382,7 +382,7 @@ public class ItemIconUnit : MonoBehaviour
     }
     public void StartSystemItemInAnimation()
     {
-        base.StartCoroutine("StartSystemItemInAnimationCR");
+        StartCoroutine("StartSystemItemInAnimationCR");
     }
 
     IEnumerator StartSystemItemInAnimationCR()

@@ -69,10 +69,10 @@ public class MapDataAttri
 
     public MapDataAttri(string dataStr)
     {
-        string[] temp = dataStr.Split(',');
-        itemId = int.Parse(temp[0]);
-        type = (AttributeType)Enum.Parse(typeof(AttributeType), temp[1]);
-        foreach (string coefs in temp[2].Split('|'))
+        string[] fields = dataStr.Split(',');
+        itemId = int.Parse(fields[0]);
+        type = (AttributeType)Enum.Parse(typeof(AttributeType), fields[1]);
+        foreach (string coefs in fields[2].Split('|'))
         {
             coefList.Add(MyStrFunc.GetSplitFloatByChar(coefs, '#'));
         }

@@ -99,8 +99,7 @@ public class MapDataItemLib
             }
 
             xmlTemp.LoadXml(xmlMain.GetElementsByTagName("combineTable")[0].OuterXml);
-            int combineElemNum = 0;
-            combineElemNum = xmlTemp.GetElementsByTagName("e").Count;
+            int combineElemNum = xmlTemp.GetElementsByTagName("e").Count;
             for (int i = 1; i <= combineElemNum; i++)
             {
                 // Each combine entry is "a#b#c#hint"; fewer than four numbers throws and fails the
@@ -111,16 +110,14 @@ public class MapDataItemLib
             Debug.Log("CombineTableStr = " + CombineTableStr);
 
             xmlTemp.LoadXml(xmlMain.GetElementsByTagName("equipPositionStr")[0].OuterXml);
-            int positionStrNum = 0;
-            positionStrNum = xmlTemp.GetElementsByTagName("s").Count;
+            int positionStrNum = xmlTemp.GetElementsByTagName("s").Count;
             for (int i = 1; i <= positionStrNum; i++)
             {
                 equipPositionStrList.Add(xmlTemp.GetElementsByTagName("s")[i - 1].InnerText);
             }
 
             xmlTemp.LoadXml(xmlMain.GetElementsByTagName("equipIdRangeStr")[0].OuterXml);
-            int equipElemNum = 0;
-            equipElemNum = xmlTemp.GetElementsByTagName("l").Count;
+            int equipElemNum = xmlTemp.GetElementsByTagName("l").Count;
             for (int i = 1; i <= equipElemNum; i++)
             {
                 equipIdRangeStr.Add(xmlTemp.GetElementsByTagName("l")[i - 1].InnerText);
@@ -131,8 +128,7 @@ public class MapDataItemLib
             }
 
             xmlTemp.LoadXml(xmlMain.GetElementsByTagName("weaponIdRangeStr")[0].OuterXml);
-            int weaponElemNum = 0;
-            weaponElemNum = xmlTemp.GetElementsByTagName("l").Count;
+            int weaponElemNum = xmlTemp.GetElementsByTagName("l").Count;
             for (int i = 1; i <= weaponElemNum; i++)
             {
                 weaponIdRangeStr.Add(xmlTemp.GetElementsByTagName("l")[i - 1].InnerText);
@@ -159,8 +155,7 @@ public class MapDataItemLib
             }
 
             xmlTemp.LoadXml(xmlMain.GetElementsByTagName("arrowFade")[0].OuterXml);
-            int arrowFadeCoefNum = 0;
-            arrowFadeCoefNum = xmlTemp.GetElementsByTagName("e").Count;
+            int arrowFadeCoefNum = xmlTemp.GetElementsByTagName("e").Count;
             for (int i = 1; i <= arrowFadeCoefNum; i++)
             {
                 // Entry format is "coef,idList"; the id list itself may use '#' and '~' but no
@@ -251,7 +246,7 @@ public class MapDataItemLib
     public void Output()
     {
         string tempStr = "";
-        Debug.Log(CombineTableStr2);
+        Debug.Log(CombineTableXmlStr);
         for (int i = 1; i <= count; i++)
         {
 
@@ -304,21 +299,21 @@ public class MapDataItemLib
         {
             string tempStr = "";
             int num = combineTable.Count;
-            int count = 1;
+            int entryNo = 1;
             foreach (var v in combineTable)
             {
                 tempStr += v.a + "#" + v.b + "#" + v.c + "#" + v.hintType;
-                if (count < num)
+                if (entryNo < num)
                 {
                     tempStr += ",";
                 }
-                count++;
+                entryNo++;
             }
             return tempStr;
         }
     }
 
-    string CombineTableStr2
+    string CombineTableXmlStr
     {
         get
         {

@@ -34,10 +34,10 @@ public class MapDataSCFightRound
         Init();
         // An empty string still yields one element, so it parses as one enemy and then fails on
         // the missing fields.
-        string[] enemylist = data.Split('|');
-        for (int i = 1; i <= enemylist.Length; i++)
+        string[] enemyStrArray = data.Split('|');
+        for (int i = 1; i <= enemyStrArray.Length; i++)
         {
-            enemyList.Add(new MapDataSCFightRole(enemylist[i - 1]));
+            enemyList.Add(new MapDataSCFightRole(enemyStrArray[i - 1]));
         }
     }
     public string DataStr

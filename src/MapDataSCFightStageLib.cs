@@ -42,10 +42,10 @@ public class MapDataSCFightStageLib
             xmlMain.LoadXml(dataXML);
             // An empty <hero> still yields one empty entry, because Split returns a single empty
             // string.
-            string[] tempStrArray = xmlMain.GetElementsByTagName("hero")[0].InnerText.Split(new char[] { ',' });
-            for (int i = 1; i <= tempStrArray.Length; i++)
+            string[] heroStrArray = xmlMain.GetElementsByTagName("hero")[0].InnerText.Split(new char[] { ',' });
+            for (int i = 1; i <= heroStrArray.Length; i++)
             {
-                heroData.Add(new MapDataSCFightRole(tempStrArray[i - 1]));
+                heroData.Add(new MapDataSCFightRole(heroStrArray[i - 1]));
             }
 
             int stageNum = xmlMain.GetElementsByTagName("stage").Count;
