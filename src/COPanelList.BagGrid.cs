@@ -777,9 +777,10 @@ public partial class COPanelList : MonoBehaviour
                 //正在限时任务中，检查任务状态
                 if (GameSlot.toShowMissionList.Count > 0 && GameSlot.IsLimitTimeStaticMission)
                 {
-                    // MaxMissionMS, the timer of a mission with no time limit, turns off the countdown. Below that, each forge step
-                    // takes a fixed time slice, 0.16 or 0.016, from the mission timer. The loop
-                    // returns without sound or UI refresh once the timer drops below 0.
+                    // MaxMissionMS, the timer of a mission with no time limit, turns off the
+                    // countdown. Below that, each forge step takes a fixed time slice, 0.16 or
+                    // 0.016, from the mission timer. The loop returns without sound or UI refresh
+                    // once the timer drops below 0.
                     if (GameSlot.missionCompleteCheckCD < GameSlot.MaxMissionMS)
                     {
 
